@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+
+namespace CSBA.Windows
+{
+    public partial class FilesInUseWindow : Window
+    {
+        public FilesInUseWindow( Interfaces.ICamtasiaBootstrapperApplication bootstrapper, IList<string> files)
+        {
+            InitializeComponent();
+
+            ViewModel = new ViewModel.FilesInUseViewModel( bootstrapper, files );
+        }
+
+        private void FilesInUseWindow_OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            DragMove();
+        }
+
+        public ViewModel.FilesInUseViewModel ViewModel
+        {
+            get { return DataContext as ViewModel.FilesInUseViewModel; }
+            set {  DataContext = (object)value; }
+        }
+
+        public ViewModel.FilesInUseOption FilesInUseOptionSelected
+        {
+            get { return this.ViewModel.FilesInUseOption; }
+        }
+    }
+}

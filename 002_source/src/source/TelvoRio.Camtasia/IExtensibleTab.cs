@@ -1,0 +1,11 @@
+namespace ObsaDex.ExtensibilityFramework.Camtasia
+{
+    public interface IExtensibleTab : IFeatureModule
+    {
+        object Header { get; }
+
+        object Content { get; }
+
+        object HeaderToolTip { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ObsaDex.CloudServices.Sdk.Common
+{
+    public interface IMultiplexingHint
+    {
+        string GetName();
+
+        string GetValue();
+    }
+}

@@ -1,0 +1,21 @@
+using Google.Apis.Drive.v2;
+
+namespace DrariZo
+{
+  public class GoogleDriveDefines
+  {
+    public static string GOOGLEDRIVE_SCOPE = DriveService.Scope.Drive;
+    public static string YOUTUBE_SCOPE = "https://www.googleapis.com/auth/youtube";
+    public static string EMAIL_SCOPE = "https://www.googleapis.com/auth/userinfo.email";
+    public static string YOUTUBE_PARTNER_SCOPE = "https://www.googleapis.com/auth/youtubepartner";
+    public static string REDIRECT_URI = "http://" + "localhost";
+    public static string SOLVOFEN_FOLDER_NAME = "ObsaDex";
+    public static int DOWNLOAD_BUFFER_SIZE = 256 * 1024;
+
+    public GoogleDriveDefines()
+    {
+    }
+
+
+  }
+}

@@ -1,0 +1,35 @@
+using ObsaDex.CloudServices.Api.OAuth;
+
+namespace ObsaDex.CloudServices.Api
+{
+    public static class ApiFactory
+    {
+        static IObsaDexStorageApi _apiForTesting;
+        public static void SetObsaDexStorageApi(IObsaDexStorageApi api)
+        {
+            _apiForTesting = api;
+        }
+
+        public static IObsaDexStorageApi GetObsaDexStorageApiWithThreading(IOauth2AccessTokenProvider oAuth2ClientInformation, string baseUrl)
+        {
+            return GetObsaDexStorageApi(oAuth2ClientInformation, baseUrl);
+        }
+
+        public static IObsaDexStorageApi GetObsaDexStorageApiWithoutThreading(IOauth2AccessTokenProvider oAuth2ClientInformation, string baseUrl)
+        {
+            return GetObsaDexStorageApi(oAuth2ClientInformation, baseUrl);
+        }
+
+        static IObsaDexStorageApi GetObsaDexStorageApi(IOauth2AccessTokenProvider oauthClient, string baseUrl)
+        {
+            if (_apiForTesting != null)
+            {
+                return _apiForTesting;
+            }
+            else
+            {
+                return new ObsaDexStorageApi(oauthClient, baseUrl);
+            }
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using SharedLibrary.Product.Services.Clients;
+using SharedLibrary.Product.UI.Interfaces;
+using ObsaDex.CloudServices.Api.Apis.Library.Model;
+
+namespace SharedLibrary.Product.UI.ViewModels
+{
+    public class PublishTreeRootVm : PublishTreeItemVm
+    {
+        private readonly ILibraryClient _servicesProvider;
+        private readonly IUiConfiguration _uiConfiguration;
+
+        public string DestinationName => Destination.Name;
+
+        public override void ClearChildrenAndReset()
+        {
+            Children.Clear();
+            MaxNumberGroupsDisplayed = 0;
+        }
+
+        protected override void LoadChildren()
+        {
+            if (Destination == default(Destination))
+            {
+                return;
+            }
+
+            var publishSummaries = _servicesProvider.GetPublishSummariesForDestination(Destination.Id, isForEdit: true);
+
+            var children = new List<PublishSummary>();
+
+            foreach (var child in publishSummaries)
+            {
+                var filter = _uiConfiguration.DestinationFilter;
+
+                if (filter(child))
+                {
+                    children.Add(child);
+                }
+            }
+
+            children.ForEach(x =>
+            {
+                var childVm = new PublishTreeChildVm(Destination, x, _servicesProvider, _uiConfiguration);
+                Children.Add(childVm);
+            });
+        }
+    }
+}

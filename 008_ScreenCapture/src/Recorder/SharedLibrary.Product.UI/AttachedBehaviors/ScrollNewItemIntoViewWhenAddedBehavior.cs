@@ -1,0 +1,36 @@
+using System.Collections.Specialized;
+using System.Windows.Controls;
+using System.Windows.Interactivity;
+
+namespace SharedLibrary.Product.UI.AttachedBehaviors
+{
+    public class ScrollNewItemIntoViewWhenAddedBehavior : Behavior<ItemsControl>
+    {
+        protected override void OnAttached()
+        {
+            base.OnAttached();
+            var octv = AssociatedObject.ItemsSource as INotifyCollectionChanged;
+
+            if (octv != null)
+            {
+                octv.CollectionChanged += OnCollectionChanged;
+            }
+        }
+
+        protected override void OnDetaching()
+        {
+            var octv = AssociatedObject.ItemsSource as INotifyCollectionChanged;
+
+            if (octv != null)
+            {
+                octv.CollectionChanged -= OnCollectionChanged;
+            }
+
+            base.OnDetaching();
+        }
+
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs eventArgs)
+        {
+        }
+    }
+}

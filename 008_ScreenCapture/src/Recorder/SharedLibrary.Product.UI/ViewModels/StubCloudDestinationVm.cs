@@ -1,0 +1,23 @@
+using SharedLibrary.Product.Services.Clients;
+using SharedLibrary.Product.UI.Interfaces;
+
+namespace SharedLibrary.Product.UI.ViewModels
+{
+    public class StubCloudDestinationVm : CloudDestinationVm
+    {
+        public override bool IsSelected
+        {
+            get
+            {
+                return true;
+            }
+            set
+            {
+                _isSelected = value;
+                return;
+            }
+        }
+
+        private bool _isSelected;
+    }
+}

@@ -1,0 +1,14 @@
+using SharedLibrary.Product.UI.ViewModels;
+using System.Windows;
+
+namespace SharedLibrary.Product.UI.Windows {
+    public partial class ManageDestinationsWindow : Window {
+        public ManageDestinationsWindow(ManageDestinationsWindowVm viewModel) {
+            InitializeComponent();
+            ViewModel = viewModel;
+            DataContext = viewModel;
+        }
+
+        public ManageDestinationsWindowVm ViewModel { get; private set; }
+    }
+}

@@ -1,0 +1,15 @@
+using SharedLibrary.Product.UI.ViewModels;
+using System.Windows;
+
+namespace SharedLibrary.Product.UI.Windows {
+    public partial class ProgressWindow : Window {
+        public ProgressWindow(ProgressWindowVm viewModel) {
+            InitializeComponent();
+
+            ViewModel = viewModel;
+            DataContext = viewModel;
+        }
+
+        public ProgressWindowVm ViewModel { get; private set; }
+    }
+}

@@ -1,0 +1,22 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Interop;
+using SharedLibrary.Product.UI.ViewModels;
+using SharedLibrary.Product.UI.Resources;
+
+namespace SharedLibrary.Product.UI.Windows
+{
+    public partial class ExportWindow
+    {
+        public ExportWindow(ExportWindowVm viewModel)
+        {
+            ViewModel = viewModel;
+            InitializeComponent();
+            WindowStyle = WindowStyle.ToolWindow;
+            ExportWindowName.DataContext = ViewModel;
+        }
+
+        public ExportWindowVm ViewModel { get; private set; }
+    }
+}

@@ -1,0 +1,1468 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Runtime.CompilerServices;
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Text;
+using System.Threading;
+using WebUtil;
+using WebUtil.Native.Interfaces;
+using msclr;
+
+internal static partial class Module1
+{
+    [FixedAddressValueType]
+    internal static int domainUnloaded;
+
+    [FixedAddressValueType]
+    internal static b.Progress vtablesProgress;
+
+    [FixedAddressValueType]
+    internal static b.Progress nativeProgress;
+
+    [FixedAddressValueType]
+    internal static int domainInitialized;
+
+    [FixedAddressValueType]
+    internal static bool isDefaultDomain;
+
+    [FixedAddressValueType]
+    internal static b.Progress perProcessProgress;
+
+    [FixedAddressValueType]
+    internal static b.Progress perAppDomainProgress;
+
+    [FixedAddressValueType]
+    internal static unsafe delegate*<void>* __onexitend_app_domain;
+
+    [FixedAddressValueType]
+    internal static unsafe void* lockHandle;
+
+    [FixedAddressValueType]
+    internal static int lockRefCount;
+
+    [FixedAddressValueType]
+    internal static ulong __exit_list_size_app_domain;
+
+    [FixedAddressValueType]
+    internal static unsafe delegate*<void>* __onexitbegin_app_domain;
+
+    [DllImport("KERNEL32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "DecodePointer")]
+    [SuppressUnmanagedCodeSecurity]
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    [SecurityCritical]
+    public static extern unsafe void* DecodePointer(void* _Ptr);
+
+    [DllImport("KERNEL32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "EncodePointer")]
+    [SuppressUnmanagedCodeSecurity]
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    [SecurityCritical]
+    public static extern unsafe void* EncodePointer(void* _Ptr);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void ThrowLengthError(sbyte* param_0);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void* memmove(void* param_0, void* param_1, ulong param_2);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void ThrowOutOfRange(sbyte* param_0);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void ThrowBadAlloc();
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void* @new(ulong param_0);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void __CxxUnregisterExceptionObject(void* param_0, int param_1);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern int __CxxQueryExceptionSize();
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe int __CxxDetectRethrow(void* param_0);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe int __CxxRegisterExceptionObject(void* param_0, void* param_1);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe int __CxxExceptionFilter(void* param_0, void* param_1, int param_2, void* param_3);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void _CxxThrowException(void* param_0, _s__ThrowInfo* param_1);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void _invalid_parameter_noinfo_noreturn();
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void delete(void* param_0);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void DeleteArray(void* param_0, ulong param_1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void delete(void* param_0, ulong param_1);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void __std_exception_destroy(__std_exception_data* param_0);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void __std_exception_copy(__std_exception_data* param_0, __std_exception_data* param_1);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe int WideCharToMultiByte(uint param_0, uint param_1, char* param_2, int param_3, sbyte* param_4, int param_5, sbyte* param_6, int* param_7);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void* NewArray(ulong param_0);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void __ExceptionPtrDestroy(void* param_0);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void __ExceptionPtrCopy(void* param_0, void* param_1);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void DeleteArray(void* param_0);
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void* _getFiberPtrId();
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void _cexit();
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void Sleep(uint param_0);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void abort();
+
+    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void __security_init_cookie();
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* param_0);
+
+    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", ExactSpelling = false, SetLastError = true)]
+    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void terminate();
+
+    internal static byte[] GetUtf8Bytes(string @string)
+    {
+        return Encoding.UTF8.GetBytes(@string);
+    }
+
+    internal static unsafe std.at* SelectCharAllocator(std.at* s)
+    {
+        return s;
+    }
+
+    internal static unsafe std.au* SelectPairAllocator(std.au* s)
+    {
+        return s;
+    }
+
+    internal static unsafe std.aw._Bxty* SelectCharBuffer(std.aw._Bxty* s)
+    {
+        return s;
+    }
+
+    internal static unsafe sbyte* CopyChars(sbyte* _First1, sbyte* _First2, ulong _Count)
+    {
+        sbyte* s;
+
+        if (_Count == 0uL)
+        {
+            s = _First1;
+        } 
+        else
+        {
+            s = (sbyte*) memmove(_First1, _First2, _Count);
+        }
+
+        return s;
+    }
+
+    internal static unsafe ulong CharAllocatorMaxSize(std.at* s)
+    {
+        return unchecked((ulong) (-1L));
+    }
+
+    internal static unsafe ulong CharTraitsMaxSize(std.at* _Al)
+    {
+        return unchecked((ulong) (-1L));
+    }
+
+    internal static unsafe ulong PairAllocatorMaxSize(std.au* s, std._Nil param_1)
+    {
+        return unchecked((ulong) (-1L));
+    }
+
+    internal static unsafe std.au* PairAllocator(std.ax* s)
+    {
+        return (std.au*) s;
+    }
+
+    internal static unsafe std.au* ConstPairAllocator(std.ay* s)
+    {
+        return (std.au*) s;
+    }
+
+    internal static unsafe ulong StringMaxSize(std.aq* s)
+    {
+        return 18446744073709551614uL;
+    }
+
+    internal static unsafe sbyte* AllocateChars(std.at* s, ulong _Count)
+    {
+        return (sbyte*) zd(_Count, 1uL, true);
+    }
+
+    internal static unsafe sbyte* AllocatePairChars(std.au* s, ulong _Count)
+    {
+        return (sbyte*) zd(_Count, 1uL, true);
+    }
+
+    internal static unsafe void* @new(ulong _Size, void* _Where)
+    {
+        return _Where;
+    }
+
+    internal static unsafe void ConstructCharPointer(std.at* s, sbyte** _Ptr, sbyte** t)
+    {
+        if (_Ptr != null)
+        {
+            *((long*) _Ptr) = *((long*) t);
+        }
+    }
+
+    internal static unsafe void TraitsConstructCharPointer(std.at* _Al, sbyte** _Ptr, sbyte** s)
+    {
+        if (_Ptr != null)
+        {
+            *((long*) _Ptr) = *((long*) s);
+        }
+    }
+
+    internal static unsafe sbyte** ForwardCharPointer(sbyte** _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe void PairConstructCharPointer(std.au* s, sbyte** _Ptr, sbyte** t)
+    {
+        if (_Ptr != null)
+        {
+            *((long*) _Ptr) = *((long*) t);
+        }
+    }
+
+    internal static unsafe void DestroyCharBuffer(std.aw._Bxty* s)
+    {
+    }
+
+    internal static unsafe void DestroyStringValue(std.aw* s)
+    {
+    }
+
+    internal static unsafe void DestroyPair(std.ax* s)
+    {
+    }
+
+    internal static unsafe void DestroyConstPair(std.ay* s)
+    {
+    }
+
+    internal static unsafe void DestroyCharPointer(std.at* s, sbyte** _Ptr)
+    {
+    }
+
+    internal static unsafe void TraitsDestroyCharPointer(std.at* _Al, sbyte** _Ptr)
+    {
+    }
+
+    internal static unsafe void PairDestroyCharPointer(std.au* s, sbyte** _Ptr)
+    {
+    }
+
+    internal static unsafe sbyte** AddressOfCharPointer(sbyte** _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe std.aw._Bxty* ConstPairCharBuffer(std.ay* s)
+    {
+        return (std.aw._Bxty*) s;
+    }
+
+    internal static unsafe void DeallocateChars(std.at* s, sbyte* _Ptr, ulong _Count)
+    {
+        zz((void*) _Ptr, _Count, 1uL);
+    }
+
+    internal static unsafe void PairDeallocateChars(std.au* s, sbyte* _Ptr, ulong _Count)
+    {
+        zz((void*) _Ptr, _Count, 1uL);
+    }
+
+    internal static unsafe std.au* PairAllocatorOf(std.ax* s)
+    {
+        return (std.au*) s;
+    }
+
+    internal static unsafe std.au* ConstPairAllocatorOf(std.ay* s)
+    {
+        return (std.au*) s;
+    }
+
+    internal static unsafe std.aw* PairStringValue(std.ax* s)
+    {
+        return (std.aw*) s;
+    }
+
+    internal static unsafe std.aw* ConstPairStringValue(std.ay* s)
+    {
+        return (std.aw*) s;
+    }
+
+    internal static unsafe void AssignChar(sbyte* _Left, sbyte* _Right)
+    {
+        *((sbyte*) _Left) = *((sbyte*) _Right);
+    }
+
+    internal static unsafe sbyte* UnfancyCharPointer(sbyte* _Ptr)
+    {
+        return _Ptr;
+    }
+
+    internal static unsafe std.aw* PairStringValueOf(std.ax* s)
+    {
+        return (std.aw*) s;
+    }
+
+    internal static unsafe std.aw* ConstPairStringValueOf(std.ay* s)
+    {
+        return (std.aw*) s;
+    }
+
+    internal static unsafe IAuthorization* CopyAuthorizationInterface(IAuthorization* s, IAuthorization* param_1)
+    {
+        return s;
+    }
+
+    internal static unsafe void* DeleteAuthorization(WebUtil.Native.Authorization* s, uint param_1)
+    {
+        agm(s);
+
+        if ((param_1 & 1u) != 0)
+        {
+            delete(s, 16uL);
+        }
+
+        return s;
+    }
+
+    internal static unsafe WebUtil.Native.Helpers* CopyHelpers(WebUtil.Native.Helpers* s, WebUtil.Native.Helpers* param_1)
+    {
+        return s;
+    }
+
+    internal static unsafe WebUtil.Native.Helpers* AssignHelpers(WebUtil.Native.Helpers* s, WebUtil.Native.Helpers* param_1)
+    {
+        return s;
+    }
+
+    internal static unsafe void CancelSignIn(WebUtil.Native.AuthorizationImpl* s)
+    {
+        GetAuthorizationTarget((bg*) s).CancelSignIn();
+    }
+
+    internal static unsafe void ResetResponseCallback(bb* s, ResponseCallbackAdapter _new_ptr)
+    {
+        if (GetResponseCallbackTarget((be*) s) != _new_ptr)
+        {
+            if (GetResponseCallbackTarget((be*) s) != null)
+            {
+                var intPtr = (object) GetResponseCallbackTarget((be*) s) as IDisposable;
+
+                if (intPtr != null)
+                {
+                    intPtr.Dispose();
+                }
+            }
+
+            SetResponseCallbackTarget((be*) s, _new_ptr);
+        }
+    }
+
+    internal static unsafe ResponseCallbackAdapter GetResponseCallback(bb* s)
+    {
+        return GetResponseCallbackTarget((be*) s);
+    }
+
+    internal static unsafe ResponseCallbackAdapter ResponseCallbackMember(bb* s)
+    {
+        return GetResponseCallbackTarget((be*) s);
+    }
+
+    internal static unsafe bb* InitResponseCallback(bb* s, ResponseCallbackAdapter _ptr)
+    {
+        var ptr = (IntPtr) GCHandle.Alloc(_ptr);
+        *((void**) s) = ptr.ToPointer();
+        return s;
+    }
+
+    internal static unsafe void ResetAuthorizationCallback(bc* s, AuthorizationCallbackAdapter _new_ptr)
+    {
+        if (GetAuthorizationCallbackTarget((bf*) s) != _new_ptr)
+        {
+            if (GetAuthorizationCallbackTarget((bf*) s) != null)
+            {
+                var intPtr = (object) GetAuthorizationCallbackTarget((bf*) s) as IDisposable;
+
+                if (intPtr != null)
+                {
+                    intPtr.Dispose();
+                }
+            }
+
+            SetAuthorizationCallbackTarget((bf*) s, _new_ptr);
+        }
+    }
+
+    internal static unsafe AuthorizationCallbackAdapter GetAuthorizationCallback(bc* s)
+    {
+        return GetAuthorizationCallbackTarget((bf*) s);
+    }
+
+    internal static unsafe AuthorizationCallbackAdapter AuthorizationCallbackMember(bc* s)
+    {
+        return GetAuthorizationCallbackTarget((bf*) s);
+    }
+
+    internal static unsafe bc* InitAuthorizationCallback(bc* s, AuthorizationCallbackAdapter _ptr)
+    {
+        var ptr = (IntPtr) GCHandle.Alloc(_ptr);
+        *((void**) s) = ptr.ToPointer();
+        return s;
+    }
+
+    internal static unsafe void ResetAuthorization(bd* s, Authorization _new_ptr)
+    {
+        if (GetAuthorizationTarget((bg*) s) != _new_ptr)
+        {
+            if (GetAuthorizationTarget((bg*) s) != null)
+            {
+                IDisposable disposable = GetAuthorizationTarget((bg*) s);
+
+                if (disposable != null)
+                {
+                    disposable.Dispose();
+                }
+            }
+
+            SetAuthorizationTarget((bg*) s, _new_ptr);
+        }
+    }
+
+    internal static unsafe Authorization GetAuthorization(bd* s)
+    {
+        return GetAuthorizationTarget((bg*) s);
+    }
+
+    internal static unsafe bd* InitAuthorization(bd* s, Authorization _ptr)
+    {
+        var ptr = (IntPtr) GCHandle.Alloc(_ptr);
+        *((void**) s) = ptr.ToPointer();
+        return s;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe ResponseCallbackAdapter GetResponseCallbackTarget(be* s)
+    {
+        var intPtr = new IntPtr(*((void**) s));
+        var handle = (GCHandle) intPtr;
+        return (ResponseCallbackAdapter) handle.Target;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe be* SetResponseCallbackTarget(be* s, ResponseCallbackAdapter t)
+    {
+        var intPtr = new IntPtr(*((void**) s));
+        var handle = (GCHandle) intPtr;
+        handle.Target = t;
+        return s;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void FreeResponseCallbackHandle(be* s)
+    {
+        var intPtr = new IntPtr(*((void**) s));
+        var handle = (GCHandle) intPtr;
+        handle.Free();
+        *((void**) s) = null;
+    }
+
+    internal static unsafe be* AllocResponseCallbackHandle(be* s, ResponseCallbackAdapter t)
+    {
+        var intPtr = (IntPtr) GCHandle.Alloc(t);
+        *((void**) s) = intPtr.ToPointer();
+        return s;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool HasResponseCallback(bb* s)
+    {
+        int obj;
+
+        if (GetResponseCallbackTarget((be*) s) == null)
+        {
+            obj = 0;
+        }
+        else
+        {
+            obj = 1;
+        }
+
+        return (byte) obj != 0;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe AuthorizationCallbackAdapter GetAuthorizationCallbackTarget(bf* s)
+    {
+        var intPtr = new IntPtr(*((void**) s));
+        var handle = (GCHandle) intPtr;
+        return (AuthorizationCallbackAdapter) handle.Target;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe bf* SetAuthorizationCallbackTarget(bf* s, AuthorizationCallbackAdapter t)
+    {
+        var intPtr = new IntPtr(*((void**) s));
+        var handle = (GCHandle) intPtr;
+        handle.Target = t;
+        return s;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void FreeAuthorizationCallbackHandle(bf* s)
+    {
+        var intPtr = new IntPtr(*((void**) s));
+        var handle = (GCHandle) intPtr;
+        handle.Free();
+        *((void**) s) = null;
+    }
+
+    internal static unsafe bf* AllocAuthorizationCallbackHandle(bf* s, AuthorizationCallbackAdapter t)
+    {
+        var intPtr = (IntPtr) GCHandle.Alloc(t);
+        *((void**) s) = intPtr.ToPointer();
+        return s;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool HasAuthorizationCallback(bc* s)
+    {
+        int obj;
+
+        if (GetAuthorizationCallbackTarget((bf*) s) == null)
+        {
+            obj = 0;
+        } 
+        else
+        {
+            obj = 1;
+        }
+
+        return (byte) obj != 0;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe Authorization GetAuthorizationTarget(bg* s)
+    {
+        var intPtr = new IntPtr(*((void**) s));
+        var handle = (GCHandle) intPtr;
+        return (Authorization) handle.Target;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe bg* SetAuthorizationTarget(bg* s, Authorization t)
+    {
+        var intPtr = new IntPtr(*((void**) s));
+        var handle = (GCHandle) intPtr;
+        handle.Target = t;
+        return s;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void FreeAuthorizationHandle(bg* s)
+    {
+        var intPtr = new IntPtr(*((void**) s));
+        var handle = (GCHandle) intPtr;
+        handle.Free();
+        *((void**) s) = null;
+    }
+
+    internal static unsafe bg* AllocAuthorizationHandle(bg* s, Authorization t)
+    {
+        var intPtr = (IntPtr) GCHandle.Alloc(t);
+        *((void**) s) = intPtr.ToPointer();
+        return s;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool HasAuthorization(bd* s)
+    {
+        int obj;
+
+        if ((object) GetAuthorizationTarget((bg*) s) == null)
+        {
+            obj = 0;
+        } 
+        else
+        {
+            obj = 1;
+        }
+
+        return (byte) obj != 0;
+    }
+
+    internal static string FromUtf8Bytes(byte[] bytes)
+    {
+        return Encoding.UTF8.GetString(bytes);
+    }
+
+    internal static unsafe string ToManagedString(std.aq* @string)
+    {
+        return acg(@string);
+    }
+
+    internal static unsafe std.au* ForwardPairAllocator(std.au* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.au* CopyPairAllocator(std.au* s, std.au* _Right)
+    {
+        return s;
+    }
+
+    internal static unsafe std.au* MovePairAllocator(std.au* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.at* ForwardCharAllocator(std.at* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.au* ConvertPairAllocator(std.au* s, std.at* _Right)
+    {
+        return s;
+    }
+
+    internal static unsafe std.at* CopyCharAllocator(std.at* s, std.at* param_1)
+    {
+        return s;
+    }
+
+    internal static unsafe std.at* ConvertCharAllocator(std.at* s, std.at* _Al)
+    {
+        return s;
+    }
+
+    internal static unsafe std.au* SelectPairAllocatorOnCopy(std.au* s, std.au* t, std._Nil param_2)
+    {
+        return t;
+    }
+
+    internal static int FindRandomLoopbackPort()
+    {
+        return Helpers.FindRandomPort(IPAddress.Loopback);
+    }
+
+    internal static unsafe void DestroyExceptionPtr(std.exception_ptr* s)
+    {
+        __ExceptionPtrDestroy(s);
+    }
+
+    internal static unsafe std.exception_ptr* CopyExceptionPtr(std.exception_ptr* s, std.exception_ptr* _Rhs)
+    {
+        __ExceptionPtrCopy(s, _Rhs);
+        return s;
+    }
+
+    internal static unsafe char* wmemmove(char* _S1, char* _S2, ulong _N)
+    {
+        return (char*) memmove(_S1, _S2, _N * 2uL);
+    }
+
+    internal static unsafe char* CopyWideChars(char* _First1, char* _First2, ulong _Count)
+    {
+        char* s;
+
+        if (_Count == 0uL)
+        {
+            s = _First1;
+        }
+        else
+        {
+            s = (char*) memmove(_First1, _First2, _Count * 2uL);
+        }
+
+        return s;
+    }
+
+    internal static unsafe void AssignWideChar(char* _Left, char* _Right)
+    {
+        *((ushort*) _Left) = *((ushort*) _Right);
+    }
+
+    internal static unsafe std._Container_base12* CopyContainerBase(std._Container_base12* s, std._Container_base12* param_1)
+    {
+        *((long*) s) = 0;
+        return s;
+    }
+
+    internal static unsafe void AdoptContainer(std._Iterator_base12* s, std._Container_base12* _Parent)
+    {
+        if (_Parent != null)
+        {
+            *((long*) s) = *((long*) _Parent);
+        }
+    }
+
+    internal static unsafe std.cm* CopyStdValue(std.cm* s, std.cm* param_1)
+    {
+        return s;
+    }
+
+    internal static unsafe string MarshalWideString(char* _src, ulong _count)
+    {
+        if (_count > 2147483647uL)
+        {
+            throw new ArgumentOutOfRangeException("Size of string exceeds INT_MAX.");
+        }
+
+        return new string(_src, 0, (int) _count);
+    }
+
+    internal static unsafe sbyte* ReleaseBuffer(msclr.interop.details.cx* s)
+    {
+        var ptr = *((sbyte**) s);
+        *((long*) s) = 0;
+        return ptr;
+    }
+
+    internal static unsafe sbyte* GetBuffer(msclr.interop.details.cx* s)
+    {
+        return *((sbyte**) s);
+    }
+
+    internal static unsafe void FreeBuffer(msclr.interop.details.cx* s)
+    {
+        DeleteArray(*((void**) s));
+    }
+
+    internal static unsafe msclr.interop.details.cx* AllocateBuffer(msclr.interop.details.cx* s, ulong _size)
+    {
+        *((void**) s) = NewArray(_size);
+        return s;
+    }
+
+    internal static unsafe void DestroyWidePair(std.eb* s)
+    {
+    }
+
+    internal static unsafe void DestroyConstWidePair(std.ee* s)
+    {
+    }
+
+    internal static unsafe void DestroyWideStringValue(std.eh* s)
+    {
+    }
+
+    internal static unsafe void DestroyWideBuffer(std.eh._Bxty* s)
+    {
+    }
+
+    internal static unsafe std.ei* WidePairAllocator(std.eb* s)
+    {
+        return (std.ei*) s;
+    }
+
+    internal static unsafe std.ei* ConstWidePairAllocator(std.ee* s)
+    {
+        return (std.ei*) s;
+    }
+
+    internal static unsafe void DeallocateWideChars(std.ei* s, char* _Ptr, ulong _Count)
+    {
+        zz((void*) _Ptr, _Count, 2uL);
+    }
+
+    internal static unsafe std.eh._Bxty* WidePairBuffer(std.eb* s)
+    {
+        return (std.eh._Bxty*) s;
+    }
+
+    internal static unsafe std.eh* WidePairStringValue(std.eb* s)
+    {
+        return (std.eh*) s;
+    }
+
+    internal static unsafe std.eh* ConstWidePairStringValue(std.ee* s)
+    {
+        return (std.eh*) s;
+    }
+
+    internal static unsafe std.eh* WidePairStringValueOf(std.eb* s)
+    {
+        return (std.eh*) s;
+    }
+
+    internal static unsafe std.ei* WidePairAllocatorOf(std.eb* s)
+    {
+        return (std.ei*) s;
+    }
+
+    internal static unsafe ulong WideStringMaxSize(std.i* s)
+    {
+        return 9223372036854775806uL;
+    }
+
+    internal static unsafe void WideTraitsDeallocate(std.er* s, char* _Ptr, ulong _Count)
+    {
+        zz((void*) _Ptr, _Count, 2uL);
+    }
+
+    internal static unsafe std.er* CopyWideAllocator(std.er* s, std.er* param_1)
+    {
+        return s;
+    }
+
+    internal static unsafe std.eh* ConstWidePairStringValueOf(std.ee* s)
+    {
+        return (std.eh*) s;
+    }
+
+    internal static unsafe std.ei* ConstWidePairAllocatorOf(std.ee* s)
+    {
+        return (std.ei*) s;
+    }
+
+    internal static unsafe ulong WidePairAllocatorMaxSize(std.ei* s, std._Nil param_1)
+    {
+        return 9223372036854775807uL;
+    }
+
+    internal static unsafe char* AllocateWideChars(std.ei* s, ulong _Count)
+    {
+        return (char*) zd(_Count, 2uL, true);
+    }
+
+    internal static unsafe ulong WideTraitsMaxSize(std.er* _Al)
+    {
+        return 9223372036854775807uL;
+    }
+
+    internal static unsafe char* AllocateWideTraitsChars(std.er* s, ulong _Count)
+    {
+        return (char*) zd(_Count, 2uL, true);
+    }
+
+    internal static unsafe ulong WideAllocatorMaxSize(std.er* s)
+    {
+        return 9223372036854775807uL;
+    }
+
+    internal static unsafe std.ei* ForwardWidePairAllocator(std.ei* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.i* ForwardWideString(std.i* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe char** AddressOfWideCharPointer(char** _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe void DestroyWideCharPointer(std.ei* s, char** _Ptr)
+    {
+    }
+
+    internal static unsafe char* UnfancyWideCharPointer(char* _Ptr)
+    {
+        return _Ptr;
+    }
+
+    internal static unsafe void ConstructWideCharPointer(std.ei* s, char** _Ptr, char** t)
+    {
+        if (_Ptr != null)
+        {
+            *((long*) _Ptr) = *((long*) t);
+        }
+    }
+
+    internal static unsafe std.ei* SelectWidePairAllocator(std.ei* s)
+    {
+        return s;
+    }
+
+    internal static unsafe std.er* SelectWideAllocator(std.er* s)
+    {
+        return s;
+    }
+
+    internal static unsafe std.eh._Bxty* SelectWideBuffer(std.eh._Bxty* s)
+    {
+        return s;
+    }
+
+    internal static unsafe std.ei* MoveWidePairAllocator(std.ei* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe void WideTraitsDestroyCharPointer(std.er* _Al, char** _Ptr)
+    {
+    }
+
+    internal static unsafe char** ForwardWideCharPointer(char** _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe void WideTraitsConstructCharPointer(std.er* _Al, char** _Ptr, char** s)
+    {
+        if (_Ptr != null)
+        {
+            *((long*) _Ptr) = *((long*) s);
+        }
+    }
+
+    internal static unsafe std.ei* CopyWidePairAllocator(std.ei* s, std.ei* param_1)
+    {
+        return s;
+    }
+
+    internal static unsafe void WideAllocatorDestroyCharPointer(std.er* s, char** _Ptr)
+    {
+    }
+
+    internal static unsafe void WideAllocatorConstructCharPointer(std.er* s, char** _Ptr, char** t)
+    {
+        if (_Ptr != null)
+        {
+            *((long*) _Ptr) = *((long*) t);
+        }
+    }
+
+    internal static unsafe void* DeleteAuthorizationImpl(WebUtil.Native.AuthorizationImpl* s, uint param_1)
+    {
+        aay(s);
+
+        if ((param_1 & 1u) != 0)
+        {
+            delete(s, 24uL);
+        }
+
+        return s;
+    }
+
+    internal static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
+    {
+        throw new b.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+    }
+
+    internal static void ThrowModuleLoadException(string errorMessage)
+    {
+        throw new b.ModuleLoadException(errorMessage);
+    }
+
+    internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
+    {
+        throw new b.ModuleLoadException(errorMessage, innerException);
+    }
+
+    internal static void RegisterModuleUninitializer(EventHandler handler)
+    {
+        b.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool __scrt_is_safe_for_managed_code()
+    {
+        return __scrt_native_dllmain_reason > 1u;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe int KeepAliveCookie(void* cookie)
+    {
+        GC.KeepAlive(int.MaxValue);
+        return 0;
+    }
+
+    [SecuritySafeCritical]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool NeedsNativeInitialization()
+    {
+        return agy() && !ur || agz() && !ux && __scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_uninitialized;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IsPerProcessInitialized()
+    {
+        return up;
+    }
+
+    internal static void ResetDomainInitialized()
+    {
+        domainInitialized = 0;
+    }
+
+    internal static void ResetDomainUnloaded()
+    {
+        domainUnloaded = 0;
+    }
+
+    internal static void ResetIsDefaultDomain()
+    {
+        isDefaultDomain = false;
+    }
+
+    internal static void ResetPerProcessProgress()
+    {
+        perProcessProgress = default(b.Progress);
+    }
+
+    internal static void ResetVtablesProgress()
+    {
+        vtablesProgress = default(b.Progress);
+    }
+
+    internal static void ResetPerAppDomainProgress()
+    {
+        perAppDomainProgress = default(b.Progress);
+    }
+
+    internal static void ResetNativeProgress()
+    {
+        nativeProgress = default(b.Progress);
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe void InitializeDefaultAppDomain(b.LanguageSupport* s)
+    {
+        SetErrorMessage((hi*) s, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        ahc();
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void InitializeUninitializer(b.LanguageSupport* s)
+    {
+        SetErrorMessage((hi*) s, "The C++ module failed to load during registration for the unload events.\n");
+        RegisterModuleUninitializer(new EventHandler(DomainUnload));
+    }
+
+    [SecurityCritical]
+    internal static void RunAppExitCallbacks()
+    {
+        _app_exit_callback();
+    }
+
+    [SecurityCritical]
+    internal static unsafe int UninitializeDefaultDomain(void* cookie)
+    {
+        _exit_callback();
+
+        ur = false;
+
+        if (uu)
+        {
+            _cexit();
+            __scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_uninitialized;
+            uu = false;
+        }
+
+        ux = false;
+        return 0;
+    }
+
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    [PrePrepareMethod]
+    [SecurityCritical]
+    internal static void DomainUnload(object sender, EventArgs e)
+    {
+        if (domainInitialized != 0)
+        {
+            if (Interlocked.Exchange(ref domainUnloaded, 1) == 0)
+            {
+                var flag = Interlocked.Decrement(ref us) == 0;
+
+                RunAppExitCallbacks();
+
+                if (flag)
+                {
+                    aht();
+                }
+            }
+        }
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    internal static unsafe void Cleanup(b.LanguageSupport* s, Exception innerException)
+    {
+        try
+        {
+            var flag = Interlocked.Decrement(ref us) == 0;
+
+            RunAppExitCallbacks();
+
+            if (flag)
+            {
+                aht();
+            }
+        }
+        catch (Exception ex)
+        {
+            ThrowNestedModuleLoadException(innerException, ex);
+        }
+    }
+
+    [SecurityCritical]
+    internal static unsafe b.LanguageSupport* ConstructLanguageSupport(b.LanguageSupport* s)
+    {
+        AllocErrorMessageHandle((hi*) s);
+        return s;
+    }
+
+    [SecurityCritical]
+    internal static unsafe void DestructLanguageSupport(b.LanguageSupport* s)
+    {
+        FreeErrorMessageHandle((hi*) s);
+    }
+
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void InitializeLanguageSupport(b.LanguageSupport* s)
+    {
+        var flag = false;
+
+        RuntimeHelpers.PrepareConstrainedRegions();
+        try
+        {
+            SetErrorMessage((hi*) s, "The C++ module failed to load.\n");
+
+            RuntimeHelpers.PrepareConstrainedRegions();
+            try
+            {
+            }
+            finally
+            {
+                Interlocked.Increment(ref us);
+                flag = true;
+            }
+
+            ahq(s);
+        }
+        catch (Exception ex)
+        {
+            if (flag)
+            {
+                Cleanup(s, ex);
+            }
+
+            ThrowModuleLoadException(GetErrorMessage((hi*) s), ex);
+        }
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe string GetErrorMessage(hi* s)
+    {
+        var intPtr = new IntPtr(*((void**) s));
+        var handle = (GCHandle) intPtr;
+        return (string) handle.Target;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe hi* SetErrorMessage(hi* s, string t)
+    {
+        var intPtr = new IntPtr(*((void**) s));
+        var handle = (GCHandle) intPtr;
+        handle.Target = t;
+        return s;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void FreeErrorMessageHandle(hi* s)
+    {
+        var intPtr = new IntPtr(*((void**) s));
+        var handle = (GCHandle) intPtr;
+        handle.Free();
+        *((void**) s) = null;
+    }
+
+    [SecuritySafeCritical]
+    [DebuggerStepThrough]
+    internal static unsafe hi* AllocErrorMessageHandle(hi* s)
+    {
+        var intPtr = (IntPtr) GCHandle.Alloc(null);
+        *((void**) s) = intPtr.ToPointer();
+        return s;
+    }
+
+    [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+    [SecurityCritical]
+    internal static unsafe void __ehvec_dtor(void* ptr, ulong size, int count, delegate*<void*, void> destructor)
+    {
+        __ehvec_dtor(ptr, size, (ulong) count, destructor);
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe ValueType GetLockHandle()
+    {
+        if (lockHandle != null)
+        {
+            var intPtr = new IntPtr(lockHandle);
+            return (ValueType) GCHandle.FromIntPtr(intPtr);
+        }
+        else
+        {
+            return null;
+        }
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void SetLockObject(object value)
+    {
+        lockHandle = null;
+        aig(value);
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool HasLock()
+    {
+        int obj;
+
+        if (aih() == null)
+        {
+            obj = 0;
+        }
+        else
+        {
+            obj = 1;
+        }
+
+        return (byte) obj != 0;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static void AddLockReference()
+    {
+        if (!HasLock())
+        {
+            SetLockObject(new object());
+            lockRefCount = 0;
+        }
+
+        lockRefCount = lockRefCount + 1;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static void RemoveLockReference()
+    {
+        lockRefCount = lockRefCount + -1;
+
+        if (lockRefCount == 0)
+        {
+            aii();
+        }
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static void EnterLock()
+    {
+        Monitor.Enter(aih());
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static void ExitLock()
+    {
+        Monitor.Exit(aih());
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool TryEnterLock()
+    {
+        var success = false;
+
+        if (HasLock())
+        {
+            EnterLock();
+            success = true;
+        }
+
+        return success;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool TryExitLock()
+    {
+        var success = false;
+
+        if (HasLock())
+        {
+            ExitLock();
+            success = true;
+        }
+
+        return success;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool InitializeLock()
+    {
+        AddLockReference();
+        return HasLock();
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static void ReleaseLock()
+    {
+        RemoveLockReference();
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe int _initatexit_m()
+    {
+        var has_initialized = true;
+
+        var init_result = 0;
+
+        if (InitializeLock() == has_initialized)
+        {
+            var ptr = Marshal.AllocHGlobal(256);
+            wy = (delegate*<void>*) EncodePointer(ptr.ToPointer());
+            xc = wy;
+            wz = 32uL;
+            init_result = 1;
+        }
+
+        return init_result;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe int _initatexit_app_domain()
+    {
+        var _initialized = true;
+
+        if (InitializeLock() == _initialized)
+        {
+            var ptr = Marshal.AllocHGlobal(256);
+            __onexitbegin_app_domain = (delegate*<void>*) EncodePointer(ptr.ToPointer());
+            __onexitend_app_domain = __onexitbegin_app_domain;
+            __exit_list_size_app_domain = 32uL;
+        }
+
+        return 1;
+    }
+
+    [DebuggerStepThrough]
+    internal static ModuleHandle GetThisModuleHandle()
+    {
+        return typeof(b.ThisModule).Module.ModuleHandle;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe delegate*<void*> ResolveMethodPointer(delegate*<void*> methodToken)
+    {
+        return (delegate*<void*>) GetThisModuleHandle().ResolveMethodHandle((int) (IntPtr) methodToken).GetFunctionPointer().ToPointer();
+    }
+}
