@@ -1,0 +1,34 @@
+// Stand-in for RestSharp.Portable: request parameters (only the members parts 003 and 006 call).
+namespace RestSharp.Portable
+{
+    public enum ParameterType
+    {
+        GetOrPost,
+        UrlSegment,
+        HttpHeader,
+        RequestBody,
+        QueryString
+    }
+
+    public enum ContentCollectionMode
+    {
+        MultiPartForFileParameters,
+        MultiPart,
+        BasicContent
+    }
+
+    public class Parameter
+    {
+        public string Name { get; set; }
+
+        public object Value { get; set; }
+
+        public ParameterType Type { get; set; }
+
+        public string ContentType { get; set; }
+
+        public string FileName { get; set; }
+
+        public bool IsFile => FileName != null;
+    }
+}
