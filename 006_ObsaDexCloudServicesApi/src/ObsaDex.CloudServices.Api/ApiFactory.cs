@@ -1,3 +1,4 @@
+using ObsaDex.CloudServices.Api.Apis.Upload;
 using ObsaDex.CloudServices.Api.OAuth;
 
 namespace ObsaDex.CloudServices.Api

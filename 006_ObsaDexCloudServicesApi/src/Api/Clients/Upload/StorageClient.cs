@@ -324,7 +324,7 @@ namespace ObsaDex.CloudServices.Api.Clients.Upload
             {
                 throw new ArgumentException("DestinationId cannot be null or empty.", "destinationId");
             }
-            if (String.IsNullOrWhiteSpace(destinationId))
+            if (String.IsNullOrWhiteSpace(publishId))
             {
                 throw new ArgumentException("PublishId cannot be null or empty.", "publishId");
             }

@@ -1,0 +1,7 @@
+namespace ObsaDex.CloudServices.Api.Apis.Upload
+{
+    public enum ConflictHandlingMode
+    {
+        ForceReUpload
+    }
+}

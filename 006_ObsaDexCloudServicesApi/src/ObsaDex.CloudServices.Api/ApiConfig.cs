@@ -1,0 +1,12 @@
+namespace ObsaDex.CloudServices.Api
+{
+    public class ApiConfig
+    {
+        public string BaseUrl { get; private set; }
+
+        public ApiConfig(string baseUrl)
+        {
+            BaseUrl = baseUrl;
+        }
+    }
+}

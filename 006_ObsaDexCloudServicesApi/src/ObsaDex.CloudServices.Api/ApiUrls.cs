@@ -1,0 +1,12 @@
+namespace ObsaDex.CloudServices.Api
+{
+    /// <summary>
+    /// The cloud services' default base URLs, used when a client is given none.
+    /// </summary>
+    public static class ApiUrls
+    {
+        public static string StorageBaseUrl = "https://storage.obsadex.com/";
+
+        public static string PresentationBaseUrl = "https://present.obsadex.com/";
+    }
+}

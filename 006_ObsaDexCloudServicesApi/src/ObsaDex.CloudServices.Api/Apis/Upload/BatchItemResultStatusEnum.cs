@@ -1,0 +1,9 @@
+namespace ObsaDex.CloudServices.Api.Apis.Upload
+{
+    public enum BatchItemResultStatusEnum
+    {
+        Success,
+        NotFound,
+        Error
+    }
+}

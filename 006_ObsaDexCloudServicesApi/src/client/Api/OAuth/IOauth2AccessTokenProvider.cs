@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace ObsaDex.CloudServices.Api.OAuth
+{
+	public interface IOauth2AccessTokenProvider
+	{
+		Task<ObsaDexAccessToken> GetAccessTokenAsync();
+	}
+}
