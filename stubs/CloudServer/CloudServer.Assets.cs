@@ -133,21 +133,8 @@ namespace ObsaDex.Stubs
         }
 
         // Caller holds _sync. Answers 401, 404 or 403 for a request that may not change the collection, null when it may.
-        private CloudResponse CollectionAccess(CloudRequest request, string name, out AssetCollectionRecord collection)
-        {
-            collection = null;
-            if (request.User == null)
-            {
-                return CloudResponse.Error(401, "a valid bearer token is required");
-            }
-
-            if (!_collections.TryGetValue(name, out collection))
-            {
-                return CloudResponse.Error(404, "no such collection: " + name);
-            }
-
-            return collection.Owner == request.User ? null : CloudResponse.Error(403, "the collection belongs to another user");
-        }
+        private CloudResponse CollectionAccess(CloudRequest request, string name, out AssetCollectionRecord collection) =>
+            OwnerOnly(request, _collections.TryGetValue(name, out collection), collection?.Owner, "collection " + name);
 
         private sealed class AssetCollectionRecord
         {

@@ -21,10 +21,10 @@ namespace ObsaDex.Stubs
             var body = request.Json();
             lock (_sync)
             {
-                var denied = Access(request, Str(body, "fileId") ?? string.Empty, out _);
+                var denied = OwnFile(request, Str(body, "fileId"), "fileId");
                 if (denied != null)
                 {
-                    return denied.Status == 401 ? denied : CloudResponse.Error(422, "fileId must name a file of this user");
+                    return denied;
                 }
 
                 if (System.Array.IndexOf(Privacies, Str(body, "privacy")) < 0)
@@ -43,10 +43,10 @@ namespace ObsaDex.Stubs
             var body = request.Json();
             lock (_sync)
             {
-                var denied = Access(request, Str(body, "videoId") ?? string.Empty, out _);
+                var denied = OwnFile(request, Str(body, "videoId"), "videoId");
                 if (denied != null)
                 {
-                    return denied.Status == 401 ? denied : CloudResponse.Error(422, "videoId must name a file of this user");
+                    return denied;
                 }
 
                 if (string.IsNullOrWhiteSpace(Str(body, "title")))

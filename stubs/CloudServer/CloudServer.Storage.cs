@@ -283,20 +283,29 @@ namespace ObsaDex.Stubs
         }
 
         // Caller holds _sync. Answers 401, 404 or 403 for a request that may not touch the file, null when it may.
-        private CloudResponse Access(CloudRequest request, string fileId, out StoredFile file)
+        private CloudResponse Access(CloudRequest request, string fileId, out StoredFile file) =>
+            OwnerOnly(request, _files.TryGetValue(fileId, out file), file?.Owner, "file " + fileId);
+
+        // Caller holds _sync. 401 without a user, 422 when the id names no file of the user, null when it does.
+        private CloudResponse OwnFile(CloudRequest request, string fileId, string field)
         {
-            file = null;
+            var denied = Access(request, fileId ?? string.Empty, out _);
+            return denied == null || denied.Status == 401 ? denied : CloudResponse.Error(422, field + " must name a file of this user");
+        }
+
+        private static CloudResponse OwnerOnly(CloudRequest request, bool exists, string owner, string what)
+        {
             if (request.User == null)
             {
                 return CloudResponse.Error(401, "a valid bearer token is required");
             }
 
-            if (!_files.TryGetValue(fileId, out file))
+            if (!exists)
             {
-                return CloudResponse.Error(404, "no such file: " + fileId);
+                return CloudResponse.Error(404, "no such " + what);
             }
 
-            return file.Owner == request.User ? null : CloudResponse.Error(403, "the file belongs to another user");
+            return owner == request.User ? null : CloudResponse.Error(403, "the " + what + " belongs to another user");
         }
 
         // Caller holds _sync. A new file, complete at once when its content is given.
