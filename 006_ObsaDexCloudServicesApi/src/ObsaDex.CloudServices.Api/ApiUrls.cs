@@ -5,8 +5,8 @@ namespace ObsaDex.CloudServices.Api
     /// </summary>
     public static class ApiUrls
     {
-        public static string StorageBaseUrl = "https://storage.obsadex.com/";
+        public static readonly string StorageBaseUrl = "https://storage.obsadex.com/";
 
-        public static string PresentationBaseUrl = "https://present.obsadex.com/";
+        public static readonly string PresentationBaseUrl = "https://present.obsadex.com/";
     }
 }

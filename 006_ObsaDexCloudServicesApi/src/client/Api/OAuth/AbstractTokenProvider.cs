@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Net;
@@ -37,7 +38,7 @@ namespace ObsaDex.CloudServices.Api.OAuth
 			lock (_lock)
 			{
 				var task = _accessTokenTask;
-				if (task == null || task.IsFaulted || task.IsCanceled || (task.Status == TaskStatus.RanToCompletion && task.Result.ExpiresAt <= System.DateTime.UtcNow))
+				if (task == null || task.IsFaulted || task.IsCanceled || (task.Status == TaskStatus.RanToCompletion && task.Result.ExpiresAt <= DateTime.UtcNow))
 				{
 					_accessTokenTask = task = GetObsaDexAccessTokenAsync();
 				}
