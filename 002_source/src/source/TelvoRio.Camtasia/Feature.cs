@@ -1,0 +1,6 @@
+namespace ObsaDex.ExtensibilityFramework
+{
+    public abstract class Feature : IFeature
+    {
+    }
+}
