@@ -1,0 +1,72 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+// gcroot<String^>
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+[NativeCppClass]
+internal struct hi
+{
+    private long _storage;
+}
+
+// msclr::auto_gcroot<ResponseCallbackAdapter^>
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+[NativeCppClass]
+internal struct bb
+{
+    private long _storage;
+}
+
+// msclr::auto_gcroot<AuthorizationCallbackAdapter^>
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+[NativeCppClass]
+internal struct bc
+{
+    private long _storage;
+}
+
+// msclr::auto_gcroot<WebUtil::Authorization^>
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+[NativeCppClass]
+internal struct bd
+{
+    private long _storage;
+}
+
+// gcroot<ResponseCallbackAdapter^>
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+[NativeCppClass]
+internal struct be
+{
+    private long _storage;
+}
+
+// gcroot<AuthorizationCallbackAdapter^>
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+[NativeCppClass]
+internal struct bf
+{
+    private long _storage;
+}
+
+// gcroot<WebUtil::Authorization^>
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+[NativeCppClass]
+internal struct bg
+{
+    private long _storage;
+}
+
+[StructLayout(LayoutKind.Sequential, Size = 16)]
+[NativeCppClass]
+internal struct _s__ThrowInfo
+{
+    private int _storage;
+}
+
+[StructLayout(LayoutKind.Sequential, Size = 16)]
+[NativeCppClass]
+internal struct __std_exception_data
+{
+    private long _storage;
+}

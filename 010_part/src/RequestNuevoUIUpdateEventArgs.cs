@@ -1,0 +1,8 @@
+using System;
+
+namespace WPFTimeline.Interfaces
+{
+	public class RequestNuevoUIUpdateEventArgs : EventArgs
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace WPFTimeline.Interfaces
+{
+	public class UpdateCaptionBarAreaProportionEventArgs : EventArgs
+	{
+		public double EmbedCaptionAreaProportion { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace WPFTimeline.Interfaces
+{
+	public class UpdateValidDimensionsEventArgs : EventArgs
+	{
+		public int ValidWidth { get; set; }
+
+		public int ValidHeight { get; set; }
+	}
+}
