@@ -1,0 +1,82 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Text;
+using msclr.interop;
+using Xunit;
+
+namespace ObsaDex.Tests.Nuevo
+{
+    public unsafe class MarshalTests
+    {
+        [Fact]
+        public void UnicodeStringMarshalerHandsOutANativeCopyAndNullForNull()
+        {
+            char* text;
+            using (new UnicodeStringMarshaler(&text, "Grüße"))
+            {
+                Assert.Equal("Grüße", new string(text));
+            }
+
+            char* none = (char*) 1;
+            using (new UnicodeStringMarshaler(&none, null))
+            {
+                Assert.True(none == null);
+            }
+        }
+
+        [Theory]
+        [InlineData("Grüße")]
+        [InlineData("Grüße, länger")]
+        public void StdStringsConvertFromTheirOwnBufferOrTheHeap(string value)
+        {
+            var wide = Encoding.Unicode.GetBytes(value);
+            var utf8 = Encoding.UTF8.GetBytes(value);
+            var wideString = new long[4];
+            var narrowString = new long[4];
+            fixed (byte* wideHeap = wide, utf8Heap = utf8)
+            fixed (long* w = wideString, n = narrowString)
+            {
+                Layout(w, wideHeap, wide, value.Length, 8);
+                Layout(n, utf8Heap, utf8, utf8.Length, 16);
+
+                using (var context = new marshal_context())
+                {
+                    Assert.Equal(value, context.ConvertToString((std.i*) w));
+                }
+
+                Assert.Equal(value, Module1.ToManagedString((std.aq*) n));
+            }
+        }
+
+        [Fact]
+        public void WideStringPastIntMaxIsRefused()
+        {
+            var huge = new long[] { 0, 0, 1L << 31, 1L << 31 };
+            fixed (long* w = huge)
+            {
+                var at = (IntPtr) w;
+                using (var context = new marshal_context())
+                {
+                    Assert.Throws<ArgumentOutOfRangeException>(() => context.ConvertToString((std.i*) at));
+                }
+            }
+        }
+
+        // MSVC x64 basic_string: 16-byte buffer or pointer, then size and capacity
+        private static void Layout(long* s, byte* heap, byte[] data, int length, int bufferUnits)
+        {
+            var fits = length < bufferUnits;
+            if (fits)
+            {
+                Marshal.Copy(data, 0, (IntPtr) s, data.Length);
+            }
+            else
+            {
+                *(byte**) s = heap;
+            }
+
+            s[2] = length;
+            s[3] = fits ? bufferUnits - 1 : length;
+        }
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Xunit;
+
+namespace ObsaDex.Tests.Nuevo
+{
+    public unsafe class ModuleSupportTests
+    {
+        [Fact]
+        public void UninitializerRunsRegisteredHandlersLastFirstOnUnload()
+        {
+            var calls = new List<string>();
+            var args = new EventArgs();
+            Module1.RegisterModuleUninitializer((s, e) => { if (e == args) calls.Add("first"); });
+            Module1.RegisterModuleUninitializer((s, e) => { if (e == args) calls.Add("second"); });
+
+            typeof(b.ModuleUninitializer).GetMethod("SingletonDomainUnload", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(b.ModuleUninitializer._ModuleUninitializer, new object[] { this, args });
+
+            Assert.Equal(new[] { "second", "first" }, calls);
+        }
+
+        [Fact]
+        public void AuthorizationRootDisposesWhatItReplacesAndCancelsSignIn()
+        {
+            long* slot = stackalloc long[3];
+            var root = (bd*) slot;
+            var first = new WebUtil.Authorization();
+            var second = new WebUtil.Authorization();
+
+            Module1.InitAuthorization(root, first);
+            Assert.True(Module1.HasAuthorization(root));
+            Module1.ResetAuthorization(root, first);
+            Assert.False(first.SignInToken.IsCancellationRequested);
+
+            Module1.ResetAuthorization(root, second);
+            Assert.Throws<ObjectDisposedException>(() => first.SignInToken);
+            Assert.Same(second, Module1.GetAuthorization(root));
+
+            Module1.CancelSignIn((WebUtil.Native.AuthorizationImpl*) slot);
+            Assert.True(second.SignInToken.IsCancellationRequested);
+
+            Module1.DeleteAuthorizationImpl((WebUtil.Native.AuthorizationImpl*) slot, 0u);
+            Assert.Equal(0L, slot[0]);
+            Assert.Throws<ObjectDisposedException>(() => second.SignInToken);
+        }
+
+        [Fact]
+        public void LanguageSupportHoldsItsErrorMessageInAHandleUntilDestructed()
+        {
+            long slot = 0;
+            var support = (b.LanguageSupport*) &slot;
+
+            Module1.ConstructLanguageSupport(support);
+            Assert.NotEqual(0L, slot);
+            Assert.Null(Module1.GetErrorMessage((hi*) support));
+            Module1.SetErrorMessage((hi*) support, "The C++ module failed to load.\n");
+            Assert.Equal("The C++ module failed to load.\n", Module1.GetErrorMessage((hi*) support));
+
+            Module1.DestructLanguageSupport(support);
+            Assert.Equal(0L, slot);
+        }
+
+        [Fact]
+        public void LockLivesWhileReferencedAndIsEnteredOnlyWhenPresent()
+        {
+            Assert.False(Module1.TryEnterLock());
+            Assert.True(Module1.InitializeLock());
+            Assert.True(Module1.InitializeLock());
+            Assert.True(Module1.TryEnterLock());
+            Assert.True(Module1.TryExitLock());
+
+            Module1.ReleaseLock();
+            Assert.True(Module1.HasLock());
+            Module1.ReleaseLock();
+            Assert.False(Module1.HasLock());
+            Assert.False(Module1.TryExitLock());
+        }
+
+        [Fact]
+        public void RandomLoopbackPortIsFreeToListenOn()
+        {
+            var port = Module1.FindRandomLoopbackPort();
+            Assert.InRange(port, 1, 65535);
+
+            var listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            listener.Stop();
+        }
+    }
+}
