@@ -32,9 +32,6 @@ internal static partial class Module1
     // DefaultDomain::InitializedNativeFromCCTOR
     internal static bool ux;
 
-    // DefaultDomain::Entered
-    internal static bool defaultDomainEntered;
-
     // the module's initializer tables: per process (__xc_mp) and native (__xi, __xc)
     internal static Action[] perProcessInitializers = new Action[0];
 
@@ -122,7 +119,7 @@ internal static partial class Module1
         return MarshalWideString((char*) StringData(s, 8uL), StringLength(s));
     }
 
-    // WebUtil::Native::Authorization::~Authorization: deletes its AuthorizationImpl
+    // WebUtil::Native::Authorization::~Authorization (vtable, then its AuthorizationImpl*): deletes the impl
     internal static unsafe void agm(WebUtil.Native.Authorization* s)
     {
         var impl = *((WebUtil.Native.AuthorizationImpl**) ((byte*) s + 8));
@@ -163,20 +160,18 @@ internal static partial class Module1
         }
     }
 
-    // DefaultDomain::Initialize: enter the default domain (a managed-only module is loaded in it), run KeepAliveCookie there
+    // DefaultDomain::Initialize: the callback run in the default domain (a managed-only module is loaded in it)
     internal static unsafe void ahc()
     {
         KeepAliveCookie(null);
-        defaultDomainEntered = true;
     }
 
-    // DefaultDomain::Uninitialize
+    // DefaultDomain::Uninitialize: undoes the per-process and native initialization that ran
     internal static unsafe void aht()
     {
-        if (defaultDomainEntered)
+        if (ur || uu || ux)
         {
             UninitializeDefaultDomain(null);
-            defaultDomainEntered = false;
         }
     }
 
