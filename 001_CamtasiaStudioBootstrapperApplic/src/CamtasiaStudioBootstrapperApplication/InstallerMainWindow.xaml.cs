@@ -36,6 +36,36 @@ namespace CSBA
             this.ViewModel.CSIsRunningVM.BlockingApplications = CamtasiaRunningHelper.DetectCamtasia();
             this.Bootstrapper.SetString("SOLVOFEN_BOOTSTRAPPER_INTERNAL_STATE", InstallState.Install.ToString());
             this.ProgressPanel.SetCancelSetupHandler((_sender, _e) => this.ShowCancelWindow());
+            this.ViewModel.PropertyChanged += this.ViewModel_PropertyChanged;
+        }
+
+        /// <summary>
+        /// Shows the panel that CurrentInstallState names through the window's visual states
+        /// </summary>
+        private void ViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "CurrentInstallState")
+            {
+                VisualStateManager.GoToElementState(this.MainGrid, GetPanelStateName(this.ViewModel.CurrentInstallState), true);
+            }
+        }
+
+        public static string GetPanelStateName(InstallState installState)
+        {
+            switch (installState)
+            {
+                case InstallState.Options: return "MainPage_OptionsVisible";
+                case InstallState.Uninstall: return "MainPage_UninstallVisible";
+                case InstallState.Modify: return "MainPage_ModifyVisible";
+                case InstallState.Change:
+                case InstallState.Repair: return "MainPage_ChangeVisible";
+                case InstallState.Progress: return "MainPage_ProgressVisible";
+                case InstallState.CSIsRunning: return "MainPage_CamtasiaIsRunningVisible";
+                case InstallState.ErrorMessage: return "MainPage_ErrorVisible";
+                case InstallState.Finished:
+                case InstallState.Cancel: return "MainPage_FinishedVisible";
+                default: return "MainPage_InstallVisible";
+            }
         }
 
         public MainWindowViewModel ViewModel

@@ -20,6 +20,11 @@ namespace CSBA.Windows
             DragMove();
         }
 
+        private void OkButton_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
+
         public ViewModel.FilesInUseViewModel ViewModel
         {
             get { return DataContext as ViewModel.FilesInUseViewModel; }

@@ -3,6 +3,7 @@ namespace CSBA.ViewModel
     using System;
     using System.Collections.Generic;
     using System.Timers;
+    using CSBA.DataTypes;
     using CSBA.Interfaces;
     using CSBA.Properties;
 
