@@ -35,6 +35,7 @@ namespace SharedLibrary.Product.Services.Controllers
             : base(uiConfiguration)
         {
             _uiConfiguration = uiConfiguration;
+            _libraryClient = new LibraryClient(uiConfiguration);
         }
 
         /// <summary>
@@ -52,13 +53,15 @@ namespace SharedLibrary.Product.Services.Controllers
             _exportProductCallback = exportProductCallback;
             _productDestinationCallback = productDestinationCallback;
 
-            var exportWindow = new ExportWindow(new ExportWindowVm());
+            var exportWindow = new ExportWindow(new ExportWindowVm(_libraryClient, _uiConfiguration, fileToExport, productDestinationCallback));
             exportWindow.Owner = parentWindow;
 
             _exportWindowVm = (ExportWindowVm) exportWindow.ViewModel;
 
             _exportWindowVm.UpdateDestinationsCount();
             exportWindow.ShowDialog();
+            if (_exportWindowVm.UploadLocation != null)
+                UploadAsync(fileToExport, _libraryClient, _exportWindowVm.UploadLocation);
             return _exportWindowVm.ExportSucceeded == true;
         }
 
@@ -77,12 +80,14 @@ namespace SharedLibrary.Product.Services.Controllers
             _exportProductCallback = exportProductCallback;
             _productDestinationCallback = productDestinationCallback;
 
-            var exportWindow = new ExportWindow(new ExportWindowVm());
+            var exportWindow = new ExportWindow(new ExportWindowVm(_libraryClient, _uiConfiguration, fileToExport, productDestinationCallback));
 
             _exportWindowVm = (ExportWindowVm) exportWindow.ViewModel;
 
             _exportWindowVm.UpdateDestinationsCount();
             exportWindow.ShowDialogOnParentHandle(parentHandle);
+            if (_exportWindowVm.UploadLocation != null)
+                UploadAsync(fileToExport, _libraryClient, _exportWindowVm.UploadLocation);
             return _exportWindowVm.ExportSucceeded == true;
         }
 

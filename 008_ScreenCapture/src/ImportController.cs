@@ -36,6 +36,7 @@ namespace SharedLibrary.Product.Services.Controllers
             : base(uiConfiguration)
         {
             _uiConfiguration = uiConfiguration;
+            _libraryClient = new LibraryClient(uiConfiguration);
         }
 
         /// <summary>
@@ -52,10 +53,11 @@ namespace SharedLibrary.Product.Services.Controllers
             _importProductCallback = importProductCallback;
             _productDestinationCallback = productDestinationCallback;
 
-            var importWindow = new ImportWindow(new ImportWindowVm());
+            var importWindow = new ImportWindow(new ImportWindowVm(_libraryClient, _uiConfiguration, productDestinationCallback));
             importWindow.Owner = parentWindow;
 
             _importWindowVm = (ImportWindowVm) importWindow.ViewModel;
+            _importWindowVm.OnCloseWindow += OnImportWindowClosing;
 
             importWindow.ScreenAssetId = _importProductCallback.ReferencingContext;
 
@@ -78,15 +80,26 @@ namespace SharedLibrary.Product.Services.Controllers
             _importProductCallback = importProductCallback;
             _productDestinationCallback = productDestinationCallback;
 
-            var importWindow = new ImportWindow(new ImportWindowVm());
+            var importWindow = new ImportWindow(new ImportWindowVm(_libraryClient, _uiConfiguration, productDestinationCallback));
 
             _importWindowVm = (ImportWindowVm) importWindow.ViewModel;
+            _importWindowVm.OnCloseWindow += OnImportWindowClosing;
 
             importWindow.ScreenAssetId = _importProductCallback.ReferencingContext;
 
             _importWindowVm.UpdateDestinationsCount();
             importWindow.ShowDialogOnParentHandle(parentHandle);
             return _importWindowVm.ImportSucceeded == true;
+        }
+
+        /// <summary>
+        /// Starts the download of the picked file when the import window closes with Import.
+        /// </summary>
+        private void OnImportWindowClosing(object sender, EventArgs eventArgs)
+        {
+            var importWindowEventArgs = eventArgs as ImportWindowEventArgs;
+            if (importWindowEventArgs != null && importWindowEventArgs.Button == ImportWindowEventArgs.ButtonType.Ok && _importWindowVm.PublishDetail != null)
+                DownloadAsync(_importWindowVm.PublishDetail);
         }
 
         /// <summary>

@@ -34,6 +34,7 @@ namespace SharedLibrary.Product.Services.Controllers
             : base(uiConfiguration)
         {
             _uiConfiguration = uiConfiguration;
+            _libraryClient = new LibraryClient(uiConfiguration);
         }
 
         /// <summary>
@@ -42,7 +43,7 @@ namespace SharedLibrary.Product.Services.Controllers
         /// <param name="parentWindow">The parent window of the modal ManageCloudPlacesWindow</param>
         public void ManageCloudPlaces(Window parentWindow)
         {
-            var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm());
+            var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
             manageDestinationsWindow.Owner = parentWindow;
             manageDestinationsWindow.ShowDialog();
         }
@@ -53,7 +54,7 @@ namespace SharedLibrary.Product.Services.Controllers
         /// <param name="parentHandle">the parent-window handle of the modal ManageCloudPlacesWindow</param>
         public void ManageCloudPlaces(IntPtr parentHandle)
         {
-            var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm());
+            var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
             manageDestinationsWindow.ShowDialogOnParentHandle(parentHandle);
         }
 
@@ -63,7 +64,9 @@ namespace SharedLibrary.Product.Services.Controllers
         /// <returns>List of destinations that can be shared to</returns>
         public List<ICloudPlace> GetCloudPlaces()
         {
-            List<ICloudPlace> cloudPlaces = null;
+            List<ICloudPlace> cloudPlaces = new List<ICloudPlace>();
+            foreach (var destination in _libraryClient.GetDestinations())
+                cloudPlaces.Add(new UploadLocation(destination, null));
             return cloudPlaces;
         }
 
@@ -80,13 +83,13 @@ namespace SharedLibrary.Product.Services.Controllers
             _shareProductCallback = shareProductCallback;
 
             // Create window and view model
-            var shareLocationWindow = new ShareLocationWindow(new ShareLocationWindowVm(false, false));
+            var shareLocationWindow = new ShareLocationWindow(new ShareLocationWindowVm(_libraryClient, _uiConfiguration));
             shareLocationWindow.Owner = parentWindow;
 
             _shareLocationWindowVm = (ShareLocationWindowVm) shareLocationWindow.ViewModel;
             _shareLocationWindowVm.ManageDestinationsEvent += delegate
             {
-                var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm());
+                var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
                 manageDestinationsWindow.Owner = shareLocationWindow;
                 manageDestinationsWindow.ShowDialog();
             };
@@ -121,12 +124,12 @@ namespace SharedLibrary.Product.Services.Controllers
             _shareProductCallback = shareProductCallback;
 
             // Create window and view model
-            var shareLocationWindow = new ShareLocationWindow(new ShareLocationWindowVm(false, false));
+            var shareLocationWindow = new ShareLocationWindow(new ShareLocationWindowVm(_libraryClient, _uiConfiguration));
 
             _shareLocationWindowVm = (ShareLocationWindowVm) shareLocationWindow.ViewModel;
             _shareLocationWindowVm.ManageDestinationsEvent += delegate
             {
-                var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm());
+                var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
                 manageDestinationsWindow.Owner = shareLocationWindow;
                 manageDestinationsWindow.ShowDialog();
             };
@@ -156,19 +159,20 @@ namespace SharedLibrary.Product.Services.Controllers
         /// <param name="parentWindow">The parent for the modal share location selection dialog</param>
         /// <param name="shareProductCallback">The callback to use for sharing product.</param>
         /// <param name="destinationId">The ID of the destination.</param>
+        /// <param name="fileToShare">The full path and filename of the file to share, if known.</param>
         /// <returns>False value if no location was picked</returns>
-        public bool SelectShareLocation(Window parentWindow, IShareProductCallback shareProductCallback, string destinationId)
+        public bool SelectShareLocation(Window parentWindow, IShareProductCallback shareProductCallback, string destinationId, string fileToShare = null)
         {
             _shareProductCallback = shareProductCallback;
 
             // Create window and view model
-            var shareLocationWindow = new ShareLocationWindow(new ShareLocationWindowVm(false, true, destinationId));
+            var shareLocationWindow = new ShareLocationWindow(new ShareLocationWindowVm(_libraryClient, _uiConfiguration, destinationId, fileToShare));
             shareLocationWindow.Owner = parentWindow;
 
             _shareLocationWindowVm = (ShareLocationWindowVm)shareLocationWindow.ViewModel;
             _shareLocationWindowVm.ManageDestinationsEvent += delegate
             {
-                var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm());
+                var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
                 manageDestinationsWindow.Owner = shareLocationWindow;
                 manageDestinationsWindow.ShowDialog();
             };
@@ -198,18 +202,19 @@ namespace SharedLibrary.Product.Services.Controllers
         /// <param name="parentHandle">The parent window handle for the modal share location selection dialog</param>
         /// <param name="shareProductCallback">The callback to use for sharing product.</param>
         /// <param name="destinationId">The ID of the destination.</param>
+        /// <param name="fileToShare">The full path and filename of the file to share, if known.</param>
         /// <returns>False value if no location was picked</returns>
-        public bool SelectShareLocation(IntPtr parentHandle, IShareProductCallback shareProductCallback, string destinationId)
+        public bool SelectShareLocation(IntPtr parentHandle, IShareProductCallback shareProductCallback, string destinationId, string fileToShare = null)
         {
             _shareProductCallback = shareProductCallback;
 
             // Create window and view model
-            var shareLocationWindow = new ShareLocationWindow(new ShareLocationWindowVm(false, true, destinationId));
+            var shareLocationWindow = new ShareLocationWindow(new ShareLocationWindowVm(_libraryClient, _uiConfiguration, destinationId, fileToShare));
 
             _shareLocationWindowVm = (ShareLocationWindowVm)shareLocationWindow.ViewModel;
             _shareLocationWindowVm.ManageDestinationsEvent += delegate
             {
-                var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm());
+                var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
                 manageDestinationsWindow.Owner = shareLocationWindow;
                 manageDestinationsWindow.ShowDialog();
             };
@@ -242,7 +247,10 @@ namespace SharedLibrary.Product.Services.Controllers
         /// <returns>true if the share would be done (or it would) otherwise false</returns>
         public bool ShareFileToLocation(Window parentWindow, IShareProductCallback productCallback, string destinationId, string fileToShare)
         {
-            return SelectShareLocation(parentWindow, productCallback, destinationId);
+            if (!SelectShareLocation(parentWindow, productCallback, destinationId, fileToShare))
+                return false;
+            ShareFileToLocation(fileToShare, _shareLocationWindowVm.SelectedSharePlace, productCallback);
+            return true;
         }
 
         /// <summary>
@@ -256,7 +264,10 @@ namespace SharedLibrary.Product.Services.Controllers
         /// <returns>true if the share would be done (or it would) otherwise false</returns>
         public bool ShareFileToLocation(IntPtr parentHandle, IShareProductCallback productCallback, string destinationId, string fileToShare)
         {
-            return SelectShareLocation(parentHandle, productCallback, destinationId);
+            if (!SelectShareLocation(parentHandle, productCallback, destinationId, fileToShare))
+                return false;
+            ShareFileToLocation(fileToShare, _shareLocationWindowVm.SelectedSharePlace, productCallback);
+            return true;
         }
 
         /// <summary>

@@ -15,6 +15,8 @@ namespace SharedLibrary.Product.UI.Windows
             InitializeComponent();
             WindowStyle = WindowStyle.ToolWindow;
             ExportWindowName.DataContext = ViewModel;
+            ViewModel.OnCloseWindow += (sender, eventArgs) => Close();
+            DestinationsItemsControl.SelectionChanged += (sender, eventArgs) => ViewModel.DestinationSelectedCommand.Execute(null);
         }
 
         public ExportWindowVm ViewModel { get; private set; }

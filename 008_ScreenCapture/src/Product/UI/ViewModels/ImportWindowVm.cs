@@ -12,7 +12,7 @@ namespace SharedLibrary.Product.UI.ViewModels
 
     using ObsaDex.CloudServices.Api.Apis.Library.Model;
 
-    public class ImportWindowVm : ViewModelBase
+    public partial class ImportWindowVm : ViewModelBase
     {
         private readonly ILibraryClient _servicesProvider;
         private readonly IUiConfiguration _uiConfiguration;
@@ -105,6 +105,7 @@ namespace SharedLibrary.Product.UI.ViewModels
 
             if (selectedDestination != null)
             {
+                this.PublishDetail = (this.LoadedControl as AddDestinationControlVm)?.SelectedPublishDetail;
                 this.OnCloseWindow?.Invoke(this, new ImportWindowEventArgs(ImportWindowEventArgs.ButtonType.Ok, selectedDestination.Destination));
             }
         }

@@ -9,12 +9,14 @@ namespace SharedLibrary.Product.UI.ViewModels
 
     using SharedLibrary.Product.Services.Clients;
     using SharedLibrary.Product.UI.Interfaces;
+    using SharedLibrary.Product.UI.Utilities;
 
     using ObsaDex.CloudServices.Api.Apis.Library.Model;
 
     public class ManageDestinationsWindowVm : ViewModelBase
     {
         private readonly ILibraryClient _servicesProvider;
+        private readonly IUiConfiguration _uiConfiguration;
 
         private Brush _destinationsTitleBackground;
         private DestinationControlVm _loadedControl;
@@ -30,6 +32,7 @@ namespace SharedLibrary.Product.UI.ViewModels
         public ManageDestinationsWindowVm(ILibraryClient servicesProvider, IUiConfiguration uiConfiguration)
         {
             this._servicesProvider = servicesProvider;
+            this._uiConfiguration = uiConfiguration;
 
             this.Destinations = new ObservableCollection<CloudDestinationVm>();
 
@@ -97,10 +100,38 @@ namespace SharedLibrary.Product.UI.ViewModels
 
         private void AddADestination()
         {
+            var newDestinationControlVm = new NewDestinationControlVm(this._uiConfiguration.NewDestinationUri);
+            newDestinationControlVm.OnNewDestinationAdded += (sender, eventArgs) =>
+            {
+                this.RefreshDestinations();
+                this.LoadedControl = null;
+                this.DestinationsTitleBackground = null;
+            };
+
+            this.LoadedControl = newDestinationControlVm;
+            this.DestinationsTitleBackground = this._uiConfiguration.DestinationsTitleBackgroundNew;
         }
 
         private void RemoveADestination()
         {
+            var selectedDestination = this.GetSelectedDestination();
+
+            if (selectedDestination == null)
+            {
+                return;
+            }
+
+            var message = $"{this._uiConfiguration.RemoveDestinationText} {selectedDestination.Destination.Name}?";
+            if (MessageUtility.Ask(message) != QuestionResult.Yes)
+            {
+                return;
+            }
+
+            this._servicesProvider.RemoveDestination(selectedDestination.Destination.Id);
+            selectedDestination.IsSelected = false;
+            this.Destinations.Remove(selectedDestination);
+            this.IsADestinationSelected = false;
+            this.LoadedControl = null;
         }
 
         public ICommand RemoveADestinationCommand => this._removeADestinationCommand ?? (this._removeADestinationCommand = new RelayCommand<object>(_ => this.RemoveADestination()));

@@ -16,6 +16,12 @@ namespace SharedLibrary.Product.UI.ViewModels
         {
         }
 
+        public NewDestinationControlVm(Uri sourceUri)
+            : this(sourceUri.GetLeftPart(UriPartial.Authority))
+        {
+            this._sourceUri = sourceUri;
+        }
+
         public Uri SourceUri
         {
             get

@@ -3,7 +3,7 @@ namespace SharedLibrary.Product.UI.ViewModels
     using System;
     using System.Windows.Input;
 
-    public class ProgressWindowVm : ViewModelBase
+    public partial class ProgressWindowVm : ViewModelBase
     {
         private string _description;
         private bool _isIndeterminate;

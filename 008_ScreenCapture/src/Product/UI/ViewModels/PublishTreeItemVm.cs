@@ -4,7 +4,7 @@ namespace SharedLibrary.Product.UI.ViewModels
 
     using ObsaDex.CloudServices.Api.Apis.Library.Model;
 
-    public class PublishTreeItemVm : ViewModelBase
+    public partial class PublishTreeItemVm : ViewModelBase
     {
         protected const PublishTreeItemVm DummyChild = null;
 

@@ -2,7 +2,7 @@ using System;
 
 namespace SharedLibrary.Product.UI.ViewModels
 {
-    public class UpdateAuthCredentialsDestinationControlVm : DestinationControlVm
+    public partial class UpdateAuthCredentialsDestinationControlVm : DestinationControlVm
     {
         public UpdateAuthCredentialsDestinationControlVm(Uri redirectUri, string accountName, string signInToken = null)
         {

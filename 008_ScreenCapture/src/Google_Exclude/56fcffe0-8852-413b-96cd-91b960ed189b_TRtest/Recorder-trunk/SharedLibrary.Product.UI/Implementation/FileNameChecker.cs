@@ -70,7 +70,12 @@ namespace SharedLibrary.Product.UI.Implementation
       
       private static bool CheckForExistingFileAndConfirmOverwrite(IEnumerable<PublishTreeItemVm> collection, string destinationFileName, string sourceFilePath)
       {
-         return true;
+         if (!DoesFileExistAtDestination(collection, destinationFileName, sourceFilePath))
+         {
+            return true;
+         }
+
+         return ShowConfirmFileOverWriteMessage();
       }
 
       private static bool ShowConfirmFileOverWriteMessage()
@@ -97,7 +102,7 @@ namespace SharedLibrary.Product.UI.Implementation
          return System.IO.Path.ChangeExtension(destinationFilename, sourceExtension);
       }
 
-      private static bool DoesFileExistAtDestination(ILibraryClient servicesProvider, IUploadLocation uploadLocation, string sourceFilePath)
+      internal static bool DoesFileExistAtDestination(ILibraryClient servicesProvider, IUploadLocation uploadLocation, string sourceFilePath)
       {
          var files = servicesProvider.GetFilesInPublish(uploadLocation.PublishId);
 
@@ -106,7 +111,15 @@ namespace SharedLibrary.Product.UI.Implementation
 
       private static bool DoesFileExistAtDestination(IEnumerable<PublishTreeItemVm> collection, string destinationFileName, string sourceFileName)
       {
-         return true;
+         var fileNames = collection.Where(item => item != null).SelectMany(item => item.OpenTreeItems.Prepend(item)).Select(item => item.OriginalTitle);
+         return DoesFileExistAtDestination(fileNames, destinationFileName, sourceFileName);
+      }
+
+      // The file keeps the source's extension at the destination, so that is the name looked for.
+      private static bool DoesFileExistAtDestination(IEnumerable<string> fileNames, string destinationFileName, string sourceFileName)
+      {
+         string fileName = EnsureDestinationFileExtensionMatchesSource(destinationFileName, sourceFileName);
+         return fileNames.Any(name => string.Equals(name, fileName, StringComparison.OrdinalIgnoreCase));
       }
    }
 }

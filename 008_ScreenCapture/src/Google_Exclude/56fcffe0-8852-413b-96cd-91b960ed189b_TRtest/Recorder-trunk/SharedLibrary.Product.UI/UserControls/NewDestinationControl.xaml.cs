@@ -12,6 +12,14 @@ namespace SharedLibrary.Product.UI.UserControls
         public NewDestinationControl()
         {
             InitializeComponent();
+            DataContextChanged += (sender, eventArgs) =>
+            {
+                if (ViewModel != null && ViewModel.SourceUri != null)
+                {
+                    Browser.Navigate(ViewModel.SourceUri);
+                }
+            };
+            Browser.Navigated += (sender, eventArgs) => ViewModel.TargetUri = eventArgs.Uri;
         }
 
         public NewDestinationControlVm ViewModel => (NewDestinationControlVm)DataContext;

@@ -10,7 +10,16 @@ namespace SharedLibrary.Product.UI.ViewModels
         private readonly ILibraryClient _servicesProvider;
         private readonly IUiConfiguration _uiConfiguration;
 
+        public PublishTreeRootVm(ILibraryClient servicesProvider, Destination destination, IUiConfiguration uiConfiguration)
+            : base(destination, null)
+        {
+            _servicesProvider = servicesProvider;
+            _uiConfiguration = uiConfiguration;
+        }
+
         public string DestinationName => Destination.Name;
+
+        public int MaxNumberGroupsDisplayed { get; set; }
 
         public override void ClearChildrenAndReset()
         {

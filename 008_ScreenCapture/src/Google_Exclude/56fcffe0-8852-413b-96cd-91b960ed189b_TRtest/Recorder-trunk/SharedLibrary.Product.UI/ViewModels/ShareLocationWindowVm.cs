@@ -153,7 +153,7 @@ namespace SharedLibrary.Product.UI.ViewModels
             {
                 DataContext = newDestinationControlVm
             };
-            newDestinationControlVm.OnNewDestinationComplete += OnAddNewDestinationComplete;
+            newDestinationControlVm.OnNewDestinationAdded += OnAddNewDestinationComplete;
 
             DoOnUiThread(() =>
             {
@@ -199,6 +199,7 @@ namespace SharedLibrary.Product.UI.ViewModels
 
         private void Cancel()
         {
+            CancelEvent?.Invoke(this, EventArgs.Empty);
             CloseWindow();
         }
 
@@ -251,6 +252,7 @@ namespace SharedLibrary.Product.UI.ViewModels
             var destination = destinationVm.Destination;
             var publish = destinationVm.ToPublish(_fileToShare);
             UploadLocation = new UploadLocation(destination, publish);
+            ShareEvent?.Invoke(this, EventArgs.Empty);
             CloseWindow();
         }
 

@@ -21,8 +21,8 @@ namespace SharedLibrary.Product.UI.ViewModels {
             this._uiConfiguration = uiConfiguration;
             this._iExceptionHandler = exHandler;
 
-            this._filePublishTreeItemSelectedCommand = new DelegateCommand((Action<FilePublishVm>)FilePublishTreeItemSelected);
-            this._folderPublishTreeItemSelectedCommand = new DelegateCommand((Action<FolderPublishVm>)FolderPublishTreeItemSelected);
+            this._filePublishTreeItemSelectedCommand = new RelayCommand<FilePublishVm>(FilePublishTreeItemSelected);
+            this._folderPublishTreeItemSelectedCommand = new RelayCommand<FolderPublishVm>(FolderPublishTreeItemSelected);
 
 
             if(this._isImporting)

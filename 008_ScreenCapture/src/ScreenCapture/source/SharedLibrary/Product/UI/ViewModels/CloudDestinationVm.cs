@@ -37,10 +37,14 @@ namespace SharedLibrary.Product.UI.ViewModels {
         }
       };
     }
-    readonly Destination _destination;
+    Destination _destination;
     public Destination Destination {
       get {
         return this._destination;
+      }
+      set {
+        this._destination = value;
+        this._publishTreeRoot = null;
       }
     }
 

@@ -11,6 +11,18 @@ namespace SharedLibrary.Product.UI.ViewModels {
         public const string DestinationShowUriComponent = "/Destinations/Show";
         public const string DestinationListUriComponent = "Destinations/List";
 
+        public DestinationControlVm() {
+        }
+
+        public DestinationControlVm(string apiBaseUrl, string signInToken) {
+            this.ApiBaseUrl = apiBaseUrl;
+            this.SignInToken = signInToken;
+        }
+
+        public string ApiBaseUrl { get; private set; }
+
+        public string SignInToken { get; private set; }
+
         [DllImport("wininet.dll", SetLastError = true, CharSet = CharSet.Auto)]
         static extern bool InternetSetOption(IntPtr hInternet, int dwOption, IntPtr lpBuffer, int dwBufferLength);
 

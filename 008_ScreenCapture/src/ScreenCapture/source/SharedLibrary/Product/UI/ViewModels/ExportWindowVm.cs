@@ -1,5 +1,6 @@
 using SharedLibrary.Product.Services.Clients;
 using SharedLibrary.Product.UI.Interfaces;
+using SharedLibrary.Product.UI.ValueConverters;
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
@@ -14,7 +15,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
     /// <summary>
     /// ViewModel for the export UI for 1 cloud destination (one of our cloud offerings, not including 'My Computer')
     /// </summary>
-    public class ExportWindowVm : ViewModelBase {
+    public partial class ExportWindowVm : ViewModelBase {
         public event EventHandler OnCloseWindow;
 
         public ExportWindowVm(ILibraryClient servicesProvider, IUiConfiguration uiConfiguration, String fileToExport, IProductDestinationCallback productDestinationCallback) {
@@ -22,14 +23,14 @@ namespace SharedLibrary.Product.UI.ViewModels {
             this._uiConfiguration = uiConfiguration;
             this._fileToExport = fileToExport;
             this._productDestinationCallback = productDestinationCallback;
-            productDestinationCallback.RefreshDestinationsCallback += RefreshDestinations;
+            productDestinationCallback.RefreshDestinationsEvent += RefreshDestinations;
 
             ExportWindowVm Window = this;
-            this._exportCommand = new DelegateCommand(Export, () => { return Window.LoadedControl != null; });
-            this._cancelCommand = new DelegateCommand(Cancel);
-            this._addADestinationCommand = new DelegateCommand(AddADestination);
-            this._removeADestinationCommand = new DelegateCommand(RemoveADestination);
-            this._destinationSelectedCommand = new DelegateCommand(DestinationSelected);
+            this._exportCommand = new RelayCommand(Export, () => { return Window.LoadedControl != null; });
+            this._cancelCommand = new RelayCommand(Cancel);
+            this._addADestinationCommand = new RelayCommand(AddADestination);
+            this._removeADestinationCommand = new RelayCommand(RemoveADestination);
+            this._destinationSelectedCommand = new RelayCommand(DestinationSelected);
             this.DestinationsTitleBackground = new SolidColorBrush(Colors.MediumAquamarine);
             this.RefreshDestinations();
             this.LoadedControl = this.Destinations[0].DestinationControlVm;
@@ -206,9 +207,9 @@ namespace SharedLibrary.Product.UI.ViewModels {
             this.Destinations = new ObservableCollection<CloudDestinationVm>();
             try {
                 foreach(Destination destination in this._servicesProvider.LoadExportDestinations(this._uiConfiguration.ProductName))
-                    this.Destinations.Add(new CloudDestinationVm(this._servicesProvider, destination, this._uiConfiguration, new DelegateCommand(this.CloseWindow)));
+                    this.Destinations.Add(new CloudDestinationVm(this._servicesProvider, destination, this._uiConfiguration, new RelayCommand(this.CloseWindow)));
                 foreach(Destination destination in this._servicesProvider.LoadExportAccountDestinations(this._uiConfiguration.ProductName))
-                    this.Destinations.Add(new CloudDestinationVm(this._servicesProvider, destination, this._uiConfiguration, new DelegateCommand(this.CloseWindow)));
+                    this.Destinations.Add(new CloudDestinationVm(this._servicesProvider, destination, this._uiConfiguration, new RelayCommand(this.CloseWindow)));
                 if(cloudDestinationVm != null)
                     if(this.Destinations.Contains(cloudDestinationVm))
                         this.Destinations[this.Destinations.IndexOf(cloudDestinationVm)].IsSelected = true;
@@ -221,7 +222,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
                 } else {
                     //show destinations that are still able to contact server
                     foreach(Destination destination in this._servicesProvider.LoadExportDestinations(((IAccountClient)this._productDestinationCallback).ProductName))
-                        this.Destinations.Add(new CloudDestinationVm(this._servicesProvider, destination, this._uiConfiguration, new DelegateCommand(this.CloseWindow)));
+                        this.Destinations.Add(new CloudDestinationVm(this._servicesProvider, destination, this._uiConfiguration, new RelayCommand(this.CloseWindow)));
                 }
             }
 
@@ -229,7 +230,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
                 Destination d = new Destination(0, "", 0, "",
                     Encoding.UTF8.GetBytes("My Computer")
                     );
-                this.Destinations[0] = new CloudDestinationVm(this._servicesProvider, d, this._uiConfiguration, new DelegateCommand(this.CloseWindow));
+                this.Destinations[0] = new CloudDestinationVm(this._servicesProvider, d, this._uiConfiguration, new RelayCommand(this.CloseWindow));
                 this.Destinations[0].PropertyChanged += (_, a) => {
                     NotifyPropertyChanged("IsADestinationSelected");
                 };

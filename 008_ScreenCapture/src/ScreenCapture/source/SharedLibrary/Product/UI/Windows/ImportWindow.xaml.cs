@@ -7,7 +7,14 @@ namespace SharedLibrary.Product.UI.Windows {
             InitializeComponent();
             ViewModel = viewModel;
             DataContext = viewModel;
+            DestinationsItemsControl.SelectionChanged += (sender, eventArgs) => viewModel.DestinationSelectedCommand.Execute(null);
+            viewModel.OnCloseWindow += (sender, eventArgs) => {
+                viewModel.CloseWindow();
+                Close();
+            };
         }
+
+        public string ScreenAssetId { get; set; }
 
         public ImportWindowVm ViewModel { get; private set; }
     }

@@ -7,6 +7,8 @@ namespace SharedLibrary.Product.UI.Windows {
             InitializeComponent();
             ViewModel = viewModel;
             DataContext = viewModel;
+            DestinationsItemsControl.SelectionChanged += (sender, eventArgs) => viewModel.DestinationSelectedCommand.Execute(null);
+            viewModel.OnCloseWindow += (sender, eventArgs) => Close();
         }
 
         public ManageDestinationsWindowVm ViewModel { get; private set; }

@@ -8,6 +8,8 @@ namespace SharedLibrary.Product.UI.Windows {
 
             ViewModel = viewModel;
             DataContext = viewModel;
+            viewModel.OnCloseWindow += (sender, eventArgs) => Close();
+            viewModel.OnCancel += (sender, eventArgs) => Close();
         }
 
         public ProgressWindowVm ViewModel { get; private set; }

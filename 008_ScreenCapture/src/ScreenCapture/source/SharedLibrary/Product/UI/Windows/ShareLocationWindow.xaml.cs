@@ -7,7 +7,13 @@ namespace SharedLibrary.Product.UI.Windows {
             InitializeComponent();
             ViewModel = viewModel;
             DataContext = viewModel;
+            DestinationsItemsControl.SelectionChanged += (sender, eventArgs) => viewModel.DestinationSelectedCommand.Execute(null);
+            viewModel.OnCloseWindow += (sender, eventArgs) => Close();
         }
+
+        public bool Success { get; set; }
+
+        public string ScreenAssetId { get; set; }
 
         public ShareLocationWindowVm ViewModel { get; private set; }
     }

@@ -1,0 +1,9 @@
+namespace SharedLibrary.Product.UI.Utilities
+{
+    public enum QuestionResult
+    {
+        Yes,
+        No,
+        Cancel
+    }
+}
