@@ -177,7 +177,7 @@ namespace SharedLibrary.Product.Services.Controllers
 
         private void StorageUploadProgressChanged(object sender, UploadProgressEventArgs eventArgs)
         {
-            OnUploadProgressChanged(_solvofenFileTask.Result.Path, (int) ((eventArgs.Progress*100)%100));
+            OnUploadProgressChanged(_solvofenFileTask.Result.Path, (int) (eventArgs.Progress*100));
         }
 
         private void StorageUploadWorkCompleted()

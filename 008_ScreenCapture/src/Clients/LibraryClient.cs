@@ -20,11 +20,13 @@ namespace SharedLibrary.Product.Services.Clients
 {
     /// <summary>
     /// The cloud library client: destinations, publishes and blobs over the library's REST surface
-    /// ({ApiBaseUrl}library/...), file contents through the storage service (StorageClient).
+    /// ({ApiBaseUrl}library/...), file contents through the storage service (StorageClient) at ApiBaseUrl,
+    /// each call as the user the access token provider signs in.
     /// </summary>
     public class LibraryClient : ILibraryClient
     {
         private const string FolderDestinationType = "FolderDestination";
+        private const string DestinationTokenHeader = "X-Destination-Token";
 
         private static readonly HttpClient HttpClient = new HttpClient();
 
@@ -208,6 +210,7 @@ namespace SharedLibrary.Product.Services.Clients
             var fileName = uploadLocation.Publish != null && !string.IsNullOrEmpty(uploadLocation.Publish.FileName) ? uploadLocation.Publish.FileName : Path.GetFileName(fileToUpload);
             file.Path = uploadLocation.TargetPath + "/" + fileName;
             file.LocalFilePath = fileToUpload;
+            file.Storage = storageClient;
             Send(HttpMethod.Post, "blobs", new BlobInfo { Path = file.Path, FileId = file.Id, ContentUrl = file.ContentUrl, Size = size });
             return file;
         }
@@ -253,8 +256,10 @@ namespace SharedLibrary.Product.Services.Clients
             {
                 if (body != null)
                     request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+                var userToken = Task.Run(() => _accessTokenProvider.GetAccessTokenAsync()).Result;
+                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", userToken.AccessToken);
                 if (accessToken != null)
-                    request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", accessToken);
+                    request.Headers.Add(DestinationTokenHeader, accessToken);
                 using (var response = HttpClient.SendAsync(request).Result)
                 {
                     if (response.StatusCode == HttpStatusCode.NotFound)

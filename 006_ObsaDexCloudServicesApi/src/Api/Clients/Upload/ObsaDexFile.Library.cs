@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+
+namespace ObsaDex.CloudServices.Api.Clients.Upload
+{
+    /// <summary>
+    /// What a file uploaded from this machine into the cloud library also knows: where it came from, the library
+    /// path it is stored under and the storage it went to, so that an upload can be resumed.
+    /// </summary>
+    public partial class ObsaDexFile
+    {
+        public string LocalFilePath { get; set; }
+
+        public string Path { get; set; }
+
+        public StorageClient Storage { get; set; }
+
+        public event EventHandler<UploadProgressEventArgs> UploadProgressChanged;
+
+        /// <summary>
+        /// Sends the local file again when storage does not hold it complete, reporting progress; a complete file is reported as fully sent.
+        /// </summary>
+        public async Task UploadResumableAsync()
+        {
+            var fileName = System.IO.Path.GetFileName(LocalFilePath);
+            if (await Storage.IsFileCompleteAsync(Id).ConfigureAwait(false))
+            {
+                var size = new FileInfo(LocalFilePath).Length;
+                UploadProgressChanged?.Invoke(this, new UploadProgressEventArgs(fileName, size, size));
+                return;
+            }
+
+            EventHandler<UploadProgressEventArgs> forward = (sender, e) => UploadProgressChanged?.Invoke(this, e);
+            Storage.UploadProgressChanged += forward;
+            try
+            {
+                using (var stream = File.OpenRead(LocalFilePath))
+                {
+                    var file = await Storage.UploadAsync(stream, fileName).ConfigureAwait(false);
+                    Id = file.Id;
+                    ContentUrl = file.ContentUrl;
+                }
+            }
+            finally
+            {
+                Storage.UploadProgressChanged -= forward;
+            }
+        }
+    }
+}
