@@ -128,9 +128,10 @@ namespace SharedLibrary.Product.Services.Clients
             var publishes = ((JArray)Send(HttpMethod.Get, "publishes?DestinationId=" + destinationId)).Select(publish => publish.ToObject<Publish>())
                 .Where(publish => isForEdit || publish.IsPublished).ToList();
             var summaries = new List<PublishSummary>();
+            long folderId = 0;
             foreach (var folder in publishes.GroupBy(publish => publish.PublishFolderId ?? string.Empty).OrderBy(group => group.Key, StringComparer.Ordinal))
             {
-                var summary = new PublishSummary(folder.Key.Length == 0 ? 0 : summaries.Count + 1, folder.Key, folder.Key, DateTime.Now, DateTime.Now);
+                var summary = new PublishSummary(folder.Key.Length == 0 ? 0 : ++folderId, folder.Key, folder.Key, DateTime.Now, DateTime.Now);
                 summary.Summary.AddRange(folder);
                 summaries.Add(summary);
             }

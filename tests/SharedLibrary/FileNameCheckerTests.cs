@@ -1,0 +1,55 @@
+using System.Threading;
+using ObsaDex.CloudServices.Api.Apis.Library.Model;
+using SharedLibrary.Product.Services.Clients;
+using SharedLibrary.Product.UI.Implementation;
+using Xunit;
+
+namespace ObsaDex.Tests.SharedLibrary
+{
+    public class FileNameCheckerTests
+    {
+        [Theory]
+        [InlineData("my video", false)]
+        [InlineData("50% done", true)]
+        [InlineData("a:b", true)]
+        [InlineData("what?", true)]
+        public void IllegalCharactersAreFound(string name, bool illegal)
+        {
+            Assert.Equal(illegal, FileNameChecker.IsFilenameIllegal(name));
+        }
+
+        [Fact]
+        public void TheDisplayListHasOneIndentedCharacterALine()
+        {
+            Assert.Equal("  :\n  /\n  \\\n  *\n  ?\n  \"\n  <\n  >\n  |\n  %", FileNameChecker.GetIllegalCharactersStringToDisplay());
+        }
+
+        [Theory]
+        [InlineData("talk.mov", @"C:\rec\talk.mp4", "talk.mp4")]
+        [InlineData("talk", @"C:\rec\talk.mp4", "talk.mp4")]
+        [InlineData("talk.mp4", @"C:\rec\raw.mp4", "talk.mp4")]
+        public void TheDestinationKeepsTheSourcesExtension(string destinationName, string source, string expected)
+        {
+            Assert.Equal(expected, FileNameChecker.EnsureDestinationFileExtensionMatchesSource(destinationName, source));
+        }
+
+        [Fact]
+        public void AnExistingNameInThePublishIsFoundAndANewOneIsNot()
+        {
+            using (var library = new Library())
+            {
+                var destination = library.AddDestination("Videos", "screencast");
+                var source = Library.TempFile("intro.mp4", "frames");
+                var first = new UploadLocation(destination, null);
+                var detail = library.Client.PublishAsset(library.Client.UploadFileAsync(source, first, CancellationToken.None).Result, first, true);
+
+                // the same name with another extension is the same file once the source's extension is kept
+                var again = new UploadLocation(destination, new Publish { Id = detail.Id, FileName = "INTRO.mov" });
+                var other = new UploadLocation(destination, new Publish { Id = detail.Id, FileName = "outro.mp4" });
+                Assert.True(FileNameChecker.DoesFileExistAtDestination(library.Client, again, source));
+                Assert.False(FileNameChecker.DoesFileExistAtDestination(library.Client, other, source));
+                Assert.True(FileNameChecker.CheckForExistingFileAndConfirmOverwrite(library.Client, source, other));
+            }
+        }
+    }
+}
