@@ -1,4 +1,5 @@
 using System.Collections.Specialized;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interactivity;
 
@@ -31,6 +32,13 @@ namespace SharedLibrary.Product.UI.AttachedBehaviors
 
         private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs eventArgs)
         {
+            if (eventArgs.Action != NotifyCollectionChangedAction.Add || eventArgs.NewItems == null || eventArgs.NewItems.Count == 0)
+            {
+                return;
+            }
+
+            var container = AssociatedObject.ItemContainerGenerator.ContainerFromItem(eventArgs.NewItems[eventArgs.NewItems.Count - 1]) as FrameworkElement;
+            container?.BringIntoView();
         }
     }
 }

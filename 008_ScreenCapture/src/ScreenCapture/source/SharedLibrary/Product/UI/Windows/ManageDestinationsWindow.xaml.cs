@@ -1,3 +1,4 @@
+using SharedLibrary.Product.UI.AttachedBehaviors;
 using SharedLibrary.Product.UI.ViewModels;
 using System.Windows;
 
@@ -7,6 +8,7 @@ namespace SharedLibrary.Product.UI.Windows {
             InitializeComponent();
             ViewModel = viewModel;
             DataContext = viewModel;
+            new ScrollNewItemIntoViewWhenAddedBehavior().Attach(DestinationsItemsControl);
             DestinationsItemsControl.SelectionChanged += (sender, eventArgs) => viewModel.DestinationSelectedCommand.Execute(null);
             viewModel.OnCloseWindow += (sender, eventArgs) => Close();
         }
