@@ -280,6 +280,8 @@ namespace SharedLibrary.Product.Services.Controllers
         {
             if (shareProductCallback != null)
                 _shareProductCallback = shareProductCallback;
+            if (_shareLocationWindowVm == null)
+                _shareLocationWindowVm = new ShareLocationWindowVm(_libraryClient, _uiConfiguration, null, fileToShare);
             UploadAsync(fileToShare, _libraryClient, uploadLocation);
         }
 

@@ -2,6 +2,7 @@ using System.Threading;
 using ObsaDex.CloudServices.Api.Apis.Library.Model;
 using SharedLibrary.Product.Services.Clients;
 using SharedLibrary.Product.UI.Implementation;
+using SharedLibrary.Product.UI.ValueConverters;
 using Xunit;
 
 namespace ObsaDex.Tests.SharedLibrary
@@ -31,6 +32,17 @@ namespace ObsaDex.Tests.SharedLibrary
         public void TheDestinationKeepsTheSourcesExtension(string destinationName, string source, string expected)
         {
             Assert.Equal(expected, FileNameChecker.EnsureDestinationFileExtensionMatchesSource(destinationName, source));
+        }
+
+        [Theory]
+        [InlineData(".gif", "screencast", true, false)]
+        [InlineData(".gif", "youtube", false, true)]
+        [InlineData(".MP4", "elsewhere", true, false)]
+        [InlineData("", "youtube", false, false)]
+        public void DestinationsTakeTheirOwnFileTypes(string extension, string destination, bool supported, bool explained)
+        {
+            Assert.Equal(supported, FileTypeConverter.FileTypeIsSupportedByDestination(extension, destination, out var message));
+            Assert.Equal(explained, message != null);
         }
 
         [Fact]

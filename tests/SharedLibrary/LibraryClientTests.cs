@@ -88,6 +88,17 @@ namespace ObsaDex.Tests.SharedLibrary
             Assert.Throws<UpdateAuthCredentialsException>(() => _library.Client.GetDestinations());
         }
 
+        [Theory]
+        [InlineData("http://127.0.0.1/Destinations/Show/12", 12L)]
+        [InlineData("http://127.0.0.1/Destinations/Show/12/", 12L)]
+        [InlineData("http://127.0.0.1/Destinations/List", null)]
+        [InlineData("http://127.0.0.1/Destinations/Show/new", null)]
+        [InlineData("not an address", null)]
+        public void ANewDestinationIsKnownByTheAddressItsPageShows(string url, long? id)
+        {
+            Assert.Equal(id, EmbeddedFileDestination.FromUrl(url)?.Id);
+        }
+
         public void Dispose() => _library.Dispose();
     }
 }
