@@ -1,3 +1,4 @@
+using SharedLibrary.Product.UI.AttachedBehaviors;
 using SharedLibrary.Product.UI.ViewModels;
 using System.Windows;
 
@@ -7,7 +8,15 @@ namespace SharedLibrary.Product.UI.Windows {
             InitializeComponent();
             ViewModel = viewModel;
             DataContext = viewModel;
+            new ScrollNewItemIntoViewWhenAddedBehavior().Attach(DestinationsItemsControl);
+            DestinationsItemsControl.SelectionChanged += (sender, eventArgs) => viewModel.DestinationSelectedCommand.Execute(null);
+            viewModel.OnCloseWindow += (sender, eventArgs) => {
+                viewModel.CloseWindow();
+                Close();
+            };
         }
+
+        public string ScreenAssetId { get; set; }
 
         public ImportWindowVm ViewModel { get; private set; }
     }
