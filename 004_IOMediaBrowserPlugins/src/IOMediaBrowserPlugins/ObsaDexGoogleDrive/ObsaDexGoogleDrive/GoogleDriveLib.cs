@@ -66,7 +66,7 @@ namespace DrariZo
 
     private bool Initialize(string strReg, string strClientId, string strClientSecret)
     {
-      _AuthCodeFlow = new GoogleAuthorizationCodeFlow(new GoogleAuthorizationCodeFlow.Initializer
+      _AuthCodeFlow = new GoogleAuthorizationCodeFlow(new GoogleDriveFlowInitializer
       {
         ClientSecrets = new ClientSecrets
         {
@@ -187,6 +187,7 @@ namespace DrariZo
 
       Google.Apis.Services.BaseClientService.Initializer init = new Google.Apis.Services.BaseClientService.Initializer();
       init.HttpClientInitializer = _UserCredential;
+      init.BaseUri = GoogleDriveDefines.DRIVE_API_URL;
       _Service = new DriveService(init);
 
       _Credentials._AccessToken = _Token.AccessToken;
@@ -264,7 +265,7 @@ namespace DrariZo
       HttpResponseMessage response = null;
       bool bOk = VerifyAction(() =>
       {
-        response = _Service.HttpClient.GetAsync("https://www.googleapis.com/oauth2/v3/userinfo").Result;
+        response = _Service.HttpClient.GetAsync(GoogleDriveDefines.USERINFO_URL).Result;
         UserEMailJSonResponse userEmailJsonResponse = JsonConvert.DeserializeObject<UserEMailJSonResponse>(response.Content.ReadAsStringAsync().Result);
         m_strEMail = userEmailJsonResponse.email;
       });
@@ -506,7 +507,7 @@ namespace DrariZo
         listRequest = _Service.Files.List();
         strQuery += string.IsNullOrEmpty(strQuery) ? "trashed = false" : " and trashed = false";
         listRequest.Q = strQuery;
-        listRequest.Fields = "items(id,title,mimeType,modifiedDate,downloadUrl,userPermission,fileExtension,fileSize,sharedWithMeDate,exportLinks)";
+        listRequest.Fields = "nextPageToken,items(id,title,mimeType,modifiedDate,downloadUrl,userPermission,fileExtension,fileSize,sharedWithMeDate,exportLinks)";
       });
 
       m_ListOfItems = new List<DriveItem>();
@@ -598,7 +599,7 @@ namespace DrariZo
 
       if (!bResult)
       {
-        File.Delete(strFileLocation);
+        System.IO.File.Delete(strFileLocation);
       }
 
       return bResult;
