@@ -10,11 +10,11 @@ using DrariZo;
 internal unsafe partial class Module1
 {
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
+    [SuppressUnmanagedCodeSecurity, DllImport("msvcrt", EntryPoint = "free")]
     internal extern static void delete(void* p0);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
+    [SuppressUnmanagedCodeSecurity, DllImport("msvcrt", EntryPoint = "malloc")]
     internal extern static void* @new(ulong p0);
 
     internal static int GoogleDriveCreate(void** ppHandle, char* pstrRegistry, char* pstrClientId, char* pstrClientSecret)
@@ -140,6 +140,8 @@ internal unsafe partial class Module1
             return -1;
         }
 
+
+        tempError = tempGDObj.GetError() == null ? String.Empty : tempGDObj.GetError().Message;
 
         GoogleDriveTwoStepRequiredStringSave(ref tempError, pstrMessage, nSizeOfMessage);
 

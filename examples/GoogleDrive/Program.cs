@@ -10,11 +10,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        string google = args[0].TrimEnd('/') + "/";
-        GoogleDriveDefines.AUTHORIZATION_URL = google + "o/oauth2/v2/auth";
-        GoogleDriveDefines.TOKEN_URL = google + "token";
-        GoogleDriveDefines.DRIVE_API_URL = google + "drive/v2/";
-        GoogleDriveDefines.USERINFO_URL = google + "oauth2/v3/userinfo";
+        GoogleEndpoints.PointAt(args[0]);
 
         // The stand-in keeps its drive in memory only: start each run with no tokens or folders remembered.
         Registry.CurrentUser.DeleteSubKeyTree(@"Software\ObsaDexExample", false);

@@ -129,7 +129,7 @@ namespace ObsaDex.Tests.GoogleDrive
                 bool canceled = true, outOfSpace = false;
                 Assert.True(lib.DownloadFile(url, path, content.Length, progress, ref canceled, ref outOfSpace), "" + lib.GetError());
                 Assert.False(canceled);
-                Assert.Equal(content, File.ReadAllBytes(path));
+                Assert.True(content.SequenceEqual(File.ReadAllBytes(path)));
                 Assert.True(progress.Values.Count > 1 && progress.Values.Last() == 100, string.Join(",", progress.Values));
 
                 var stopper = new ProgressLog { CancelAt = 1 };
