@@ -1,11 +1,17 @@
+extern alias nuevo;
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
-using msclr.interop;
+using nuevo::msclr.interop;
 using Xunit;
 
 namespace ObsaDex.Tests.Nuevo
 {
+    using Module1 = nuevo::Module1;
+    using b = nuevo::b;
+    using std = nuevo::std;
+    using WebUtil = nuevo::WebUtil;
+
     public unsafe class MarshalTests
     {
         [Fact]

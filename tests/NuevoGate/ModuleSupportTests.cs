@@ -1,3 +1,4 @@
+extern alias nuevo;
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -7,6 +8,13 @@ using Xunit;
 
 namespace ObsaDex.Tests.Nuevo
 {
+    using Module1 = nuevo::Module1;
+    using b = nuevo::b;
+    using std = nuevo::std;
+    using WebUtil = nuevo::WebUtil;
+    using bd = nuevo::bd;
+    using hi = nuevo::hi;
+
     public unsafe class ModuleSupportTests
     {
         [Fact]
