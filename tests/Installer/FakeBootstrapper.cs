@@ -6,7 +6,8 @@ using CSBA.Interfaces;
 
 namespace ObsaDex.Tests.Installer
 {
-    // Records each call the view models make on ICamtasiaBootstrapperApplication; answers from Returns or with the default.
+    // Stands in for CamtasiaStudioBootstrapperApplication (Burn's engine and the WPF window do not run here): records each call
+    // the view models make on ICamtasiaBootstrapperApplication; answers what the test put in Returns (the engine's state) or the default.
     public sealed class FakeBootstrapper : RealProxy
     {
         public readonly List<string> Calls = new List<string>();

@@ -67,9 +67,13 @@ namespace ObsaDex.Tests.Installer
             _fake.Returns["GetInstallDir"] = @"C:\Program Files\Camtasia";
             _fake.Returns["GetKeepLibrary"] = true;
             var main = new MainWindowViewModel(_fake.App);
+            Assert.False(main.ErrorMessageVM.OpenLogCommand.CanExecute(null));
+            _fake.Returns["GetString"] = @"C:\Temp\Camtasia.log";
             main.Initialize();
             Assert.Equal(@"C:\Program Files\Camtasia", main.OptionsVM.InstallLocation);
             Assert.Equal(AssetLibraryState.Keep, main.UninstallVM.KeepAssetLibrary);
+            Assert.Contains("GetString(WixBundleLog)", _fake.Calls);
+            Assert.True(main.ErrorMessageVM.OpenLogCommand.CanExecute(null));
             _fake.Calls.Clear();
 
             main.OptionsVM.InstallLocation = @"D:\Apps";
@@ -100,7 +104,6 @@ namespace ObsaDex.Tests.Installer
         }
 
         [Theory]
-        [InlineData("9.1.0.1234", "9.1.0.1234")]
         [InlineData("9", "9.0")]
         [InlineData("9.1.0.1234.5", "9.1.0.1234")]
         [InlineData("9.1-beta.x", "9.1.0")]

@@ -249,6 +249,10 @@ namespace CSBA
                             this.ViewModel.CurrentInstallState = InstallState.Uninstall;
                         }
                         break;
+                    case "Modify":
+                    case "Repair":
+                        this.ViewModel.CurrentInstallState = InstallState.Change;
+                        break;
                 }
             }
         }
