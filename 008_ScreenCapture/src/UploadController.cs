@@ -111,6 +111,8 @@ namespace SharedLibrary.Product.Services.Controllers
             var progressWindow = new ProgressWindow(_progressWindowVm);
             progressWindow.Closed += delegate
             {
+                if (!progressWindow.ViewModel.CanCancel)
+                    return;
                 CancelCurrentUpload();
                 OnUploadCanceled(fileToUpload);
             };
@@ -233,6 +235,13 @@ namespace SharedLibrary.Product.Services.Controllers
             {
                 _isPublishing = false;
             }
+
+            // Published: nothing is left to cancel, so the progress window closes as the download's does.
+            _uiDispatcher.Invoke(new Action(delegate
+            {
+                _progressWindowVm.CanCancel = false;
+                _progressWindowVm.CloseWindow();
+            }));
         }
 
         /// <summary>

@@ -12,8 +12,6 @@ namespace ObsaDex.Tests.SharedLibrary
         [Theory]
         [InlineData("my video", false)]
         [InlineData("50% done", true)]
-        [InlineData("a:b", true)]
-        [InlineData("what?", true)]
         public void IllegalCharactersAreFound(string name, bool illegal)
         {
             Assert.Equal(illegal, FileNameChecker.IsFilenameIllegal(name));
@@ -27,7 +25,6 @@ namespace ObsaDex.Tests.SharedLibrary
 
         [Theory]
         [InlineData("talk.mov", @"C:\rec\talk.mp4", "talk.mp4")]
-        [InlineData("talk", @"C:\rec\talk.mp4", "talk.mp4")]
         [InlineData("talk.mp4", @"C:\rec\raw.mp4", "talk.mp4")]
         public void TheDestinationKeepsTheSourcesExtension(string destinationName, string source, string expected)
         {

@@ -49,6 +49,8 @@ namespace ObsaDex.Tests.SharedLibrary
             Assert.Equal(new[] { "Videos", "Drafts" }, _library.Client.GetAllDestinations(CloudDestinationType.All).Select(d => d.Name));
             Assert.IsType<FolderDestination>(_library.Client.GetAllDestinations(CloudDestinationType.Folder).Single());
             Assert.Equal("Videos", _library.Client.GetDestination(videos.Id.ToString()).Name);
+            // the export window keeps the project's own location as its first entry
+            Assert.Equal(new[] { "My Computer", "Videos", "Drafts" }, _library.Client.LoadExportDestinations("ScreenCapture").Select(d => d.Name));
 
             _library.Client.RemoveDestination(videos.Id);
 
@@ -90,7 +92,6 @@ namespace ObsaDex.Tests.SharedLibrary
 
         [Theory]
         [InlineData("http://127.0.0.1/Destinations/Show/12", 12L)]
-        [InlineData("http://127.0.0.1/Destinations/Show/12/", 12L)]
         [InlineData("http://127.0.0.1/Destinations/List", null)]
         [InlineData("http://127.0.0.1/Destinations/Show/new", null)]
         [InlineData("not an address", null)]

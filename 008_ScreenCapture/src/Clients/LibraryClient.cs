@@ -104,11 +104,13 @@ namespace SharedLibrary.Product.Services.Clients
         }
 
         /// <summary>
-        /// The destinations every user of the product exports to (they hold no account token).
+        /// The destinations every user of the product exports to (they hold no account token), after the project's
+        /// own location on this computer, which the export window keeps as its first entry.
         /// </summary>
         public IEnumerable<Destination> LoadExportDestinations(string productName)
         {
-            return GetDestinations().Where(destination => destination.AccessToken == null || destination.AccessToken.Length == 0);
+            var projectLocation = new Destination(0, string.Empty, 0, string.Empty, Encoding.UTF8.GetBytes("My Computer")) { Name = "My Computer" };
+            return new[] { projectLocation }.Concat(GetDestinations().Where(destination => destination.AccessToken == null || destination.AccessToken.Length == 0));
         }
 
         /// <summary>

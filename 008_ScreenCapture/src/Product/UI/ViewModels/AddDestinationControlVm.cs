@@ -14,9 +14,6 @@ namespace SharedLibrary.Product.UI.ViewModels
     public class AddDestinationControlVm : DestinationControlVm
     {
         private readonly ILibraryClient _servicesProvider;
-        private readonly IProductDestinationCallback _productDestinationCallback;
-        private readonly ObservableCollection<CloudDestinationVm> _destinations;
-        private readonly IUiConfiguration _uiConfiguration;
 
         private Destination _destination;
         private Publish _selectedPublish;
@@ -24,9 +21,6 @@ namespace SharedLibrary.Product.UI.ViewModels
         public AddDestinationControlVm(ILibraryClient servicesProvider, IProductDestinationCallback productDestinationCallback, ObservableCollection<CloudDestinationVm> destinations, IUiConfiguration uiConfiguration)
         {
             this._servicesProvider = servicesProvider;
-            this._productDestinationCallback = productDestinationCallback;
-            this._destinations = destinations;
-            this._uiConfiguration = uiConfiguration;
         }
 
         public Destination Destination

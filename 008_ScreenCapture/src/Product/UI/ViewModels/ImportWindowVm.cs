@@ -112,7 +112,9 @@ namespace SharedLibrary.Product.UI.ViewModels
 
         private void AddADestination()
         {
-            this.LoadedControl = new NewDestinationControlVm(this._uiConfiguration.ApiBaseUrl);
+            var newDestinationControlVm = new NewDestinationControlVm(this._uiConfiguration.ApiBaseUrl);
+            newDestinationControlVm.OnNewDestinationAdded += this.RefreshDestinations;
+            this.LoadedControl = newDestinationControlVm;
         }
 
         private void RemoveADestination()

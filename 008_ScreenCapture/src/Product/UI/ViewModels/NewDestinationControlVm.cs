@@ -14,6 +14,7 @@ namespace SharedLibrary.Product.UI.ViewModels
         public NewDestinationControlVm(string apiBaseUrl, string signInToken = null)
             : base(apiBaseUrl, signInToken)
         {
+            this._sourceUri = new Uri(new Uri(apiBaseUrl), DestinationListUriComponent);
         }
 
         public NewDestinationControlVm(Uri sourceUri)

@@ -9,13 +9,10 @@ namespace SharedLibrary.Product.UI.ViewModels
     /// </summary>
     public class PublishVm : PublishTreeItemVm
     {
-        private readonly IUiConfiguration _uiConfiguration;
-
         public PublishVm(Publish publish, PublishTreeItemVm parentVm, IUiConfiguration uiConfiguration)
             : base(parentVm.Destination, parentVm)
         {
             this.Publish = publish;
-            this._uiConfiguration = uiConfiguration;
             this.OriginalTitle = publish.FileName;
             this.SortingName = publish.FileName;
             this.Children.Clear();

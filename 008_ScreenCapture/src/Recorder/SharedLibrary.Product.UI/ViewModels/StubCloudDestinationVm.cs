@@ -5,6 +5,11 @@ namespace SharedLibrary.Product.UI.ViewModels
 {
     public class StubCloudDestinationVm : CloudDestinationVm
     {
+        public StubCloudDestinationVm(ILibraryClient servicesProvider, IUiConfiguration uiConfiguration)
+            : base(servicesProvider, uiConfiguration)
+        {
+        }
+
         public override bool IsSelected
         {
             get

@@ -221,7 +221,7 @@ namespace SharedLibrary.Product.UI.ViewModels
             {
                 CloudDestinationVm vm = _uiConfiguration.AllowSelectDestinationToUploadTo
                     ? new CloudDestinationVm(_servicesProvider, _uiConfiguration)
-                    : new StubCloudDestinationVm();
+                    : new StubCloudDestinationVm(_servicesProvider, _uiConfiguration);
                 vm.Destination = destination;
                 return vm;
             });

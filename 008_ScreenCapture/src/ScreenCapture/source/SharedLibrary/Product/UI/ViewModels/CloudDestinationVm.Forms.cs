@@ -15,9 +15,6 @@ namespace SharedLibrary.Product.UI.ViewModels {
     private PublishTreeRootVm _publishTreeRoot;
     private bool _isExpanded;
 
-    public CloudDestinationVm() {
-    }
-
     public CloudDestinationVm(Destination destination) {
       this._destination = destination;
       this.Text = destination.Name;

@@ -205,6 +205,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
             CloudDestinationVm cloudDestinationVm = GetSelectedDestination();
 
             this.Destinations = new ObservableCollection<CloudDestinationVm>();
+            NotifyPropertyChanged("Destinations");
             try {
                 foreach(Destination destination in this._servicesProvider.LoadExportDestinations(this._uiConfiguration.ProductName))
                     this.Destinations.Add(new CloudDestinationVm(this._servicesProvider, destination, this._uiConfiguration, new RelayCommand(this.CloseWindow)));
