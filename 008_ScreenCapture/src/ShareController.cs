@@ -91,6 +91,7 @@ namespace SharedLibrary.Product.Services.Controllers
             {
                 var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
                 manageDestinationsWindow.Owner = shareLocationWindow;
+                manageDestinationsWindow.Closed += _shareLocationWindowVm.RefreshDestinations;
                 manageDestinationsWindow.ShowDialog();
             };
             _shareLocationWindowVm.ShareEvent += delegate
@@ -131,6 +132,7 @@ namespace SharedLibrary.Product.Services.Controllers
             {
                 var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
                 manageDestinationsWindow.Owner = shareLocationWindow;
+                manageDestinationsWindow.Closed += _shareLocationWindowVm.RefreshDestinations;
                 manageDestinationsWindow.ShowDialog();
             };
             _shareLocationWindowVm.ShareEvent += delegate
@@ -174,6 +176,7 @@ namespace SharedLibrary.Product.Services.Controllers
             {
                 var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
                 manageDestinationsWindow.Owner = shareLocationWindow;
+                manageDestinationsWindow.Closed += _shareLocationWindowVm.RefreshDestinations;
                 manageDestinationsWindow.ShowDialog();
             };
             _shareLocationWindowVm.ShareEvent += delegate
@@ -216,6 +219,7 @@ namespace SharedLibrary.Product.Services.Controllers
             {
                 var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
                 manageDestinationsWindow.Owner = shareLocationWindow;
+                manageDestinationsWindow.Closed += _shareLocationWindowVm.RefreshDestinations;
                 manageDestinationsWindow.ShowDialog();
             };
             _shareLocationWindowVm.ShareEvent += delegate

@@ -237,11 +237,12 @@ namespace SharedLibrary.Product.Services.Controllers
             }
 
             // Published: nothing is left to cancel, so the progress window closes as the download's does.
-            _uiDispatcher.Invoke(new Action(delegate
-            {
-                _progressWindowVm.CanCancel = false;
-                _progressWindowVm.CloseWindow();
-            }));
+            if (eventArgs.Error == null)
+                _uiDispatcher.Invoke(new Action(delegate
+                {
+                    _progressWindowVm.CanCancel = false;
+                    _progressWindowVm.CloseWindow();
+                }));
         }
 
         /// <summary>

@@ -12,21 +12,12 @@ namespace ObsaDex.CloudServices.Api.Apis.Library.Model
         {
             Id = id;
             Title = title;
-            Description = description;
-            PublishTime = publish_time;
-            ModifiedDate = modified_date;
             Summary = new List<Publish>();
         }
 
         public long Id { get; private set; }
 
         public string Title { get; private set; }
-
-        public string Description { get; private set; }
-
-        public DateTime PublishTime { get; private set; }
-
-        public DateTime ModifiedDate { get; private set; }
 
         public List<Publish> Summary { get; private set; }
     }

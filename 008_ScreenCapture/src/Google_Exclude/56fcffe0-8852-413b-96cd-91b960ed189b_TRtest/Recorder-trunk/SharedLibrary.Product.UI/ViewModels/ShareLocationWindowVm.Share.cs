@@ -79,7 +79,6 @@ namespace SharedLibrary.Product.UI.ViewModels
             RefreshDestinations();
             DoOnUiThread(() =>
             {
-                OnPropertyChanged(nameof(Destinations));
                 UpdateDestinationsCount();
                 LoadedControl = null;
                 DestinationsTitleBackground = null;

@@ -228,6 +228,7 @@ namespace SharedLibrary.Product.UI.ViewModels
 
             var observableCollection = new ObservableCollection<CloudDestinationVm>(destinationVms);
             Destinations = observableCollection;
+            OnPropertyChanged("Destinations");
         }
 
         public void RefreshDestinations(object sender, EventArgs eventArgs)
