@@ -1,4 +1,4 @@
-// Stand-in for System.Windows.Interactivity's Behavior<T> (Blend SDK): attaches to one object and calls OnAttached/OnDetaching.
+// Stand-in for System.Windows.Interactivity's Behavior<T> (Blend SDK): attaches to one object and calls OnAttached (OnDetaching is there for behaviors to override).
 namespace System.Windows.Interactivity
 {
     public abstract class Behavior<T> : DependencyObject where T : DependencyObject
@@ -11,14 +11,6 @@ namespace System.Windows.Interactivity
                 throw new InvalidOperationException("The behavior is already attached.");
             this.AssociatedObject = (T)dependencyObject;
             this.OnAttached();
-        }
-
-        public void Detach()
-        {
-            if (this.AssociatedObject == null)
-                return;
-            this.OnDetaching();
-            this.AssociatedObject = null;
         }
 
         protected virtual void OnAttached()
