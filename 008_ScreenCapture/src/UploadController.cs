@@ -111,6 +111,8 @@ namespace SharedLibrary.Product.Services.Controllers
             var progressWindow = new ProgressWindow(_progressWindowVm);
             progressWindow.Closed += delegate
             {
+                if (!progressWindow.ViewModel.CanCancel)
+                    return;
                 CancelCurrentUpload();
                 OnUploadCanceled(fileToUpload);
             };
@@ -233,6 +235,14 @@ namespace SharedLibrary.Product.Services.Controllers
             {
                 _isPublishing = false;
             }
+
+            // Published: nothing is left to cancel, so the progress window closes as the download's does.
+            if (eventArgs.Error == null)
+                _uiDispatcher.Invoke(new Action(delegate
+                {
+                    _progressWindowVm.CanCancel = false;
+                    _progressWindowVm.CloseWindow();
+                }));
         }
 
         /// <summary>

@@ -221,13 +221,14 @@ namespace SharedLibrary.Product.UI.ViewModels
             {
                 CloudDestinationVm vm = _uiConfiguration.AllowSelectDestinationToUploadTo
                     ? new CloudDestinationVm(_servicesProvider, _uiConfiguration)
-                    : new StubCloudDestinationVm();
+                    : new StubCloudDestinationVm(_servicesProvider, _uiConfiguration);
                 vm.Destination = destination;
                 return vm;
             });
 
             var observableCollection = new ObservableCollection<CloudDestinationVm>(destinationVms);
             Destinations = observableCollection;
+            OnPropertyChanged("Destinations");
         }
 
         public void RefreshDestinations(object sender, EventArgs eventArgs)
