@@ -2,7 +2,6 @@
 // the item iterator, free. Usage: GoogleDriveNativeExample.exe http://127.0.0.1:8089/
 using System;
 using System.Net.Http;
-using static TwoStepString;
 using Microsoft.Win32;
 
 public static unsafe class Program
@@ -52,5 +51,17 @@ public static unsafe class Program
         Module1.GoogleDriveItemIteratorFree(handles + 1);
         Module1.GoogleDriveFree(handles);
         return 0;
+    }
+
+    private delegate int Call(char* buffer, int* size);
+
+    // The native host's side of a string handed back in two steps: ask for the size, then hand a buffer that large.
+    private static string Get(Call call)
+    {
+        int size = 0;
+        call(null, &size);
+        char* buffer = stackalloc char[size];
+        call(buffer, &size);
+        return new string(buffer);
     }
 }

@@ -34,7 +34,10 @@ namespace ObsaDex.Tests.GoogleDrive
 
         public GoogleHost()
         {
-            GoogleEndpoints.PointAt(Server.BaseUrl);
+            GoogleDriveDefines.AUTHORIZATION_URL = Server.BaseUrl + "o/oauth2/v2/auth";
+            GoogleDriveDefines.TOKEN_URL = Server.BaseUrl + "token";
+            GoogleDriveDefines.DRIVE_API_URL = Server.BaseUrl + "drive/v2/";
+            GoogleDriveDefines.USERINFO_URL = Server.BaseUrl + "oauth2/v3/userinfo";
         }
 
         public GoogleDriveLib NewLib() => new GoogleDriveLib(Root, "client-1", "secret-1");

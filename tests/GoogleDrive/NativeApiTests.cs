@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using DrariZo;
 using Newtonsoft.Json.Linq;
 using Xunit;
-using static TwoStepString;
 
 namespace ObsaDex.Tests.GoogleDrive
 {
@@ -76,6 +75,18 @@ namespace ObsaDex.Tests.GoogleDrive
         }
 
         private static void FreeIterator(void* iterator) => Assert.Equal(0, Module1.GoogleDriveItemIteratorFree(&iterator));
+
+        private delegate int Call(char* buffer, int* size);
+
+        // A string handed back in two steps: ask for the size, then hand a buffer that large.
+        private static string Get(Call call)
+        {
+            int size = 0;
+            call(null, &size);
+            char* buffer = stackalloc char[size];
+            call(buffer, &size);
+            return new string(buffer);
+        }
 
         public void Dispose()
         {
