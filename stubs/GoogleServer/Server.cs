@@ -230,7 +230,7 @@ namespace GoogleServer
             var clauses = string.IsNullOrEmpty(query["q"]) ? new string[0] : Regex.Split(query["q"], @"\s+and\s+", RegexOptions.IgnoreCase);
             var found = Files.Keys.Where(id => Access(id, user.EMail) != null && clauses.All(c => Matches(id, c.Trim(), user.EMail))).ToList();
             int start = int.Parse(query["pageToken"] ?? "0");
-            int size = int.Parse(query["maxResults"] ?? PageSize.ToString());
+            int size = PageSize;
             var result = new JObject { ["kind"] = "drive#fileList", ["items"] = new JArray(found.Skip(start).Take(size).Select(id => Render(id, user))) };
             if (start + size < found.Count) result["nextPageToken"] = (start + size).ToString();
             return Json(result, query["fields"]);

@@ -109,7 +109,7 @@ namespace ObsaDex.Tests.GoogleDrive
             GlobalObjs._GCLibMap[*(int*)handle].GetUserAuthorizationURL(ref expected);
             Assert.Equal(expected.Length + 1, size);
             char* buffer = stackalloc char[size];
-            buffer[0] = 'x';
+            for (int i = 0; i < size; i++) buffer[i] = 'x';
             int small = size - 1;
             Module1.GoogleDriveGetUserAuthorizationURL(handle, buffer, &small);
             Assert.Equal(size, small);
