@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using DrariZo;
 using Newtonsoft.Json.Linq;
 using Xunit;
-using static TwoStepString;
 
 namespace ObsaDex.Tests.GoogleDrive
 {
@@ -77,6 +76,18 @@ namespace ObsaDex.Tests.GoogleDrive
 
         private static void FreeIterator(void* iterator) => Assert.Equal(0, Module1.GoogleDriveItemIteratorFree(&iterator));
 
+        private delegate int Call(char* buffer, int* size);
+
+        // A string handed back in two steps: ask for the size, then hand a buffer that large.
+        private static string Get(Call call)
+        {
+            int size = 0;
+            call(null, &size);
+            char* buffer = stackalloc char[size];
+            call(buffer, &size);
+            return new string(buffer);
+        }
+
         public void Dispose()
         {
             _strings.ForEach(Marshal.FreeHGlobal);
@@ -98,7 +109,7 @@ namespace ObsaDex.Tests.GoogleDrive
             GlobalObjs._GCLibMap[*(int*)handle].GetUserAuthorizationURL(ref expected);
             Assert.Equal(expected.Length + 1, size);
             char* buffer = stackalloc char[size];
-            buffer[0] = 'x';
+            for (int i = 0; i < size; i++) buffer[i] = 'x';
             int small = size - 1;
             Module1.GoogleDriveGetUserAuthorizationURL(handle, buffer, &small);
             Assert.Equal(size, small);
