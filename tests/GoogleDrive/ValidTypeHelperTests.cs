@@ -24,7 +24,7 @@ namespace ObsaDex.Tests.GoogleDrive
         }
 
         [Fact]
-        public void ExtensionsMapToMimeTypesAndExportPrefersImages()
+        public void ExtensionsAndMimeTypesMapBothWaysAndExportPrefersImages()
         {
             Assert.True(ValidTypeHelper.IsValidExtension("MP4"));
             Assert.False(ValidTypeHelper.IsValidExtension("txt"));
@@ -41,6 +41,12 @@ namespace ObsaDex.Tests.GoogleDrive
             Assert.Equal(new[] { "j", "jpg" }, new[] { url, extension });
             ValidTypeHelper.GetValidExportInfo(null, ref url, ref extension);
             Assert.Equal("jpg", extension);
+
+            string missing = null, kept = "mov", unknown = null;
+            ValidTypeHelper.GetValidExtension(ref missing, "image/jpeg");
+            ValidTypeHelper.GetValidExtension(ref kept, "video/mp4");
+            ValidTypeHelper.GetValidExtension(ref unknown, "application/pdf");
+            Assert.Equal(new[] { "jpg", "mov", null }, new[] { missing, kept, unknown });
         }
     }
 }

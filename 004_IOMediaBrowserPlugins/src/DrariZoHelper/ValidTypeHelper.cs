@@ -123,7 +123,10 @@ namespace DrariZo
         
         public static void GetValidExtension(ref string strExtension, string strMimeType)
         {
-            return;
+            if (string.IsNullOrEmpty(strExtension) && !string.IsNullOrEmpty(strMimeType))
+            {
+                strExtension = ExtensionMimeTypeFields.FirstOrDefault(field => field.strMimetype == strMimeType).strExtension;
+            }
         }
         public static string GetValidMimeTypeForExtension(string strExtension)
         {
