@@ -201,6 +201,7 @@ internal static partial class Module1
             __scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_initializing;
             _initterm_m(nativeInitializers);
             __scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_initialized;
+            uu = true;
             ux = true;
         }
 

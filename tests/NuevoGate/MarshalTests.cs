@@ -8,9 +8,7 @@ using Xunit;
 namespace ObsaDex.Tests.Nuevo
 {
     using Module1 = nuevo::Module1;
-    using b = nuevo::b;
     using std = nuevo::std;
-    using WebUtil = nuevo::WebUtil;
 
     public unsafe class MarshalTests
     {
@@ -57,9 +55,11 @@ namespace ObsaDex.Tests.Nuevo
         [Fact]
         public void WideStringPastIntMaxIsRefused()
         {
-            var huge = new long[] { 0, 0, 1L << 31, 1L << 31 };
+            var huge = new long[4];
             fixed (long* w = huge)
             {
+                w[0] = (long) (w + 1);
+                w[2] = w[3] = (1L << 32) + 1; // past INT_MAX, and 1 once cut to int
                 var at = (IntPtr) w;
                 using (var context = new marshal_context())
                 {

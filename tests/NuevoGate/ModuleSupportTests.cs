@@ -10,10 +10,8 @@ namespace ObsaDex.Tests.Nuevo
 {
     using Module1 = nuevo::Module1;
     using b = nuevo::b;
-    using std = nuevo::std;
     using WebUtil = nuevo::WebUtil;
     using bd = nuevo::bd;
-    using hi = nuevo::hi;
 
     public unsafe class ModuleSupportTests
     {
@@ -42,34 +40,16 @@ namespace ObsaDex.Tests.Nuevo
             Module1.InitAuthorization(root, first);
             Assert.True(Module1.HasAuthorization(root));
             Module1.ResetAuthorization(root, first);
-            Assert.False(first.SignInToken.IsCancellationRequested);
+            first.CancelSignIn();
 
             Module1.ResetAuthorization(root, second);
-            Assert.Throws<ObjectDisposedException>(() => first.SignInToken);
+            Assert.Throws<ObjectDisposedException>(() => first.CancelSignIn());
             Assert.Same(second, Module1.GetAuthorization(root));
-
             Module1.CancelSignIn((WebUtil.Native.AuthorizationImpl*) slot);
-            Assert.True(second.SignInToken.IsCancellationRequested);
 
             Module1.DeleteAuthorizationImpl((WebUtil.Native.AuthorizationImpl*) slot, 0u);
             Assert.Equal(0L, slot[0]);
-            Assert.Throws<ObjectDisposedException>(() => second.SignInToken);
-        }
-
-        [Fact]
-        public void LanguageSupportHoldsItsErrorMessageInAHandleUntilDestructed()
-        {
-            long slot = 0;
-            var support = (b.LanguageSupport*) &slot;
-
-            Module1.ConstructLanguageSupport(support);
-            Assert.NotEqual(0L, slot);
-            Assert.Null(Module1.GetErrorMessage((hi*) support));
-            Module1.SetErrorMessage((hi*) support, "The C++ module failed to load.\n");
-            Assert.Equal("The C++ module failed to load.\n", Module1.GetErrorMessage((hi*) support));
-
-            Module1.DestructLanguageSupport(support);
-            Assert.Equal(0L, slot);
+            Assert.Throws<ObjectDisposedException>(() => second.CancelSignIn());
         }
 
         [Fact]

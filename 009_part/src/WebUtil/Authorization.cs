@@ -8,11 +8,6 @@ namespace WebUtil
     {
         private CancellationTokenSource _signIn = new CancellationTokenSource();
 
-        internal CancellationToken SignInToken
-        {
-            get { return this._signIn.Token; }
-        }
-
         internal void CancelSignIn()
         {
             this._signIn.Cancel();
