@@ -1,0 +1,18 @@
+public partial class NuevoGate
+{
+	// The module constructor the C++/CLI compiler emits (missing from the decompiled code): the module loads
+	// (LanguageSupport) before the production wizard's first NuevoGate.
+	unsafe static NuevoGate()
+	{
+		b.LanguageSupport languageSupport;
+		Module1.ConstructLanguageSupport(&languageSupport);
+		try
+		{
+			Module1.InitializeLanguageSupport(&languageSupport);
+		}
+		finally
+		{
+			Module1.DestructLanguageSupport(&languageSupport);
+		}
+	}
+}
