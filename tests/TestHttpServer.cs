@@ -13,8 +13,7 @@ namespace ObsaDex.Tests
 
         public TestHttpServer(int status, string body)
         {
-            Port = FreePort();
-            BaseUrl = "http://127.0.0.1:" + Port + "/";
+            BaseUrl = "http://127.0.0.1:" + FreePort() + "/";
             _listener.Prefixes.Add(BaseUrl);
             _listener.Start();
             Task.Run(async () =>
@@ -32,8 +31,6 @@ namespace ObsaDex.Tests
                 }
             });
         }
-
-        public int Port { get; }
 
         public string BaseUrl { get; }
 

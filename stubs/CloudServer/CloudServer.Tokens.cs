@@ -23,14 +23,6 @@ namespace ObsaDex.Stubs
         /// <summary>The sign-in tokens made, by token.</summary>
         public Dictionary<string, SignInTokenRecord> SignInTokens { get; } = new Dictionary<string, SignInTokenRecord>();
 
-        public void AddClient(string clientId, string clientSecret)
-        {
-            lock (_sync)
-            {
-                _clients[clientId] = clientSecret;
-            }
-        }
-
         /// <summary>Signs the user in as the sign-in page would and returns the one-time code for the client.</summary>
         public string IssueCode(string user, string clientId, string redirectUri)
         {

@@ -39,8 +39,7 @@ namespace ObsaDex.Stubs
         /// <summary>Starts the server on 127.0.0.1 and the given port, or a free one when 0.</summary>
         public CloudServer(int port = 0)
         {
-            Port = port == 0 ? FreePort() : port;
-            BaseUrl = "http://127.0.0.1:" + Port + "/";
+            BaseUrl = "http://127.0.0.1:" + (port == 0 ? FreePort() : port) + "/";
             _routes = typeof(CloudServer).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
                 .SelectMany(m => m.GetCustomAttributes<RouteAttribute>().Select(r => new KeyValuePair<RouteAttribute, MethodInfo>(r, m)))
                 .OrderByDescending(r => r.Key.Pattern.Split('/').Count(s => !s.StartsWith("{")))
@@ -49,8 +48,6 @@ namespace ObsaDex.Stubs
             _listener.Start();
             Task.Run(() => ListenAsync());
         }
-
-        public int Port { get; }
 
         /// <summary>The server's root, e.g. http://127.0.0.1:5055/ (every service is under it).</summary>
         public string BaseUrl { get; }

@@ -6,15 +6,13 @@ namespace RestSharp.Portable
         GetOrPost,
         UrlSegment,
         HttpHeader,
-        RequestBody,
-        QueryString
+        RequestBody
     }
 
     public enum ContentCollectionMode
     {
         MultiPartForFileParameters,
-        MultiPart,
-        BasicContent
+        MultiPart
     }
 
     public class Parameter

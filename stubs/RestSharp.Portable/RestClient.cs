@@ -15,10 +15,6 @@ namespace RestSharp.Portable
     {
         private readonly HttpClient _httpClient = new HttpClient();
 
-        public RestClient()
-        {
-        }
-
         public RestClient(string baseUrl)
             : this(new Uri(baseUrl))
         {
@@ -81,7 +77,7 @@ namespace RestSharp.Portable
             var body = request.Parameters.FirstOrDefault(p => p.Type == ParameterType.RequestBody);
             var files = request.Parameters.Where(p => p.IsFile).ToList();
             var fields = request.Parameters.Where(p => p.Type == ParameterType.GetOrPost && !p.IsFile).ToList();
-            var query = request.Parameters.Where(p => p.Type == ParameterType.QueryString || (inQuery && p.Type == ParameterType.GetOrPost && !p.IsFile)).ToList();
+            var query = request.Parameters.Where(p => inQuery && p.Type == ParameterType.GetOrPost && !p.IsFile).ToList();
             if (query.Count > 0)
             {
                 url += (url.Contains("?") ? "&" : "?") + string.Join("&", query.Select(p => Uri.EscapeDataString(p.Name) + "=" + Uri.EscapeDataString(Convert.ToString(p.Value))));

@@ -45,7 +45,7 @@ namespace ObsaDex.Tests.CloudServicesApi
 
                 Assert.Equal(bytes, Cloud.Download(file.ContentUrl));
                 Assert.True(await _client.IsFileCompleteAsync(file.Id));
-                Assert.Equal(9500, progress.Max(p => p.BytesSent));
+                Assert.Equal(new long[] { 0, 3000, 6000, 9000, 9500 }, progress.Select(p => p.BytesSent));
                 Assert.Equal(1.0, progress.Last().Progress);
             }
             finally

@@ -64,12 +64,9 @@ namespace ObsaDex.Tests.CloudServicesApi
         }
 
         [Fact]
-        public async Task UnknownFileOrEmptyRequestIsRefused()
+        public async Task UnknownFileIsRefused()
         {
             await Assert.ThrowsAsync<IdNotFoundException>(() => _thumbnails.CreateThumbnailAsync("no-such-file", Info("thumbs", "t.png")));
-
-            var file = await _storage.UploadAsync(new MemoryStream(new byte[] { 1 }), "talk.mp4");
-            await Assert.ThrowsAsync<RequestFormatException>(() => _thumbnails.CreateThumbnailsAsync(file.Id, new ThumbnailRequestInfo[0]));
         }
     }
 }

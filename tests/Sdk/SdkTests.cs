@@ -72,7 +72,7 @@ namespace ObsaDex.Tests.Sdk
             {
                 var error = (await Get(server)).ToErrorString();
                 Assert.Contains("errorMesage: name is taken", error);
-                Assert.Contains("statusCode: BadRequest", error);
+                Assert.Contains("statusCode: BadRequest statusDescription: Bad Request", error);
             }
 
             using (var server = new TestHttpServer(500, "<html>down</html>"))

@@ -8,7 +8,5 @@ namespace RestSharp.Portable.Serializers
         public string ContentType { get; set; } = "application/json";
 
         public string Serialize(object obj) => JsonConvert.SerializeObject(obj);
-
-        public T Deserialize<T>(byte[] bytes) => JsonConvert.DeserializeObject<T>(System.Text.Encoding.UTF8.GetString(bytes));
     }
 }

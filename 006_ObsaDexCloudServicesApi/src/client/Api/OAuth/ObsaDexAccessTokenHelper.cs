@@ -11,16 +11,10 @@ namespace ObsaDex.CloudServices.Api.OAuth
 		public static ObsaDexAccessToken ConvertFromStsTokenResponseBody(string responseBody)
 		{
 			JObject body = JObject.Parse(responseBody);
-			var accessToken = (string)body["access_token"];
-			if (string.IsNullOrEmpty(accessToken))
-			{
-				throw new FormatException("The token service's response holds no access_token.");
-			}
-
 			var expiresIn = (double?)body["expires_in"];
 			return new ObsaDexAccessToken
 			{
-				AccessToken = accessToken,
+				AccessToken = (string)body["access_token"],
 				ExpiresAt = expiresIn.HasValue ? DateTime.UtcNow.AddSeconds(expiresIn.Value) : DateTime.MaxValue
 			};
 		}
