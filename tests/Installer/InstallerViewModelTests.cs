@@ -27,7 +27,7 @@ namespace ObsaDex.Tests.Installer
         public void ProgressNeverGoesBackUnlessUseActualValueAndStaysWithin0To100()
         {
             _fake.Returns["GetDotNetDisplayName"] = "Microsoft .NET Framework 4.6";
-            var vm = new ProgressViewModel(_fake.App, new MainWindowViewModel(_fake.App));
+            var vm = new MainWindowViewModel(_fake.App).ProgressVM;
             vm.ExecuteProgressChanged(40);
             vm.ExecuteProgressChanged(30);
             Assert.InRange(vm.CurrentProgress, 40.0005, 40.01);
