@@ -173,8 +173,7 @@ namespace SharedLibrary.Product.Services.Clients
         public void UpdateOrAddPublishSummaryWithFile(long destinationId, Publish publish, string fileToShare)
         {
             publish.DestinationId = destinationId;
-            var stored = SavePublish(publish, null);
-            var uploadLocation = new UploadLocation(GetDestination(destinationId.ToString()), stored);
+            var uploadLocation = new UploadLocation(GetDestination(destinationId.ToString()), publish);
             PublishAsset(UploadFileAsync(fileToShare, uploadLocation, CancellationToken.None).Result, uploadLocation, publish.IsPublished);
         }
 
