@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Threading;
 using CSMediaLib;
 
 internal enum __scrt_native_startup_state
@@ -31,11 +30,6 @@ internal static partial class Module1
 
     // DefaultDomain::InitializedNativeFromCCTOR
     internal static bool ux;
-
-    // the module's initializer tables: per process (__xc_mp) and native (__xi, __xc)
-    internal static Action[] perProcessInitializers = new Action[0];
-
-    internal static Action[] nativeInitializers = new Action[0];
 
     // the process-wide at-exit list: begin, end (both encoded) and capacity
     internal static unsafe delegate*<void>* wy;
@@ -137,27 +131,18 @@ internal static partial class Module1
         FreeAuthorizationHandle((bg*) s);
     }
 
+    // DefaultDomain::HasPerProcess: the module's per-process initializer table (__xc_mp) is empty
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool agy()
     {
-        return Array.Exists(perProcessInitializers, initializer => initializer != null);
+        return false;
     }
 
+    // DefaultDomain::HasNative: the module's native initializer tables (__xi, __xc) are empty
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool agz()
     {
-        return Array.Exists(nativeInitializers, initializer => initializer != null);
-    }
-
-    internal static void _initterm_m(Action[] initializers)
-    {
-        foreach (var initializer in initializers)
-        {
-            if (initializer != null)
-            {
-                initializer();
-            }
-        }
+        return false;
     }
 
     // DefaultDomain::Initialize: the callback run in the default domain (a managed-only module is loaded in it)
@@ -199,7 +184,6 @@ internal static partial class Module1
         if (__scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_uninitialized)
         {
             __scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_initializing;
-            _initterm_m(nativeInitializers);
             __scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_initialized;
             uu = true;
             ux = true;
@@ -212,7 +196,6 @@ internal static partial class Module1
         if (!up)
         {
             _initatexit_m();
-            _initterm_m(perProcessInitializers);
             up = true;
             ur = true;
         }
