@@ -72,7 +72,7 @@ namespace ObsaDex.Tests.GoogleDrive
         public void Dispose()
         {
             Server.Dispose();
-            Registry.CurrentUser.DeleteSubKeyTree(@"Software\ObsaDexTests", false);
+            Registry.CurrentUser.DeleteSubKeyTree(Root, false);
         }
     }
 }
