@@ -7,6 +7,17 @@ using Google.Apis.Util;
 
 namespace Google.Apis.Drive.v2
 {
+    // A request on one file: its id goes into the path.
+    public abstract class DriveFileRequest<TResponse> : DriveBaseServiceRequest<TResponse>
+    {
+        protected DriveFileRequest(IClientService service, string fileId) : base(service) { FileId = fileId; }
+
+        [RequestParameter("fileId", RequestParameterType.Path)]
+        public virtual string FileId { get; private set; }
+
+        protected override void InitParameters() { base.InitParameters(); AddParameter("fileId", "path"); }
+    }
+
     public class AboutResource
     {
         private readonly IClientService service;
@@ -38,18 +49,13 @@ namespace Google.Apis.Drive.v2
 
         public virtual InsertMediaUpload Insert(Data.File body, Stream stream, string contentType) => new InsertMediaUpload(service, body, stream, contentType);
 
-        public class GetRequest : DriveBaseServiceRequest<Data.File>
+        public class GetRequest : DriveFileRequest<Data.File>
         {
-            public GetRequest(IClientService service, string fileId) : base(service) { FileId = fileId; InitParameters(); }
-
-            [RequestParameter("fileId", RequestParameterType.Path)]
-            public virtual string FileId { get; private set; }
+            public GetRequest(IClientService service, string fileId) : base(service, fileId) { InitParameters(); }
 
             public override string MethodName => "get";
             public override string HttpMethod => "GET";
             public override string RestPath => "files/{fileId}";
-
-            protected override void InitParameters() { base.InitParameters(); AddParameter("fileId", "path"); }
         }
 
         public class ListRequest : DriveBaseServiceRequest<Data.FileList>
@@ -102,26 +108,18 @@ namespace Google.Apis.Drive.v2
 
         public virtual InsertRequest Insert(Data.Permission body, string fileId) => new InsertRequest(service, body, fileId);
 
-        public class ListRequest : DriveBaseServiceRequest<Data.PermissionList>
+        public class ListRequest : DriveFileRequest<Data.PermissionList>
         {
-            public ListRequest(IClientService service, string fileId) : base(service) { FileId = fileId; InitParameters(); }
-
-            [RequestParameter("fileId", RequestParameterType.Path)]
-            public virtual string FileId { get; private set; }
+            public ListRequest(IClientService service, string fileId) : base(service, fileId) { InitParameters(); }
 
             public override string MethodName => "list";
             public override string HttpMethod => "GET";
             public override string RestPath => "files/{fileId}/permissions";
-
-            protected override void InitParameters() { base.InitParameters(); AddParameter("fileId", "path"); }
         }
 
-        public class InsertRequest : DriveBaseServiceRequest<Data.Permission>
+        public class InsertRequest : DriveFileRequest<Data.Permission>
         {
-            public InsertRequest(IClientService service, Data.Permission body, string fileId) : base(service) { Body = body; FileId = fileId; InitParameters(); }
-
-            [RequestParameter("fileId", RequestParameterType.Path)]
-            public virtual string FileId { get; private set; }
+            public InsertRequest(IClientService service, Data.Permission body, string fileId) : base(service, fileId) { Body = body; InitParameters(); }
 
             private Data.Permission Body { get; set; }
 
@@ -130,8 +128,6 @@ namespace Google.Apis.Drive.v2
             public override string MethodName => "insert";
             public override string HttpMethod => "POST";
             public override string RestPath => "files/{fileId}/permissions";
-
-            protected override void InitParameters() { base.InitParameters(); AddParameter("fileId", "path"); }
         }
     }
 }
