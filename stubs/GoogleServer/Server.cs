@@ -259,6 +259,7 @@ namespace GoogleServer
             string id = "file" + ++_next;
             string title = metadata.Value<string>("title") ?? "Untitled";
             string mimeType = metadata.Value<string>("mimeType") ?? "application/octet-stream";
+            content = content ?? new byte[0];
             metadata["id"] = id;
             metadata["title"] = title;
             metadata["mimeType"] = mimeType;
@@ -280,7 +281,6 @@ namespace GoogleServer
             }
             else
             {
-                content = content ?? new byte[0];
                 metadata["downloadUrl"] = BaseUrl + "drive/v2/files/" + id + "?alt=media";
                 metadata["fileSize"] = content.LongLength.ToString();
                 int dot = title.LastIndexOf('.');
@@ -288,7 +288,7 @@ namespace GoogleServer
             }
 
             Files[id] = metadata;
-            Contents[id] = content ?? new byte[0];
+            Contents[id] = content;
             Permissions[id] = new List<JObject>
             {
                 new JObject { ["id"] = "owner", ["type"] = "user", ["role"] = "owner", ["name"] = user.Name, ["value"] = user.EMail },
