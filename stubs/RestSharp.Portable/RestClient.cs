@@ -77,17 +77,17 @@ namespace RestSharp.Portable
             var body = request.Parameters.FirstOrDefault(p => p.Type == ParameterType.RequestBody);
             var files = request.Parameters.Where(p => p.IsFile).ToList();
             var fields = request.Parameters.Where(p => p.Type == ParameterType.GetOrPost && !p.IsFile).ToList();
-            var query = request.Parameters.Where(p => inQuery && p.Type == ParameterType.GetOrPost && !p.IsFile).ToList();
-            if (query.Count > 0)
+            if (inQuery && fields.Count > 0)
             {
-                url += (url.Contains("?") ? "&" : "?") + string.Join("&", query.Select(p => Uri.EscapeDataString(p.Name) + "=" + Uri.EscapeDataString(Convert.ToString(p.Value))));
+                url += (url.Contains("?") ? "&" : "?") + string.Join("&", fields.Select(p => Uri.EscapeDataString(p.Name) + "=" + Uri.EscapeDataString(Convert.ToString(p.Value))));
+                fields.Clear(); // sent in the query, so not in the body
             }
 
             var message = new HttpRequestMessage(method, url);
             if (files.Count > 0 || request.ContentCollectionMode == ContentCollectionMode.MultiPart)
             {
                 var multipart = new MultipartFormDataContent();
-                foreach (var field in inQuery ? new List<Parameter>() : fields)
+                foreach (var field in fields)
                 {
                     multipart.Add(new StringContent(Convert.ToString(field.Value)), field.Name);
                 }
@@ -105,7 +105,7 @@ namespace RestSharp.Portable
             {
                 message.Content = new StringContent((string)body.Value, Encoding.UTF8, body.ContentType);
             }
-            else if (!inQuery && fields.Count > 0)
+            else if (fields.Count > 0)
             {
                 message.Content = new FormUrlEncodedContent(fields.Select(p => new KeyValuePair<string, string>(p.Name, Convert.ToString(p.Value))));
             }
