@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using ObsaDex.CloudServices.Api.SystemWrapper;
 
 namespace ObsaDex.CloudServices.Api.Clients.Upload
 {
@@ -23,11 +24,10 @@ namespace ObsaDex.CloudServices.Api.Clients.Upload
         /// </summary>
         public async Task UploadResumableAsync()
         {
-            var fileName = System.IO.Path.GetFileName(LocalFilePath);
             if (await Storage.IsFileCompleteAsync(Id).ConfigureAwait(false))
             {
                 var size = new FileInfo(LocalFilePath).Length;
-                UploadProgressChanged?.Invoke(this, new UploadProgressEventArgs(fileName, size, size));
+                UploadProgressChanged?.Invoke(this, new UploadProgressEventArgs(System.IO.Path.GetFileName(LocalFilePath), size, size));
                 return;
             }
 
@@ -35,12 +35,9 @@ namespace ObsaDex.CloudServices.Api.Clients.Upload
             Storage.UploadProgressChanged += forward;
             try
             {
-                using (var stream = File.OpenRead(LocalFilePath))
-                {
-                    var file = await Storage.UploadAsync(stream, fileName).ConfigureAwait(false);
-                    Id = file.Id;
-                    ContentUrl = file.ContentUrl;
-                }
+                var file = await Storage.UploadAsync(LocalFilePath, new FileWrap()).ConfigureAwait(false);
+                Id = file.Id;
+                ContentUrl = file.ContentUrl;
             }
             finally
             {
