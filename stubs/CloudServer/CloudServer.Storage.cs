@@ -326,7 +326,6 @@ namespace ObsaDex.Stubs
         private void Store(StoredFile file, byte[] content)
         {
             file.Content = content;
-            file.Complete = true;
             _blobs[file.Id + "/" + file.FileName] = content;
             MakeThumbnails(file);
         }
@@ -356,10 +355,11 @@ namespace ObsaDex.Stubs
             public string ParentId;
             public string Type;
             public DateTime Created;
-            public bool Complete;
             public byte[] Content;
             public readonly Dictionary<long, byte[]> Chunks = new Dictionary<long, byte[]>();
             public readonly List<ThumbnailRecord> Thumbnails = new List<ThumbnailRecord>();
+
+            public bool Complete => Content != null;
         }
     }
 }
