@@ -1,6 +1,6 @@
 // Stand-in for the ObsaDex cloud services (token service, storage v6, metadata, asset service, thumbnails,
-// presentation shares and media): a small working server over HttpListener on 127.0.0.1 that keeps its state in
-// memory. Run it alone (`CloudServer.exe --port N`) or start it in-process (`new CloudServer()`).
+// presentation shares and media, part 008's cloud library): a small working server over HttpListener on 127.0.0.1
+// that keeps its state in memory. Run it alone (`CloudServer.exe --port N`) or start it in-process (`new CloudServer()`).
 // Each service lives in its own partial file; a handler joins the route table by carrying a [Route] attribute.
 using System;
 using System.Collections.Generic;
