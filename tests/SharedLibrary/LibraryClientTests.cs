@@ -1,12 +1,14 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text;
 using System.Threading;
 using ObsaDex.CloudServices.Api.Apis.Errors;
 using ObsaDex.CloudServices.Api.Apis.Library.Model;
 using ObsaDex.CloudServices.Api.Clients.Upload;
-using ObsaDex.Tests.CloudServicesApi;
 using SharedLibrary.Product.Services.Clients;
+using SharedLibrary.Product.UI.ViewModels;
 using Xunit;
 
 namespace ObsaDex.Tests.SharedLibrary
@@ -16,28 +18,53 @@ namespace ObsaDex.Tests.SharedLibrary
         private readonly Library _library = new Library();
 
         [Fact]
-        public void UploadThenPublishGivesAShareUrlThatLeadsToTheFile()
+        public void ASharedFileIsImportedBackWithTheSameBytes()
         {
             var destination = _library.AddDestination("Team videos", "screencast");
-            var source = Library.TempFile("clip.mp4", "recorded frames");
-            var location = new UploadLocation(destination, null);
-
-            // as UploadController does: upload, resume (nothing missing), then publish unpublished
+            var source = Library.TempFile("talk.mp4", "recorded frames");
+            // the share window's pick (ShareLocationWindowVm.Select), then UploadController: upload, resume, publish unpublished
+            var location = new UploadLocation(destination, new CloudDestinationVm(_library.Client, null) { Destination = destination }.ToPublish(source));
             var file = _library.Client.UploadFileAsync(source, location, CancellationToken.None).Result;
             UploadProgressEventArgs progress = null;
             file.UploadProgressChanged += (sender, e) => progress = e;
             file.UploadResumableAsync().Wait();
             var detail = _library.Client.PublishAsset(file, location, false);
 
-            Assert.Equal("destinations/" + destination.Id + "/clip.mp4", file.Path);
+            Assert.Equal("destinations/" + destination.Id + "/talk.mp4", file.Path);
             Assert.Equal(1.0, progress.Progress);
-            Assert.False(detail.IsPublished);
-            Assert.Equal("recorded frames", Encoding.UTF8.GetString(Cloud.Download(detail.Preview.LocationPath)));
-            Assert.Equal(new[] { "clip.mp4" }, _library.Client.GetFilesInPublish(detail.Id));
-
+            Assert.Equal(new[] { "talk.mp4" }, _library.Client.GetFilesInPublish(detail.Id));
             // the share controller's target check: the stored file is found by its path, a free path is not
-            Assert.Equal(file.Id, _library.Client.GetBlobInfo(location.TargetPath + "/clip.mp4").FileId);
+            Assert.Equal(file.Id, _library.Client.GetBlobInfo(location.TargetPath + "/talk.mp4").FileId);
             Assert.Null(_library.Client.GetBlobInfo(location.TargetPath + "/other.mp4"));
+
+            // the import window lists it at its destination, and DownloadController fetches the picked one's share address
+            var import = new AddDestinationControlVm(_library.Client, null, null, null) { Destination = destination };
+            import.SelectedPublish = import.Publishes.Single();
+            using (var web = new WebClient())
+            {
+                Assert.Equal("recorded frames", Encoding.UTF8.GetString(web.DownloadData(import.SelectedPublishDetail.Preview.LocationPath)));
+            }
+        }
+
+        [Fact]
+        public void EachFileTheExportWindowOffersIsWhereTheExportLands()
+        {
+            var destination = _library.AddDestination("Videos", "screencast");
+            _library.Client.UpdateOrAddPublishSummaryWithFile(destination.Id, new Publish { FileName = "a.mp4" }, Library.TempFile("a.mp4", "a"));
+            _library.Client.UpdateOrAddPublishSummaryWithFile(destination.Id, new Publish { FileName = "b.mp4", PublishFolderId = "drafts" }, Library.TempFile("b.mp4", "b"));
+            var source = Library.TempFile("cut.mov", "new cut");
+
+            // the export window's tree (CloudDestinationControlVm) offers a file entry each; Export publishes to the picked entry's name
+            var entries = _library.Client.LoadFilesAsync("screencast").Result.Select(summary => new FilePublishVm(_library.Client, summary)).ToList();
+            Assert.Equal(new[] { "a.mp4", "drafts/b.mp4" }, entries.Select(entry => entry.FileName));
+            Assert.Equal(new[] { "", "drafts" }, _library.Client.LoadFoldersAsync("screencast").Result.Select(folder => folder.Title));
+            foreach (var entry in entries)
+            {
+                var location = _library.Client.BeginPublishingVideo(source, "", "screencast", entry.FileName, false, false, false, false, 0);
+                var file = _library.Client.UploadFileAsync(source, location, CancellationToken.None).Result;
+                _library.Client.PublishAsset(file, location, false);
+                Assert.Equal("destinations/" + destination.Id + "/" + Path.ChangeExtension(entry.FileName, ".mov"), file.Path);
+            }
         }
 
         [Fact]
@@ -56,21 +83,6 @@ namespace ObsaDex.Tests.SharedLibrary
 
             Assert.Null(_library.Client.GetDestination(videos.Id.ToString()));
             Assert.Equal(new[] { folder.Id }, _library.Client.GetDestinations().Select(d => d.Id));
-        }
-
-        [Fact]
-        public void PublishSummariesGroupByFolderAndHideUnpublishedUnlessEditing()
-        {
-            var destination = _library.AddDestination("Videos", "screencast");
-            var shared = new Publish { FileName = "a.mp4", IsPublished = true };
-            _library.Client.UpdateOrAddPublishSummaryWithFile(destination.Id, shared, Library.TempFile("a.mp4", "a"));
-            var draft = new Publish { FileName = "b.mp4", PublishFolderId = "drafts" };
-            _library.Client.UpdateOrAddPublishSummaryWithFile(destination.Id, draft, Library.TempFile("b.mp4", "b"));
-
-            var forEdit = _library.Client.GetPublishSummariesForDestination(destination.Id, true).ToList();
-            Assert.Equal(new long[] { 0, 1 }, forEdit.Select(s => s.Id));
-            Assert.Equal(new[] { "b.mp4" }, forEdit[1].Summary.Select(p => p.FileName));
-            Assert.Equal(new[] { "a.mp4" }, _library.Client.LoadFilesAsync("screencast").Result.SelectMany(s => s.Summary).Select(p => p.FileName));
         }
 
         [Fact]

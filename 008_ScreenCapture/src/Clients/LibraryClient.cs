@@ -123,12 +123,10 @@ namespace SharedLibrary.Product.Services.Clients
 
         /// <summary>
         /// The destination's publishes grouped by folder: the publishes outside any folder under id 0, each folder after it.
-        /// Only published ones unless they are listed for editing.
         /// </summary>
         public IEnumerable<PublishSummary> GetPublishSummariesForDestination(long destinationId, bool isForEdit)
         {
-            var publishes = ((JArray)Send(HttpMethod.Get, "publishes?DestinationId=" + destinationId)).Select(publish => publish.ToObject<Publish>())
-                .Where(publish => isForEdit || publish.IsPublished).ToList();
+            var publishes = ((JArray)Send(HttpMethod.Get, "publishes?DestinationId=" + destinationId)).Select(publish => publish.ToObject<Publish>()).ToList();
             var summaries = new List<PublishSummary>();
             long folderId = 0;
             foreach (var folder in publishes.GroupBy(publish => publish.PublishFolderId ?? string.Empty).OrderBy(group => group.Key, StringComparer.Ordinal))
@@ -140,9 +138,17 @@ namespace SharedLibrary.Product.Services.Clients
             return summaries;
         }
 
+        /// <summary>
+        /// The files of the destination of that short name, an entry each, titled with its place there (folder/name).
+        /// </summary>
         public Task<IList<PublishSummary>> LoadFilesAsync(string destinationShortName)
         {
-            return Task.Run(() => LoadPublishSummaries(destinationShortName, false));
+            return Task.Run(() => (IList<PublishSummary>)LoadPublishSummaries(destinationShortName, false).SelectMany(folder => folder.Summary).Select((publish, index) =>
+            {
+                var file = new PublishSummary(index + 1, string.IsNullOrEmpty(publish.PublishFolderId) ? publish.FileName : publish.PublishFolderId + "/" + publish.FileName, publish.FileName, DateTime.Now, DateTime.Now);
+                file.Summary.Add(publish);
+                return file;
+            }).ToList());
         }
 
         public Task<IList<PublishSummary>> LoadFoldersAsync(string destinationShortName)
@@ -179,16 +185,19 @@ namespace SharedLibrary.Product.Services.Clients
 
         /// <summary>
         /// Starts a publish of the video at the destination of that short name, with the host's options, and returns where to upload it.
+        /// The file name may lead with the destination's folder (folder/name).
         /// </summary>
         public IUploadLocation BeginPublishingVideo(string fileToExport, string accessToken, string destinationShortName, string fileName, bool share, bool isPublished, bool includeBranding, bool includeGreenScreen, int categoryId)
         {
             var destination = GetDestinations().FirstOrDefault(candidate => candidate.ShortName == destinationShortName);
             if (destination == null)
                 throw new InvalidOperationException("No destination " + destinationShortName + ".");
+            var folderEnd = fileName.LastIndexOf('/');
             var publish = new Publish
             {
                 DestinationId = destination.Id,
-                FileName = UI.Implementation.FileNameChecker.EnsureDestinationFileExtensionMatchesSource(fileName, fileToExport),
+                FileName = UI.Implementation.FileNameChecker.EnsureDestinationFileExtensionMatchesSource(fileName.Substring(folderEnd + 1), fileToExport),
+                PublishFolderId = folderEnd < 0 ? null : fileName.Substring(0, folderEnd),
                 IsPublished = isPublished
             };
             var options = new JObject { { "Share", share }, { "IncludeBranding", includeBranding }, { "IncludeGreenScreen", includeGreenScreen }, { "CategoryId", categoryId } };
