@@ -1,10 +1,12 @@
 // Stand-in for the ObsaDex cloud library's REST surface that SharedLibrary's LibraryClient uses: destinations,
 // publishes (with the share address each gets), the files put into publishes and blobs (files stored under a
 // library path), each kept per user as it was sent; lists filter on the query's fields; a publish's share address
-// leads to its first file's content.
+// leads to its first file's content. A destination has a show address and holds the account token last stored on it:
+// a call that sends another (X-Destination-Token) on that destination is refused.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using Newtonsoft.Json.Linq;
 
 namespace ObsaDex.Stubs
@@ -12,6 +14,7 @@ namespace ObsaDex.Stubs
     public sealed partial class CloudServer
     {
         private const string Owner = "Owner";
+        private const string HeldToken = "HeldToken";
 
         private readonly Dictionary<string, List<JObject>> _library = new Dictionary<string, List<JObject>>(StringComparer.OrdinalIgnoreCase)
         {
@@ -70,8 +73,19 @@ namespace ObsaDex.Stubs
 
                 item["Id"] = ++_lastLibraryId;
                 item[Owner] = request.User;
+                if (collection == "destinations")
+                {
+                    Held(item);
+                }
+
                 if (collection == "publishes")
                 {
+                    var refused = RefusedDestinationToken(request, _library["destinations"].FirstOrDefault(destination => (string)destination[Owner] == request.User && (string)destination["Id"] == (string)item["DestinationId"]));
+                    if (refused != null)
+                    {
+                        return refused;
+                    }
+
                     item["Preview"] = new JObject { { "LocationPath", BaseUrl + "library/share/" + _lastLibraryId + "/" + Uri.EscapeDataString((string)item["FileName"] ?? "file") } };
                 }
 
@@ -96,6 +110,11 @@ namespace ObsaDex.Stubs
                 changes.Remove(Owner);
                 changes.Remove("Preview");
                 item.Merge(changes);
+                if (request["collection"].Equals("destinations", StringComparison.OrdinalIgnoreCase))
+                {
+                    Held(item);
+                }
+
                 return CloudResponse.Json(200, Visible(item));
             }
         }
@@ -158,13 +177,42 @@ namespace ObsaDex.Stubs
             }
 
             item = items.FirstOrDefault(candidate => (string)candidate[Owner] == request.User && (string)candidate["Id"] == request["id"]);
-            return item == null ? CloudResponse.Error(404, "no such item") : null;
+            if (item == null)
+            {
+                return CloudResponse.Error(404, "no such item");
+            }
+
+            return items == _library["destinations"] ? RefusedDestinationToken(request, item) : null;
+        }
+
+        // The destination gets its show address, and holds the account token it was given (a byte array, sent as base64).
+        private JObject Held(JObject destination)
+        {
+            if (destination["Url"] == null || destination["Url"].Type == JTokenType.Null)
+            {
+                destination["Url"] = BaseUrl + "Destinations/Show/" + destination["Id"];
+            }
+
+            if (destination["AccessToken"] != null && destination["AccessToken"].Type == JTokenType.String)
+            {
+                destination[HeldToken] = Encoding.UTF8.GetString(Convert.FromBase64String((string)destination["AccessToken"]));
+            }
+
+            return destination;
+        }
+
+        private static CloudResponse RefusedDestinationToken(CloudRequest request, JObject destination)
+        {
+            var token = request.Headers["X-Destination-Token"];
+            var held = destination == null ? null : (string)destination[HeldToken];
+            return token == null || held == null || token == held ? null : CloudResponse.Error(401, "the destination's token is refused");
         }
 
         private static JObject Visible(JObject item)
         {
             var copy = (JObject)item.DeepClone();
             copy.Remove(Owner);
+            copy.Remove(HeldToken);
             return copy;
         }
     }

@@ -26,13 +26,13 @@ namespace ObsaDex.Tests.SharedLibrary
         }
 
         // Adds a destination as the library's web pages do.
-        public Destination AddDestination(string name, string shortName, string type = null)
+        public Destination AddDestination(string name, string shortName, string type = null, string accessToken = null)
         {
             using (var http = new HttpClient())
             {
                 var request = new HttpRequestMessage(HttpMethod.Post, Cloud.BaseUrl + "library/destinations");
                 request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", User.GetAccessTokenAsync().Result.AccessToken);
-                request.Content = new StringContent(JsonConvert.SerializeObject(new { Name = name, ShortName = shortName, Type = type }), Encoding.UTF8, "application/json");
+                request.Content = new StringContent(JsonConvert.SerializeObject(new { Name = name, ShortName = shortName, Type = type, AccessToken = accessToken == null ? null : Encoding.UTF8.GetBytes(accessToken) }), Encoding.UTF8, "application/json");
                 var response = http.SendAsync(request).Result;
                 response.EnsureSuccessStatusCode();
                 return JObject.Parse(response.Content.ReadAsStringAsync().Result).ToObject<Destination>();

@@ -1,12 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using ObsaDex.CloudServices.Api.Apis.Errors;
 using ObsaDex.CloudServices.Api.Apis.Library.Model;
 using ObsaDex.CloudServices.Api.Clients.Upload;
+using ObsaDex.CloudServices.Api.OAuth;
 using SharedLibrary.Product.Services.Clients;
 using SharedLibrary.Product.UI.ViewModels;
 using Xunit;
@@ -100,6 +104,61 @@ namespace ObsaDex.Tests.SharedLibrary
             Assert.Empty(_library.Client.GetDestinations());
             _library.Cloud.RevokeTokens("ann");
             Assert.Throws<UpdateAuthCredentialsException>(() => _library.Client.GetDestinations());
+        }
+
+        [Fact]
+        public void TheNewDestinationPageAddsADestinationForTheUserItsSignInTokenNames()
+        {
+            var signInToken = new SignInTokenApi(_library.User, _library.Cloud.BaseUrl.TrimEnd('/')).GetSignInTokenAsync().Result.Token;
+            var page = new NewDestinationControlVm(_library.Cloud.BaseUrl, signInToken);
+            var added = false;
+            page.OnNewDestinationAdded += (sender, e) => added = true;
+
+            // the control's browser: open the page, post its form, land where the redirect leads
+            using (var browser = new HttpClient())
+            {
+                var form = browser.GetStringAsync(page.SourceUri).Result;
+                var fields = new Dictionary<string, string> { { "signin_token", Regex.Match(form, "name=\"signin_token\" value=\"([^\"]*)\"").Groups[1].Value }, { "Name", "Team videos" }, { "ShortName", "screencast" } };
+                page.TargetUri = browser.PostAsync(new Uri(page.SourceUri, "List"), new FormUrlEncodedContent(fields)).Result.RequestMessage.RequestUri;
+            }
+
+            Assert.True(added);
+            var id = EmbeddedFileDestination.FromUrl(page.TargetUri.AbsoluteUri).Id;
+            Assert.Equal("Team videos", _library.Client.GetDestinations().Single(destination => destination.Id == id).Name);
+        }
+
+        [Fact]
+        public void ARefusedDestinationIsNamedOnceTakenAndItsSignInPageRenewsIt()
+        {
+            _library.AddDestination("Videos", "youtube", accessToken: "token-1");
+            var refused = _library.AddDestination("Channel", "vimeo", accessToken: "token-2");
+            _library.Cloud.RefuseDestinationToken(refused.Id);
+
+            // as ExportWindowVm.RefreshDestinations takes them: the refusal names the destination whose entry was just made
+            var taken = new List<Destination>();
+            var refusal = Assert.Throws<UpdateAuthCredentialsException>(() =>
+            {
+                foreach (var destination in _library.Client.LoadExportAccountDestinations("ScreenCapture"))
+                    taken.Add(destination);
+            });
+            Assert.Equal(new[] { refused.Id, refused.Id }, new[] { refusal.Destination.Id, taken.Last().Id });
+
+            // its update control's browser opens the sign-in page under the destination's address, which comes back to it
+            // (Uri equality leaves the fragment out, as the view model's check does) with new tokens; CloudDestinationVm reads
+            // them and the export window's renewal stores them
+            var renewed = taken.Last();
+            using (var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
+            {
+                var signInPage = renewed.Url + "/SignIn";
+                Assert.Contains("<form", browser.GetStringAsync(signInPage).Result);
+                var back = browser.PostAsync(signInPage, null).Result.Headers.Location;
+                Assert.Equal(new Uri(renewed.Url), back);
+                renewed.AccessToken = _library.Client.GetUserAccessToken(back.AbsoluteUri, out var credentials);
+                renewed.RefreshToken = credentials.RefreshToken;
+            }
+
+            _library.Client.UpdateDestination(renewed);
+            Assert.Equal(new[] { "Videos", "Channel" }, _library.Client.LoadExportAccountDestinations("ScreenCapture").Select(destination => destination.Name));
         }
 
         [Theory]

@@ -23,6 +23,7 @@ namespace SharedLibrary.Product.Services.Clients
         void RemoveDestination(long destinationId);
         IEnumerable<Destination> LoadExportDestinations(string productName);
         IEnumerable<Destination> LoadExportAccountDestinations(string productName);
+        void UpdateDestination(Destination destination);
 
         IEnumerable<PublishSummary> GetPublishSummariesForDestination(long destinationId, bool isForEdit);
         Task<IList<PublishSummary>> LoadFilesAsync(string destinationShortName);

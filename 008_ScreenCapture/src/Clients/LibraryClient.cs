@@ -114,11 +114,24 @@ namespace SharedLibrary.Product.Services.Clients
         }
 
         /// <summary>
-        /// The destinations of the user's own accounts (they hold an account token).
+        /// The destinations of the user's own accounts (they hold an account token). Each one's token is tried once the caller
+        /// has taken the destination, so a refused one throws UpdateAuthCredentialsException naming a destination the caller holds.
         /// </summary>
         public IEnumerable<Destination> LoadExportAccountDestinations(string productName)
         {
-            return GetDestinations().Where(destination => destination.AccessToken != null && destination.AccessToken.Length > 0);
+            foreach (var destination in GetDestinations().Where(destination => destination.AccessToken != null && destination.AccessToken.Length > 0))
+            {
+                yield return destination;
+                Send(HttpMethod.Get, "destinations/" + destination.Id, null, Encoding.UTF8.GetString(destination.AccessToken), destination);
+            }
+        }
+
+        /// <summary>
+        /// Stores the destination's renewed credentials in the library.
+        /// </summary>
+        public void UpdateDestination(Destination destination)
+        {
+            Send(HttpMethod.Put, "destinations/" + destination.Id, new JObject { { "AccessToken", destination.AccessToken }, { "RefreshToken", destination.RefreshToken } });
         }
 
         /// <summary>
@@ -261,7 +274,7 @@ namespace SharedLibrary.Product.Services.Clients
             return FolderDestinationType.Equals((string)destination["Type"]) ? destination.ToObject<FolderDestination>() : destination.ToObject<Destination>();
         }
 
-        private JToken Send(HttpMethod method, string relativeUrl, object body = null, string accessToken = null)
+        private JToken Send(HttpMethod method, string relativeUrl, object body = null, string accessToken = null, Destination destination = null)
         {
             using (var request = new HttpRequestMessage(method, _apiBaseUrl + "library/" + relativeUrl))
             {
@@ -276,7 +289,7 @@ namespace SharedLibrary.Product.Services.Clients
                     if (response.StatusCode == HttpStatusCode.NotFound)
                         return null;
                     if (response.StatusCode == HttpStatusCode.Unauthorized)
-                        throw new UpdateAuthCredentialsException(null, "The library refused the credentials.");
+                        throw new UpdateAuthCredentialsException(destination, "The library refused the credentials.");
                     response.EnsureSuccessStatusCode();
                     var text = response.Content.ReadAsStringAsync().Result;
                     return string.IsNullOrEmpty(text) ? null : JToken.Parse(text);

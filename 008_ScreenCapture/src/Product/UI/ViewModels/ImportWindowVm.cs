@@ -4,6 +4,7 @@ namespace SharedLibrary.Product.UI.ViewModels
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
+    using System.Threading.Tasks;
     using System.Windows.Input;
     using System.Windows.Media;
 
@@ -11,6 +12,7 @@ namespace SharedLibrary.Product.UI.ViewModels
     using SharedLibrary.Product.UI.Interfaces;
 
     using ObsaDex.CloudServices.Api.Apis.Library.Model;
+    using ObsaDex.CloudServices.Api.OAuth;
 
     public partial class ImportWindowVm : ViewModelBase
     {
@@ -112,7 +114,8 @@ namespace SharedLibrary.Product.UI.ViewModels
 
         private void AddADestination()
         {
-            var newDestinationControlVm = new NewDestinationControlVm(this._uiConfiguration.ApiBaseUrl);
+            var signInTokenApi = new SignInTokenApi(this._uiConfiguration.AccessTokenProvider, this._uiConfiguration.ApiBaseUrl.TrimEnd('/'));
+            var newDestinationControlVm = new NewDestinationControlVm(this._uiConfiguration.ApiBaseUrl, Task.Run(() => signInTokenApi.GetSignInTokenAsync()).Result.Token);
             newDestinationControlVm.OnNewDestinationAdded += this.RefreshDestinations;
             this.LoadedControl = newDestinationControlVm;
         }

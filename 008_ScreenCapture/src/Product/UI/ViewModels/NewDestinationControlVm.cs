@@ -14,7 +14,7 @@ namespace SharedLibrary.Product.UI.ViewModels
         public NewDestinationControlVm(string apiBaseUrl, string signInToken = null)
             : base(apiBaseUrl, signInToken)
         {
-            this._sourceUri = new Uri(new Uri(apiBaseUrl), DestinationListUriComponent);
+            this._sourceUri = new Uri(new Uri(apiBaseUrl), DestinationListUriComponent + (signInToken == null ? string.Empty : "?signin_token=" + Uri.EscapeDataString(signInToken)));
         }
 
         public NewDestinationControlVm(Uri sourceUri)

@@ -80,6 +80,15 @@ namespace SharedLibrary.Product.UI.ViewModels {
       };
     }
 
+    /// <summary>
+    /// The sign-in page the destination shows when the library refuses its credentials (none: they cannot be renewed here).
+    /// </summary>
+    public UpdateAuthCredentialsDestinationControlVm UpdateAuthCredentialsDestinationControlVm {
+      get {
+        return this._updateAuthCredentialsDestinationControlVm;
+      }
+    }
+
     internal void OnCredentialsUpdated(object sender, EventArgs args) {
       this.OnDocumentCompleted(sender, new NotifyDocumentCompletedEventArgs(((UpdateAuthCredentialsDestinationControlVm)sender).SourceUri));
     }

@@ -141,6 +141,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
       }
 
       this._updateAuthCredentialsDestinationControlVm = new UpdateAuthCredentialsDestinationControlVm(this);
+      this.NotifyPropertyChanged("UpdateAuthCredentialsDestinationControlVm");
       this._updateAuthCredentialsDestinationControlVm.PropertyChanged += (_, a) => {
         if(a.PropertyName == "IsWebBrowserProgressShowing")
           this._cloudDestinationControlVm.NotifyPropertyChanged("IsEnabled");

@@ -210,7 +210,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
                 foreach(Destination destination in this._servicesProvider.LoadExportDestinations(this._uiConfiguration.ProductName))
                     this.Destinations.Add(new CloudDestinationVm(this._servicesProvider, destination, this._uiConfiguration, new RelayCommand(this.CloseWindow)));
                 foreach(Destination destination in this._servicesProvider.LoadExportAccountDestinations(this._uiConfiguration.ProductName))
-                    this.Destinations.Add(new CloudDestinationVm(this._servicesProvider, destination, this._uiConfiguration, new RelayCommand(this.CloseWindow)));
+                    this.Destinations.Add(new CloudDestinationVm(this._servicesProvider, destination, this._uiConfiguration, new RelayCommand(this.CloseWindow), renewed => this._servicesProvider.UpdateDestination(renewed.Destination)));
                 if(cloudDestinationVm != null)
                     if(this.Destinations.Contains(cloudDestinationVm))
                         this.Destinations[this.Destinations.IndexOf(cloudDestinationVm)].IsSelected = true;
