@@ -252,6 +252,10 @@ namespace ObsaDex.Tests.GoogleDrive
             Assert.Equal(string.Empty, Get((b, s) => Module1.GoogleDriveGetErrorMessage(known, b, s)));
             Assert.Equal(-1, Module1.GoogleDriveObtainAccessToken(known, S(GoogleDriveDefines.REDIRECT_URI + "?code=never-issued")));
             Assert.Contains("invalid_grant", Get((b, s) => Module1.GoogleDriveGetErrorMessage(known, b, s)));
+            Assert.Equal(0, Module1.GoogleDriveRequestUserAuthorization(known));
+            string url = Get((b, s) => Module1.GoogleDriveGetUserAuthorizationURL(known, b, s));
+            Assert.Equal(0, Module1.GoogleDriveObtainAccessToken(known, S(_host.Consent(url))));
+            Assert.Equal(0, Module1.GoogleDriveRetrieveAllFolders(known));
             Free(known);
         }
     }

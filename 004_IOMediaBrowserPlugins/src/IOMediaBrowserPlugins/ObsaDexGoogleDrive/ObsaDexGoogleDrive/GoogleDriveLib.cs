@@ -500,6 +500,8 @@ namespace DrariZo
 
     public bool GetItems(string strQuery, bool filterInvalidFiles)
     {
+      m_Error = null;
+
       FilesResource.ListRequest listRequest = null;
 
       VerifyAction(() =>
