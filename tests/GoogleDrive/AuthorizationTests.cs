@@ -1,5 +1,8 @@
 using System;
+using System.Reflection;
 using DrariZo;
+using Google.Apis.Auth.OAuth2;
+using Microsoft.Win32;
 using Xunit;
 
 namespace ObsaDex.Tests.GoogleDrive
@@ -32,6 +35,8 @@ namespace ObsaDex.Tests.GoogleDrive
                 GoogleDriveLib later = host.NewLib();
                 Assert.True(later.IsAuthenticated());
                 Assert.True(later.LoadAccessToken(), "" + later.GetError());
+                var used = (UserCredential)typeof(GoogleDriveLib).GetField("_UserCredential", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(later);
+                Assert.Equal(used.Token.AccessToken, Registry.GetValue(@"HKEY_CURRENT_USER\" + host.Root + @"\Google", "AccessToken", null));
 
                 Assert.True(later.ClearAccessToken());
                 Assert.False(later.IsAuthenticated());

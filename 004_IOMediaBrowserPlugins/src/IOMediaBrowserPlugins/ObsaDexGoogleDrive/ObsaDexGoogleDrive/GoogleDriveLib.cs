@@ -190,6 +190,7 @@ namespace DrariZo
       init.BaseUri = GoogleDriveDefines.DRIVE_API_URL;
       _Service = new DriveService(init);
 
+      _Token = _UserCredential.Token;
       _Credentials._AccessToken = _Token.AccessToken;
       _Credentials._AccessTokenIssueDateUtc = _Token.Issued;
       _Credentials._RefreshToken = _Token.RefreshToken;
