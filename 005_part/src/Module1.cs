@@ -441,7 +441,7 @@ internal unsafe partial class Module1
 
         tempGDObj.UploadFile(tempPath, tempTitle, tempFolder, tempProgress, (GoogleDrivePrivacySetting)nPrivacy, ref bCancelled);
 
-        nResult = 0;
+        nResult = bCancelled ? -1 : 0;
 
         if (tempGDObj.GetError() != null)
         {

@@ -186,6 +186,8 @@ namespace ObsaDex.Tests.GoogleDrive
                     Assert.Equal(0, Module1.GoogleDriveUploadFile(handle, S(path), S("take.mp4"), null, progress.Pointer, (int)GoogleDrivePrivacySetting.GOOGLEDRIVE_Private));
                     Assert.True(progress.Log.Values.Count > 1 && progress.Log.Values.Last() == 100);
                 }
+                _host.Server.QuotaBytesTotal = content.Length;
+                Assert.Equal(-1, Module1.GoogleDriveUploadFile(handle, S(path), S("again.mp4"), null, null, (int)GoogleDrivePrivacySetting.GOOGLEDRIVE_Private));
                 JObject file = _host.Server.Files.Values.Single();
                 Assert.Equal((string)file["alternateLink"], Get((b, s) => Module1.GoogleDriveGetURL(handle, b, s)));
                 Assert.True(content.SequenceEqual(_host.Server.Contents[(string)file["id"]]));
