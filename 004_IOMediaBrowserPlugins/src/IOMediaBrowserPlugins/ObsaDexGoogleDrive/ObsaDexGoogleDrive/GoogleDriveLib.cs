@@ -190,6 +190,7 @@ namespace DrariZo
       init.BaseUri = GoogleDriveDefines.DRIVE_API_URL;
       _Service = new DriveService(init);
 
+      _Token = _UserCredential.Token;
       _Credentials._AccessToken = _Token.AccessToken;
       _Credentials._AccessTokenIssueDateUtc = _Token.Issued;
       _Credentials._RefreshToken = _Token.RefreshToken;
@@ -500,6 +501,8 @@ namespace DrariZo
 
     public bool GetItems(string strQuery, bool filterInvalidFiles)
     {
+      m_Error = null;
+
       FilesResource.ListRequest listRequest = null;
 
       VerifyAction(() =>
