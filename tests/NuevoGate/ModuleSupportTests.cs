@@ -32,7 +32,7 @@ namespace ObsaDex.Tests.Nuevo
         [Fact]
         public void AuthorizationRootDisposesWhatItReplacesAndCancelsSignIn()
         {
-            long* slot = stackalloc long[3];
+            var slot = (long*) Module1.@new(24uL);
             var root = (bd*) slot;
             var first = new WebUtil.Authorization();
             var second = new WebUtil.Authorization();
@@ -47,9 +47,22 @@ namespace ObsaDex.Tests.Nuevo
             Assert.Same(second, Module1.GetAuthorization(root));
             Module1.CancelSignIn((WebUtil.Native.AuthorizationImpl*) slot);
 
-            Module1.DeleteAuthorizationImpl((WebUtil.Native.AuthorizationImpl*) slot, 0u);
-            Assert.Equal(0L, slot[0]);
+            long* authorization = stackalloc long[2];
+            authorization[1] = (long) slot;
+            Module1.agm((WebUtil.Native.Authorization*) authorization);
             Assert.Throws<ObjectDisposedException>(() => second.CancelSignIn());
+        }
+
+        [Fact]
+        public void AllocationHelpersAllocateAndFreeThroughTheCRuntime()
+        {
+            Assert.True(Module1.zd(0uL, 2uL, true) == null);
+            var chars = (char*) Module1.zd(4uL, 2uL, true);
+            chars[3] = 'x';
+            Module1.zz(chars, 4uL, 2uL);
+
+            Module1.sl(Module1.NewArray(8uL));
+            Module1.sl(null);
         }
 
         [Fact]
