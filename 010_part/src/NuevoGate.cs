@@ -273,6 +273,17 @@ public partial class NuevoGate : INuevo, IDisposable
 		}
 	}
 
+	public unsafe void GetNuevoCallbacks(void** initNuevoUI, void** requestNuevoUIUpdate, void** updateValidDimensions, void** updateValidBitrate, void** updateValidEmbedDimensions, void** updateCaptionBarAreaProportion, void** updateControllerHeight)
+	{
+		*initNuevoUI = Marshal.GetFunctionPointerForDelegate(this._initNuevoUIDelegate).ToPointer();
+		*requestNuevoUIUpdate = Marshal.GetFunctionPointerForDelegate(this._requestNuevoUIDelegate).ToPointer();
+		*updateValidDimensions = Marshal.GetFunctionPointerForDelegate(this._updateValidDimensionsDelegate).ToPointer();
+		*updateValidBitrate = Marshal.GetFunctionPointerForDelegate(this._updateValidBitrateDelegate).ToPointer();
+		*updateValidEmbedDimensions = Marshal.GetFunctionPointerForDelegate(this._updateValidEmbedDimensionsDelegate).ToPointer();
+		*updateCaptionBarAreaProportion = Marshal.GetFunctionPointerForDelegate(this._updateCaptionAreaProportionDelegate).ToPointer();
+		*updateControllerHeight = Marshal.GetFunctionPointerForDelegate(this._updateControllerHeightDelegate).ToPointer();
+	}
+
 	public virtual event EventHandler<InitNuevoUIEventArgs> InitNuevoUI
 	{
 		[MethodImpl(MethodImplOptions.Synchronized)]
