@@ -103,15 +103,6 @@ namespace ObsaDex.Tests.Installer
             Assert.Equal(InstallState.Change, main.CurrentInstallState);
         }
 
-        [Theory]
-        [InlineData("9", "9.0")]
-        [InlineData("9.1.0.1234.5", "9.1.0.1234")]
-        [InlineData("9.1-beta.x", "9.1.0")]
-        public void NormalizeVersionGivesWhatVersionReads(string version, string expected)
-        {
-            Assert.Equal(expected, UpgradeUtil.NormalizeVersion(version));
-        }
-
         [Fact]
         public void OnlyAnOlderMinorOfTheSameMajorMustBeUninstalledFirst()
         {

@@ -1,7 +1,6 @@
 namespace CSBA.Helpers
 {
     using System;
-    using System.Linq;
 
     /// <summary>
     /// Version rules for upgrading an existing installation
@@ -9,20 +8,13 @@ namespace CSBA.Helpers
     public static class UpgradeUtil
     {
         /// <summary>
-        /// Turns a version string into one System.Version reads: at most four numeric
-        /// parts, at least two, each part cut to its leading digits.
+        /// Gives a version string as System.Version reads and writes it
         /// </summary>
-        /// <param name="version">version string, e.g. "9.1.0.1234" or "9"</param>
+        /// <param name="version">version string of numeric parts, e.g. "9.1.0.1234"</param>
         /// <returns>normalized version string</returns>
         public static string NormalizeVersion(string version)
         {
-            string[] parts = version.Trim().Split('.')
-                .Take(4)
-                .Select(x => new string(x.TakeWhile(char.IsDigit).ToArray()))
-                .Select(x => x.Length == 0 ? "0" : x)
-                .ToArray();
-
-            return parts.Length < 2 ? parts[0] + ".0" : string.Join(".", parts);
+            return new Version(version).ToString();
         }
 
         /// <summary>
