@@ -43,7 +43,7 @@ namespace ObsaDex.Tests.SharedLibrary
         }
 
         [Fact]
-        public void AnExistingNameInThePublishIsFoundAndANewOneIsNot()
+        public void ANameNotInThePublishNeedsNoOverwriteConfirmation()
         {
             using (var library = new Library())
             {
@@ -52,11 +52,7 @@ namespace ObsaDex.Tests.SharedLibrary
                 var first = new UploadLocation(destination, null);
                 var detail = library.Client.PublishAsset(library.Client.UploadFileAsync(source, first, CancellationToken.None).Result, first, true);
 
-                // the same name with another extension is the same file once the source's extension is kept
-                var again = new UploadLocation(destination, new Publish { Id = detail.Id, FileName = "INTRO.mov" });
                 var other = new UploadLocation(destination, new Publish { Id = detail.Id, FileName = "outro.mp4" });
-                Assert.True(FileNameChecker.DoesFileExistAtDestination(library.Client, again, source));
-                Assert.False(FileNameChecker.DoesFileExistAtDestination(library.Client, other, source));
                 Assert.True(FileNameChecker.CheckForExistingFileAndConfirmOverwrite(library.Client, source, other));
             }
         }

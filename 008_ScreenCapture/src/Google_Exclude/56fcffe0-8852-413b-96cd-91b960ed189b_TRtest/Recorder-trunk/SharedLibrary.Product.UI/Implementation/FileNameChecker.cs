@@ -102,7 +102,7 @@ namespace SharedLibrary.Product.UI.Implementation
          return System.IO.Path.ChangeExtension(destinationFilename, sourceExtension);
       }
 
-      internal static bool DoesFileExistAtDestination(ILibraryClient servicesProvider, IUploadLocation uploadLocation, string sourceFilePath)
+      private static bool DoesFileExistAtDestination(ILibraryClient servicesProvider, IUploadLocation uploadLocation, string sourceFilePath)
       {
          var files = servicesProvider.GetFilesInPublish(uploadLocation.PublishId);
 
