@@ -11,8 +11,7 @@ namespace RestSharp.Portable
 
     public enum ContentCollectionMode
     {
-        MultiPartForFileParameters,
-        MultiPart
+        MultiPart = 1 // 0, the default, is multipart only for files
     }
 
     public class Parameter
