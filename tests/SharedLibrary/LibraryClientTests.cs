@@ -53,18 +53,20 @@ namespace ObsaDex.Tests.SharedLibrary
         [Fact]
         public void EachFileTheExportWindowOffersIsWhereTheExportLands()
         {
-            var destination = _library.AddDestination("Videos", "screencast");
+            _library.AddDestination("Videos", "screencast");
+            var destination = _library.Client.LoadExportDestinations("ScreenCapture").Last();
             _library.Client.UpdateOrAddPublishSummaryWithFile(destination.Id, new Publish { FileName = "a.mp4" }, Library.TempFile("a.mp4", "a"));
             _library.Client.UpdateOrAddPublishSummaryWithFile(destination.Id, new Publish { FileName = "b.mp4", PublishFolderId = "drafts" }, Library.TempFile("b.mp4", "b"));
             var source = Library.TempFile("cut.mov", "new cut");
 
             // the export window's tree (CloudDestinationControlVm) offers a file entry each; Export publishes to the picked entry's name
+            // with the destination's token
             var entries = _library.Client.LoadFilesAsync("screencast").Result.Select(summary => new FilePublishVm(_library.Client, summary)).ToList();
             Assert.Equal(new[] { "a.mp4", "drafts/b.mp4" }, entries.Select(entry => entry.FileName));
             Assert.Equal(new[] { "", "drafts" }, _library.Client.LoadFoldersAsync("screencast").Result.Select(folder => folder.Title));
             foreach (var entry in entries)
             {
-                var location = _library.Client.BeginPublishingVideo(source, "", "screencast", entry.FileName, false, false, false, false, 0);
+                var location = _library.Client.BeginPublishingVideo(source, Encoding.UTF8.GetString(destination.AccessToken), destination.ShortName, entry.FileName, false, false, false, false, 0);
                 var file = _library.Client.UploadFileAsync(source, location, CancellationToken.None).Result;
                 _library.Client.PublishAsset(file, location, false);
                 Assert.Equal("destinations/" + destination.Id + "/" + Path.ChangeExtension(entry.FileName, ".mov"), file.Path);

@@ -105,12 +105,14 @@ namespace SharedLibrary.Product.Services.Clients
 
         /// <summary>
         /// The destinations every user of the product exports to (they hold no account token), after the project's
-        /// own location on this computer, which the export window keeps as its first entry.
+        /// own location on this computer, which the export window keeps as its first entry. Their token is empty, not missing,
+        /// as the export sends it as the destination's token.
         /// </summary>
         public IEnumerable<Destination> LoadExportDestinations(string productName)
         {
             var projectLocation = new Destination(0, string.Empty, 0, string.Empty, Encoding.UTF8.GetBytes("My Computer")) { Name = "My Computer" };
-            return new[] { projectLocation }.Concat(GetDestinations().Where(destination => destination.AccessToken == null || destination.AccessToken.Length == 0));
+            return new[] { projectLocation }.Concat(GetDestinations().Where(destination => destination.AccessToken == null || destination.AccessToken.Length == 0)
+                .Select(destination => { destination.AccessToken = new byte[0]; return destination; }));
         }
 
         /// <summary>
