@@ -50,7 +50,7 @@ namespace ObsaDex.Tests.SharedLibrary
                 var destination = library.AddDestination("Videos", "screencast");
                 var source = Library.TempFile("intro.mp4", "frames");
                 var first = new UploadLocation(destination, null);
-                var detail = library.Client.PublishAsset(library.Client.UploadFileAsync(source, first, CancellationToken.None).Result, first, true);
+                var detail = library.Client.PublishAsset(library.Client.UploadFileAsync(source, first, CancellationToken.None).Result, first, false);
 
                 var other = new UploadLocation(destination, new Publish { Id = detail.Id, FileName = "outro.mp4" });
                 Assert.True(FileNameChecker.CheckForExistingFileAndConfirmOverwrite(library.Client, source, other));
