@@ -1,7 +1,6 @@
 // Stand-in for the ObsaDex cloud library's destination web pages that part 008's browser controls open: the page that adds
 // a destination for the user a one-time sign-in token names (answered by a redirect to the new destination's show
 // address), the show page, and a destination's sign-in page, which comes back to the destination's address with new tokens.
-using System;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -34,15 +33,15 @@ namespace ObsaDex.Stubs
             lock (_sync)
             {
                 form.TryGetValue("signin_token", out var signInToken);
-                if (signInToken == null || !SignInTokens.TryGetValue(signInToken, out var record) || record.Used || record.ExpiresAt <= DateTime.UtcNow)
+                var user = RedeemSignInToken(signInToken);
+                if (user == null)
                 {
                     return CloudResponse.Error(401, "unknown, used or expired sign-in token");
                 }
 
-                record.Used = true;
                 form.TryGetValue("Name", out var name);
                 form.TryGetValue("ShortName", out var shortName);
-                var destination = new JObject { { "Name", name }, { "ShortName", shortName }, { "Id", ++_lastLibraryId }, { Owner, record.User } };
+                var destination = new JObject { { "Name", name }, { "ShortName", shortName }, { "Id", ++_lastLibraryId }, { Owner, user } };
                 _library["destinations"].Add(Held(destination));
                 return new CloudResponse(302, "text/plain", null) { Location = (string)destination["Url"] };
             }

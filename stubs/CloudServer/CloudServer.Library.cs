@@ -99,7 +99,7 @@ namespace ObsaDex.Stubs
         {
             lock (_sync)
             {
-                var denied = LibraryItem(request, out _, out var item);
+                var denied = LibraryItem(request, out var items, out var item);
                 var changes = request.Json();
                 if (denied != null || changes == null)
                 {
@@ -110,7 +110,7 @@ namespace ObsaDex.Stubs
                 changes.Remove(Owner);
                 changes.Remove("Preview");
                 item.Merge(changes);
-                if (request["collection"].Equals("destinations", StringComparison.OrdinalIgnoreCase))
+                if (items == _library["destinations"])
                 {
                     Held(item);
                 }

@@ -105,13 +105,12 @@ namespace ObsaDex.Stubs
                 else if (grantType == "signin_token")
                 {
                     form.TryGetValue("signin_token", out var signInToken);
-                    if (signInToken == null || !SignInTokens.TryGetValue(signInToken, out var record) || record.Used || record.ExpiresAt <= DateTime.UtcNow)
+                    user = RedeemSignInToken(signInToken);
+                    if (user == null)
                     {
                         return CloudResponse.Json(400, new { error = "invalid_grant", message = "unknown, used or expired sign-in token" });
                     }
 
-                    record.Used = true;
-                    user = record.User;
                     viaSignIn = true;
                 }
                 else
@@ -154,6 +153,18 @@ namespace ObsaDex.Stubs
                 };
                 return CloudResponse.Json(201, new { signin_token = token, expires_in = 300 });
             }
+        }
+
+        // The user a one-time sign-in token names, the token used up; null when it is unknown, used or expired. Called under _sync.
+        private string RedeemSignInToken(string signInToken)
+        {
+            if (signInToken == null || !SignInTokens.TryGetValue(signInToken, out var record) || record.Used || record.ExpiresAt <= DateTime.UtcNow)
+            {
+                return null;
+            }
+
+            record.Used = true;
+            return record.User;
         }
 
         private bool IsClient(string clientId)
