@@ -158,7 +158,7 @@ namespace SharedLibrary.Product.Services.Clients
         /// </summary>
         public Task<IList<PublishSummary>> LoadFilesAsync(string destinationShortName)
         {
-            return Task.Run(() => (IList<PublishSummary>)LoadPublishSummaries(destinationShortName, false).SelectMany(folder => folder.Summary).Select((publish, index) =>
+            return Task.Run(() => (IList<PublishSummary>)LoadPublishSummaries(destinationShortName).SelectMany(folder => folder.Summary).Select((publish, index) =>
             {
                 var file = new PublishSummary(index + 1, string.IsNullOrEmpty(publish.PublishFolderId) ? publish.FileName : publish.PublishFolderId + "/" + publish.FileName, publish.FileName, DateTime.Now, DateTime.Now);
                 file.Summary.Add(publish);
@@ -168,13 +168,13 @@ namespace SharedLibrary.Product.Services.Clients
 
         public Task<IList<PublishSummary>> LoadFoldersAsync(string destinationShortName)
         {
-            return Task.Run(() => LoadPublishSummaries(destinationShortName, true));
+            return Task.Run(() => LoadPublishSummaries(destinationShortName));
         }
 
-        private IList<PublishSummary> LoadPublishSummaries(string destinationShortName, bool isForEdit)
+        private IList<PublishSummary> LoadPublishSummaries(string destinationShortName)
         {
             return GetDestinations().Where(destination => destination.ShortName == destinationShortName)
-                .SelectMany(destination => GetPublishSummariesForDestination(destination.Id, isForEdit)).ToList();
+                .SelectMany(destination => GetPublishSummariesForDestination(destination.Id, true)).ToList();
         }
 
         public IList<string> GetFilesInPublish(string publishId)
