@@ -685,7 +685,7 @@ namespace CSBA
             }
             else
             {
-                this.Engine.Quit(0);
+                this.Engine.Quit(args.Status);
             }
 
             base.OnPlanComplete(args);
@@ -808,6 +808,7 @@ namespace CSBA
             // the download was cancelled so we need to look for both cancellation
             // error  codes here. If it was not cancelled, then check for a failure.
             if (ErrorCode.ERROR_SUCCESS != (ErrorCode)args.Status
+                && CamtasiaStudioBootstrapperApplication.E_ABORT != args.Status
                 && ErrorCode.ERROR_INSTALL_USEREXIT != (ErrorCode)this.HRESULT_CODE(args.Status)
                 && args.PackageOrContainerId.Equals("NetFx46Redist", StringComparison.Ordinal))
             {
@@ -1306,6 +1307,7 @@ namespace CSBA
 #pragma warning disable VARNA
             var stringVariables = this.Engine.StringVariables;
             var numericVariables = this.Engine.NumericVariables;
+            long numericValue;
 
             IEnumerable<KeyValuePair<string, string>> VariableMap = this.Command.GetCommandLineArgs()
                 .Select(x =>
@@ -1327,9 +1329,9 @@ namespace CSBA
                 {
                     stringVariables[pair.Key] = pair.Value;
                 }
-                else if (numericVariables.Contains(pair.Key))
+                else if (numericVariables.Contains(pair.Key) && long.TryParse(pair.Value, out numericValue))
                 {
-                    numericVariables[pair.Key] = Convert.ToInt64(pair.Value);
+                    numericVariables[pair.Key] = numericValue;
                 }
                 else
                 {
