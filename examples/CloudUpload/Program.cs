@@ -26,6 +26,11 @@ namespace CloudUpload
 
             var cloudUrl = args[0].TrimEnd('/') + "/";
             var code = await SignInAsync(cloudUrl, args.Length > 2 ? args[2] : "demo");
+            if (code == null)
+            {
+                Console.Error.WriteLine("sign-in failed: the token service sent no code");
+                return 1;
+            }
             var config = new AccessTokenRequestConfig(ClientId, ClientSecret, RedirectUri, cloudUrl, new[] { "storage" });
             var tokenProvider = new SimpleAccessTokenProvider(code, config);
             Console.WriteLine("signed in, access token expires " + (await tokenProvider.GetAccessTokenAsync()).ExpiresAt.ToString("u"));
@@ -45,7 +50,8 @@ namespace CloudUpload
             {
                 var url = cloudUrl + "oauth/v1/Authorize?client_id=" + ClientId + "&redirect_uri=" + Uri.EscapeDataString(RedirectUri.AbsoluteUri) + "&login_hint=" + Uri.EscapeDataString(user);
                 var response = await http.GetAsync(url);
-                return Regex.Match(response.Headers.Location.OriginalString, "[?&]code=([^&]+)").Groups[1].Value;
+                var match = Regex.Match(response.Headers.Location?.OriginalString ?? string.Empty, "[?&]code=([^&]+)");
+                return match.Success ? match.Groups[1].Value : null;
             }
         }
     }

@@ -36,6 +36,7 @@ public static unsafe class Program
         if (result != 0)
         {
             Console.WriteLine("Sign-in failed: " + Get((b, s) => Module1.GoogleDriveGetErrorMessage(handle, b, s)));
+            Module1.GoogleDriveFree(handles);
             return 1;
         }
         Console.WriteLine("Signed in as " + Get((b, s) => Module1.GoogleDriveGetUserName(handle, b, s)) + " <" + Get((b, s) => Module1.GoogleDriveGetUserEMail(handle, b, s)) + ">");
