@@ -151,7 +151,7 @@ namespace ObsaDex.Tests.GoogleDrive
                 Assert.False(ada.CreateSOLVOFENFolder());
                 JObject made = host.Server.Files.Values.Single(f => (string)f["title"] == GoogleDriveDefines.SOLVOFEN_FOLDER_NAME);
                 Assert.Equal(Folder, (string)made["mimeType"]);
-                Assert.Contains(host.Server.Permissions[(string)made["id"]], p => (string)p["type"] == "anyone");
+                Assert.DoesNotContain(host.Server.Permissions[(string)made["id"]], p => (string)p["type"] == "anyone");
                 string name = null, id = null;
                 ada.GetCurrentFolder(ref name, ref id);
                 Assert.Equal(new[] { GoogleDriveDefines.SOLVOFEN_FOLDER_NAME, (string)made["id"] }, new[] { name, id });

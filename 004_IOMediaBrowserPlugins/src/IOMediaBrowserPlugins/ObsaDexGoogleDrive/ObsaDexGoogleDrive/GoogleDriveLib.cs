@@ -432,7 +432,7 @@ namespace DrariZo
         return false;
       }
 
-      SetPermission(solvofenFolder.Id, GoogleDrivePrivacySetting.GOOGLEDRIVE_PublicWithLink);
+      SetPermission(solvofenFolder.Id, GoogleDrivePrivacySetting.GOOGLEDRIVE_Private);
 
       _FolderConfig.SetCreatedSOLVOFENFolder();
       _FolderConfig.SetCurrentFolder(solvofenFolder.Title, solvofenFolder.Id);
