@@ -27,7 +27,8 @@ namespace ObsaDex.Tests.GoogleDrive
                 Assert.Contains("access_type=offline", url);
                 Assert.Contains("scope=" + GoogleDriveDefines.GOOGLEDRIVE_SCOPE + " " + GoogleDriveDefines.YOUTUBE_SCOPE + " " + GoogleDriveDefines.EMAIL_SCOPE, Uri.UnescapeDataString(url));
 
-                string callback = host.Consent(url);
+                // Google adds the scope and more after the code.
+                string callback = host.Consent(url) + "&scope=" + Uri.EscapeDataString(GoogleDriveDefines.GOOGLEDRIVE_SCOPE) + "&authuser=0&prompt=consent";
                 Assert.True(GoogleDriveLib.StartsWithCallbackURL(callback));
                 Assert.True(lib.ObtainAccessToken(callback), "" + lib.GetError());
                 Assert.True(lib.IsAuthenticated());

@@ -231,7 +231,7 @@ namespace DrariZo
         return false;
       }
 
-      string strAccessCode = strURL.Substring(strURL.IndexOf("?") + 6);
+      string strAccessCode = Uri.UnescapeDataString(strURL.Substring(strURL.IndexOf("?") + 6).Split('&')[0]);
 
       bool bGotAccessToken = VerifyAction(() =>
       {
