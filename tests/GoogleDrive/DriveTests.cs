@@ -115,6 +115,30 @@ namespace ObsaDex.Tests.GoogleDrive
         }
 
         [Fact]
+        public void UploadTheServerRefusesIsReportedAsFailed()
+        {
+            using (var host = new GoogleHost())
+            {
+                GoogleDriveLib lib = host.SignIn("Ada Lovelace", Ada);
+                string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mp4");
+                File.WriteAllBytes(path, new byte[1000]);
+                try
+                {
+                    // The drive fills up from elsewhere once the space was checked: the server refuses the upload.
+                    var progress = new ProgressLog { OnProgress = p => host.Server.QuotaBytesTotal = 0 };
+                    bool noSpace = false;
+                    Assert.False(lib.UploadFile(path, "late.mp4", null, progress, GoogleDrivePrivacySetting.GOOGLEDRIVE_Private, ref noSpace));
+                    Assert.Contains("storage quota", lib.GetError().Message);
+                    Assert.Empty(host.Server.Files);
+                }
+                finally
+                {
+                    File.Delete(path);
+                }
+            }
+        }
+
+        [Fact]
         public void DownloadReportsProgressAndStopsWhenTheProgressCancels()
         {
             using (var host = new GoogleHost())

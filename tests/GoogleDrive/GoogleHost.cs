@@ -15,13 +15,18 @@ namespace ObsaDex.Tests.GoogleDrive
     {
     }
 
-    // Records the progress it is given and asks to cancel once it passes CancelAt.
+    // Records the progress it is given, tells OnProgress of it and asks to cancel once it passes CancelAt.
     public sealed class ProgressLog : IProgress
     {
         public readonly List<double> Values = new List<double>();
         public double CancelAt = double.MaxValue;
+        public Action<double> OnProgress = delegate { };
 
-        public void SetProgress(double dPercent) => Values.Add(dPercent);
+        public void SetProgress(double dPercent)
+        {
+            Values.Add(dPercent);
+            OnProgress(dPercent);
+        }
 
         public bool GetCanceled() => Values.Count > 0 && Values[Values.Count - 1] >= CancelAt;
     }

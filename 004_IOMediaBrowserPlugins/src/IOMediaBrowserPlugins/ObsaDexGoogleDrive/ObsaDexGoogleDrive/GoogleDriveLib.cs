@@ -358,15 +358,15 @@ namespace DrariZo
 
           m_cancel = new CancellationTokenSource();
 
-          Task<IUploadProgress> t = insertUpload.UploadAsync();
+          Task<IUploadProgress> t = insertUpload.UploadAsync(m_cancel.Token);
 
-          t.Wait(m_cancel.Token);
+          t.Wait();
 
           if (t.Result != null)
           {
             m_Error = t.Result.Exception;
           }
-        });
+        }) && m_Error == null;
       }
 
       fi = null;
@@ -635,7 +635,7 @@ namespace DrariZo
     {
       if (m_pProgress != null)
       {
-        m_pProgress.SetProgress((obj.BytesSent * 100) / m_dFileBytesTotal);
+        m_pProgress.SetProgress(m_dFileBytesTotal == 0 ? 100 : (obj.BytesSent * 100) / m_dFileBytesTotal);
       }
 
       CheckCancel();
