@@ -161,6 +161,13 @@ namespace ObsaDex.Tests.GoogleDrive
                 Assert.True(canceled);
                 Assert.False(File.Exists(path));
                 Assert.True(stopper.Values.Last() < 100);
+
+                // The file listed was deleted from the drive since: the server answers the download with an error.
+                host.Server.Files.Remove(id);
+                Assert.False(lib.DownloadFile(url, path, content.Length, new ProgressLog(), ref canceled, ref outOfSpace));
+                Assert.False(canceled);
+                Assert.Contains("File not found", "" + lib.GetError());
+                Assert.False(File.Exists(path));
                 Assert.False(lib.DownloadFile(string.Empty, path, 0, null, ref canceled, ref outOfSpace));
             }
         }

@@ -583,7 +583,15 @@ namespace DrariZo
 
       try
       {
-        downloader.DownloadAsync(strURL, fs, m_cancel.Token).Wait(m_cancel.Token);
+        Task<IDownloadProgress> t = downloader.DownloadAsync(strURL, fs, m_cancel.Token);
+        t.Wait(m_cancel.Token);
+
+        if (t.Result.Status == DownloadStatus.Failed)
+        {
+          //  The download failed without throwing.
+          m_Error = t.Result.Exception;
+          bResult = false;
+        }
       }
       catch (OperationCanceledException)
       {
@@ -612,7 +620,7 @@ namespace DrariZo
     {
       if (m_pProgress != null)
       {
-        m_pProgress.SetProgress((obj.BytesDownloaded * 100) / m_dFileBytesTotal);
+        m_pProgress.SetProgress(m_dFileBytesTotal == 0 ? 100 : (obj.BytesDownloaded * 100) / m_dFileBytesTotal);
       }
 
       CheckCancel();
