@@ -115,6 +115,30 @@ namespace ObsaDex.Tests.GoogleDrive
         }
 
         [Fact]
+        public void UploadTheServerRefusesIsReportedAsFailed()
+        {
+            using (var host = new GoogleHost())
+            {
+                GoogleDriveLib lib = host.SignIn("Ada Lovelace", Ada);
+                string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mp4");
+                File.WriteAllBytes(path, new byte[1000]);
+                try
+                {
+                    // The drive fills up from elsewhere once the space was checked: the server refuses the upload.
+                    var progress = new ProgressLog { OnProgress = p => host.Server.QuotaBytesTotal = 0 };
+                    bool noSpace = false;
+                    Assert.False(lib.UploadFile(path, "late.mp4", null, progress, GoogleDrivePrivacySetting.GOOGLEDRIVE_Private, ref noSpace));
+                    Assert.Contains("storage quota", lib.GetError().Message);
+                    Assert.Empty(host.Server.Files);
+                }
+                finally
+                {
+                    File.Delete(path);
+                }
+            }
+        }
+
+        [Fact]
         public void DownloadReportsProgressAndStopsWhenTheProgressCancels()
         {
             using (var host = new GoogleHost())
@@ -137,6 +161,13 @@ namespace ObsaDex.Tests.GoogleDrive
                 Assert.True(canceled);
                 Assert.False(File.Exists(path));
                 Assert.True(stopper.Values.Last() < 100);
+
+                // The file listed was deleted from the drive since: the server answers the download with an error.
+                host.Server.Files.Remove(id);
+                Assert.False(lib.DownloadFile(url, path, content.Length, new ProgressLog(), ref canceled, ref outOfSpace));
+                Assert.False(canceled);
+                Assert.Contains("File not found", "" + lib.GetError());
+                Assert.False(File.Exists(path));
                 Assert.False(lib.DownloadFile(string.Empty, path, 0, null, ref canceled, ref outOfSpace));
             }
         }
@@ -151,7 +182,7 @@ namespace ObsaDex.Tests.GoogleDrive
                 Assert.False(ada.CreateSOLVOFENFolder());
                 JObject made = host.Server.Files.Values.Single(f => (string)f["title"] == GoogleDriveDefines.SOLVOFEN_FOLDER_NAME);
                 Assert.Equal(Folder, (string)made["mimeType"]);
-                Assert.Contains(host.Server.Permissions[(string)made["id"]], p => (string)p["type"] == "anyone");
+                Assert.DoesNotContain(host.Server.Permissions[(string)made["id"]], p => (string)p["type"] == "anyone");
                 string name = null, id = null;
                 ada.GetCurrentFolder(ref name, ref id);
                 Assert.Equal(new[] { GoogleDriveDefines.SOLVOFEN_FOLDER_NAME, (string)made["id"] }, new[] { name, id });

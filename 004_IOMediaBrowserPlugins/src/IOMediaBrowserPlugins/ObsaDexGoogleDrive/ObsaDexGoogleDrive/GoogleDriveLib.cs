@@ -231,7 +231,7 @@ namespace DrariZo
         return false;
       }
 
-      string strAccessCode = strURL.Substring(strURL.IndexOf("?") + 6);
+      string strAccessCode = Uri.UnescapeDataString(strURL.Substring(strURL.IndexOf("?") + 6).Split('&')[0]);
 
       bool bGotAccessToken = VerifyAction(() =>
       {
@@ -358,15 +358,15 @@ namespace DrariZo
 
           m_cancel = new CancellationTokenSource();
 
-          Task<IUploadProgress> t = insertUpload.UploadAsync();
+          Task<IUploadProgress> t = insertUpload.UploadAsync(m_cancel.Token);
 
-          t.Wait(m_cancel.Token);
+          t.Wait();
 
           if (t.Result != null)
           {
             m_Error = t.Result.Exception;
           }
-        });
+        }) && m_Error == null;
       }
 
       fi = null;
@@ -432,7 +432,7 @@ namespace DrariZo
         return false;
       }
 
-      SetPermission(solvofenFolder.Id, GoogleDrivePrivacySetting.GOOGLEDRIVE_PublicWithLink);
+      SetPermission(solvofenFolder.Id, GoogleDrivePrivacySetting.GOOGLEDRIVE_Private);
 
       _FolderConfig.SetCreatedSOLVOFENFolder();
       _FolderConfig.SetCurrentFolder(solvofenFolder.Title, solvofenFolder.Id);
@@ -583,7 +583,15 @@ namespace DrariZo
 
       try
       {
-        downloader.DownloadAsync(strURL, fs, m_cancel.Token).Wait(m_cancel.Token);
+        Task<IDownloadProgress> t = downloader.DownloadAsync(strURL, fs, m_cancel.Token);
+        t.Wait(m_cancel.Token);
+
+        if (t.Result.Status == DownloadStatus.Failed)
+        {
+          //  The download failed without throwing.
+          m_Error = t.Result.Exception;
+          bResult = false;
+        }
       }
       catch (OperationCanceledException)
       {
@@ -612,7 +620,7 @@ namespace DrariZo
     {
       if (m_pProgress != null)
       {
-        m_pProgress.SetProgress((obj.BytesDownloaded * 100) / m_dFileBytesTotal);
+        m_pProgress.SetProgress(m_dFileBytesTotal == 0 ? 100 : (obj.BytesDownloaded * 100) / m_dFileBytesTotal);
       }
 
       CheckCancel();
@@ -635,7 +643,7 @@ namespace DrariZo
     {
       if (m_pProgress != null)
       {
-        m_pProgress.SetProgress((obj.BytesSent * 100) / m_dFileBytesTotal);
+        m_pProgress.SetProgress(m_dFileBytesTotal == 0 ? 100 : (obj.BytesSent * 100) / m_dFileBytesTotal);
       }
 
       CheckCancel();
