@@ -148,15 +148,24 @@ namespace SharedLibrary.Product.Services.Controllers
             {
                 var solvofenFileTask = _libraryClient.UploadFileAsync(fileToUpload, _uploadLocation, _cancellationTokenSource.Token);
                 _solvofenFileTask = solvofenFileTask;
-                solvofenFileTask.ContinueWith(t => StorageUploadWorkCompleted(), _cancellationTokenSource.Token);
                 solvofenFileTask.Result.LocalFilePath = fileToUpload;
                 while (solvofenFileTask.Status != TaskStatus.Running && solvofenFileTask.Status < TaskStatus.Running) { }
                 solvofenFileTask.Wait();
                 solvofenFileTask.Result.UploadProgressChanged += StorageUploadProgressChanged;
-                solvofenFileTask.Result.UploadResumableAsync();
+                solvofenFileTask.Result.UploadResumableAsync().Wait();
+                StorageUploadWorkCompleted();
             }
             catch (Exception exception)
             {
+                lock (_lock)
+                {
+                    _isUploading = false;
+                }
+                _uiDispatcher.Invoke(new Action(delegate
+                {
+                    _progressWindowVm.CanCancel = false;
+                    _progressWindowVm.CloseWindow();
+                }));
                 HandleException(exception);
             }
         }
@@ -236,13 +245,14 @@ namespace SharedLibrary.Product.Services.Controllers
                 _isPublishing = false;
             }
 
-            // Published: nothing is left to cancel, so the progress window closes as the download's does.
-            if (eventArgs.Error == null)
-                _uiDispatcher.Invoke(new Action(delegate
-                {
-                    _progressWindowVm.CanCancel = false;
-                    _progressWindowVm.CloseWindow();
-                }));
+            // Published or failed: nothing is left to cancel, so the progress window closes as the download's does.
+            _uiDispatcher.Invoke(new Action(delegate
+            {
+                _progressWindowVm.CanCancel = false;
+                _progressWindowVm.CloseWindow();
+            }));
+            if (eventArgs.Error != null)
+                HandleException(eventArgs.Error);
         }
 
         /// <summary>
