@@ -21,6 +21,7 @@ namespace SharedLibrary.Product.Services.Controllers
     {
         // Private fields
         private readonly IUiConfiguration _uiConfiguration;
+        private readonly Dispatcher _uiDispatcher;
         private readonly LibraryClient _libraryClient;
 
         private IImportProductCallback _importProductCallback;
@@ -36,6 +37,7 @@ namespace SharedLibrary.Product.Services.Controllers
             : base(uiConfiguration)
         {
             _uiConfiguration = uiConfiguration;
+            _uiDispatcher = Dispatcher.CurrentDispatcher;
             _libraryClient = new LibraryClient(uiConfiguration);
         }
 
@@ -117,7 +119,7 @@ namespace SharedLibrary.Product.Services.Controllers
         protected override void OnDownloadStarted(string originalFileName)
         {
             _importProductCallback.NotifyImportStarted(originalFileName);
-            Application.Current.Dispatcher.Invoke(new Action(delegate
+            _uiDispatcher.Invoke(new Action(delegate
             {
                 _importWindowVm.ImportInProgress = true;
                 _importWindowVm.ImportSucceeded = null;
@@ -133,7 +135,7 @@ namespace SharedLibrary.Product.Services.Controllers
         protected override void OnDownloadCanceled(string originalFileName)
         {
             _importProductCallback.NotifyImportCanceled(originalFileName);
-            Application.Current.Dispatcher.Invoke(new Action(delegate
+            _uiDispatcher.Invoke(new Action(delegate
             {
                 _importWindowVm.ImportInProgress = false;
                 _importWindowVm.ImportSucceeded = false;
@@ -149,7 +151,7 @@ namespace SharedLibrary.Product.Services.Controllers
         /// <param name="progressPercentage"></param>
         protected override void OnDownloadProgressChanged(string originalFileName, int progressPercentage)
         {
-            Application.Current.Dispatcher.Invoke(new Action(delegate
+            _uiDispatcher.Invoke(new Action(delegate
             {
                 _importWindowVm.ImportProgressPercentage = progressPercentage;
             }));
@@ -164,7 +166,7 @@ namespace SharedLibrary.Product.Services.Controllers
         protected override void OnDownloadCompleted(string originalFileName, string downloadedFilePath)
         {
             _importProductCallback.NotifyImportCompleted(originalFileName);
-            Application.Current.Dispatcher.Invoke(new Action(delegate
+            _uiDispatcher.Invoke(new Action(delegate
             {
                 _importWindowVm.ImportInProgress = false;
                 if (File.Exists(downloadedFilePath))
