@@ -20,6 +20,7 @@ namespace SharedLibrary.Product.Services.Controllers
     {
         // Private fields
         private readonly IUiConfiguration _uiConfiguration;
+        private readonly Dispatcher _uiDispatcher;
         private readonly LibraryClient _libraryClient;
 
         private IShareProductCallback _shareProductCallback;
@@ -34,6 +35,7 @@ namespace SharedLibrary.Product.Services.Controllers
             : base(uiConfiguration)
         {
             _uiConfiguration = uiConfiguration;
+            _uiDispatcher = Dispatcher.CurrentDispatcher;
             _libraryClient = new LibraryClient(uiConfiguration);
         }
 
@@ -324,8 +326,8 @@ namespace SharedLibrary.Product.Services.Controllers
         /// <param name="targetFileName"></param>
         protected override void OnUploadStarted(string targetFileName)
         {
-            _shareProductCallback.NotifyShareStarted(targetFileName);
-            Application.Current.Dispatcher.Invoke(new Action(delegate
+            _shareProductCallback?.NotifyShareStarted(targetFileName);
+            _uiDispatcher.Invoke(new Action(delegate
             {
                 _shareLocationWindowVm.ShareInProgress = true;
                 _shareLocationWindowVm.ShareSucceeded = null;
@@ -340,8 +342,8 @@ namespace SharedLibrary.Product.Services.Controllers
         /// <param name="targetFileName"></param>
         protected override void OnUploadCanceled(string targetFileName)
         {
-            _shareProductCallback.NotifyShareCanceled(targetFileName);
-            Application.Current.Dispatcher.Invoke(new Action(delegate
+            _shareProductCallback?.NotifyShareCanceled(targetFileName);
+            _uiDispatcher.Invoke(new Action(delegate
             {
                 _shareLocationWindowVm.ShareInProgress = false;
                 _shareLocationWindowVm.ShareSucceeded = false;
@@ -358,7 +360,7 @@ namespace SharedLibrary.Product.Services.Controllers
         /// <param name="progressPercentage"></param>
         protected override void OnUploadProgressChanged(string targetFileName, int progressPercentage)
         {
-            Application.Current.Dispatcher.Invoke(new Action(delegate
+            _uiDispatcher.Invoke(new Action(delegate
             {
                 _shareLocationWindowVm.ShareProgressPercentage = progressPercentage;
             }));
@@ -372,8 +374,8 @@ namespace SharedLibrary.Product.Services.Controllers
         /// <param name="shareUrl"></param>
         protected override void OnUploadCompleted(string targetFileName, string shareUrl)
         {
-            _shareProductCallback.NotifyShareCompleted(targetFileName, shareUrl);
-            Application.Current.Dispatcher.Invoke(new Action(delegate
+            _shareProductCallback?.NotifyShareCompleted(targetFileName, shareUrl);
+            _uiDispatcher.Invoke(new Action(delegate
             {
                 _shareLocationWindowVm.ShareInProgress = false;
                 if (!String.IsNullOrEmpty(shareUrl))
