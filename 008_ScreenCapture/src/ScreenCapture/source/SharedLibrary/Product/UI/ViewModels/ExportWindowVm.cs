@@ -131,6 +131,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
 
                 ApplicationRelatedStrategy applicationRelatedStrategy = new ApplicationRelatedStrategy(this.UploadLocation, this._uiConfiguration, this._uiConfiguration.PreferredUiStyle);
                 strategies = new Strategy[] { loadingScreenStrategy, applicationRelatedStrategy, navigationCancelStrategy };
+                loadingScreen.StrategyChain = new StrategyChain(loadingScreen, strategies, this._uiConfiguration);
 
                 NotifyPropertyChanged("IsADestinationSelected");
                 loadingScreen.Alert("");
