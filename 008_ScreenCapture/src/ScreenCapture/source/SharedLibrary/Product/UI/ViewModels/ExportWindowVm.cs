@@ -237,6 +237,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
                     NotifyPropertyChanged("IsADestinationSelected");
                 };
                 this.Destinations[0].Text = "Project Location";
+                this.LoadedControl = this.Destinations[0].DestinationControlVm;
             }
         }
 
