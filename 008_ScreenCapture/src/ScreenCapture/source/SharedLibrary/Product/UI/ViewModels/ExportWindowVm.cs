@@ -223,6 +223,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
                     return;
                 } else {
                     //show destinations that are still able to contact server
+                    this.Destinations.Clear();
                     foreach(Destination destination in this._servicesProvider.LoadExportDestinations(((IAccountClient)this._productDestinationCallback).ProductName))
                         this.Destinations.Add(new CloudDestinationVm(this._servicesProvider, destination, this._uiConfiguration, new RelayCommand(this.CloseWindow)));
                 }
