@@ -113,7 +113,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
                 LoadingScreen loadingScreen = new LoadingScreen();
                 GenericErrorContainer genericErrorContainer = new GenericErrorContainer(loadingScreen);
 
-                LoadingScreenStrategy loadingScreenStrategy = new LoadingScreenStrategy(loadingScreen, this.GetSelectedDestination().Text + " Upload", @"Images\\" + bitmapImage);
+                LoadingScreenStrategy loadingScreenStrategy = new LoadingScreenStrategy(loadingScreen, this.GetSelectedDestination().Text + " Upload", @"Images\" + bitmapImage);
                 NavigationCancelStrategy navigationCancelStrategy = new NavigationCancelStrategy(loadingScreen);
                 Strategy[] strategies = new Strategy[] { loadingScreenStrategy, navigationCancelStrategy };
 
