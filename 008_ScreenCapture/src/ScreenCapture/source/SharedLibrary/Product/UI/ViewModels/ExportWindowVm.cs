@@ -243,6 +243,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
         }
 
         public void CloseWindow() {
+            this._productDestinationCallback.RefreshDestinationsEvent -= RefreshDestinations;
             if(this.OnCloseWindow != null)
                 this.OnCloseWindow(null, new EventArgs());
         }
