@@ -178,6 +178,8 @@ namespace SharedLibrary.Product.UI.ViewModels {
     }
 
     bool HandleAuthCredentialException_Impl(UpdateAuthCredentialsException ex, ICommand commandToCall) {
+      if(this._authCredentialsUpdated == null) // no update control: its credentials cannot be renewed here
+        return false;
       this.IsSelected = true;
       this.ResetAuthCredentialsDestinationControlVm();
       this._updateAuthCredentialsDestinationControlVm.AccessDeniedTextBlockVisibility = Visibility.Visible;
