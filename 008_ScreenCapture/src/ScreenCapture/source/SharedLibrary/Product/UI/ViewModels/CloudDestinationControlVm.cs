@@ -132,6 +132,8 @@ namespace SharedLibrary.Product.UI.ViewModels {
                           }
                       } else {
                           this.OpenPublishTreeItems.Add(new FilePublishVm(servicesProvider, new PublishSummary(-1, exceptionMessage, exceptionMessage, publish_time: DateTime.Now, modified_date: DateTime.Now)));
+                          if(task_.Exception.InnerException is UpdateAuthCredentialsException)
+                              this._iExceptionHandler.HandleAuthCredentialException((UpdateAuthCredentialsException)task_.Exception.InnerException);
                       }
                   }, TaskScheduler.FromCurrentSynchronizationContext()
               );
@@ -151,6 +153,8 @@ namespace SharedLibrary.Product.UI.ViewModels {
                        } else {
                            this.OpenPublishTreeItems.Add(new FolderPublishVm(servicesProvider, new PublishSummary(-1, exceptionMessage, exceptionMessage, publish_time: DateTime.Now, modified_date: DateTime.Now)));
                            this.OpenPublishTreeItems.Add(new FolderPublishVm(servicesProvider, new PublishSummary(-2, exceptionMessage, exceptionMessage, publish_time: DateTime.Now, modified_date: DateTime.Now)));
+                           if(task_.Exception.InnerException is UpdateAuthCredentialsException)
+                               this._iExceptionHandler.HandleAuthCredentialException((UpdateAuthCredentialsException)task_.Exception.InnerException);
                        }
                    }, TaskScheduler.FromCurrentSynchronizationContext()
                 );

@@ -20,7 +20,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
     public CloudDestinationVm(ILibraryClient servicesProvider, Destination destination, IUiConfiguration uiConfiguration, ICommand cmndToCallAfterAuthFail, AuthCredentialsUpdated authCredentialsUpdated = null, bool isImporting = true) {
       this._servicesProvider = servicesProvider;
       this._destination = destination;
-      this._cloudDestinationControlVm = new CloudDestinationControlVm(isImporting, uiConfiguration, null);
+      this._cloudDestinationControlVm = new CloudDestinationControlVm(isImporting, uiConfiguration, this);
       this.SetAuthCredentialsDestinationControlVm(authCredentialsUpdated); // Must be called before setting those properties below because there are PropertyChanged event handlers that depend on _authCredentialsUpdated and _updateAuthCredentialsDestinationControlVm
       this._cmndToCallAfterAuthFail = cmndToCallAfterAuthFail;
       this.AccountName = servicesProvider.AccountNameFromAccessToken(this._destination.AccessToken);
