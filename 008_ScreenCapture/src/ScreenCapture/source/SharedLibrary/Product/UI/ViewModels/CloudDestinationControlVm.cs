@@ -42,7 +42,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
             };
         }
 
-        public int PublishTreeRowSpan { get { return this.CurrentFileSelection == null || this.CurrentFolderSelection == null ? 2 : 1; } }
+        public int PublishTreeRowSpan { get { return this.CurrentFileSelection == null && this.CurrentFolderSelection == null ? 2 : 1; } }
 
         public String FileNameControlText {
             get {
