@@ -215,8 +215,10 @@ namespace SharedLibrary.Product.UI.ViewModels {
                 if(cloudDestinationVm != null)
                     if(this.Destinations.Contains(cloudDestinationVm))
                         this.Destinations[this.Destinations.IndexOf(cloudDestinationVm)].IsSelected = true;
-                    else
+                    else {
                         this.IsADestinationSelected = false;
+                        this.LoadedControl = this.Destinations[0].DestinationControlVm;
+                    }
             } catch(Exception exception) {
                 if(exception is IDisplayErrorMessage) {
                     UpdateAuthCredentialsException.HandleAuthCredentialException(exception as ObsaDex.CloudServices.Api.Apis.Errors.UpdateAuthCredentialsException, this.Destinations, this._productDestinationCallback, null);
