@@ -113,7 +113,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
                 LoadingScreen loadingScreen = new LoadingScreen();
                 GenericErrorContainer genericErrorContainer = new GenericErrorContainer(loadingScreen);
 
-                LoadingScreenStrategy loadingScreenStrategy = new LoadingScreenStrategy(loadingScreen, this.GetSelectedDestination().Text + " Upload", @"Images\\" + bitmapImage);
+                LoadingScreenStrategy loadingScreenStrategy = new LoadingScreenStrategy(loadingScreen, this.GetSelectedDestination().Text + " Upload", @"Images\" + bitmapImage);
                 NavigationCancelStrategy navigationCancelStrategy = new NavigationCancelStrategy(loadingScreen);
                 Strategy[] strategies = new Strategy[] { loadingScreenStrategy, navigationCancelStrategy };
 
@@ -131,6 +131,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
 
                 ApplicationRelatedStrategy applicationRelatedStrategy = new ApplicationRelatedStrategy(this.UploadLocation, this._uiConfiguration, this._uiConfiguration.PreferredUiStyle);
                 strategies = new Strategy[] { loadingScreenStrategy, applicationRelatedStrategy, navigationCancelStrategy };
+                loadingScreen.StrategyChain = new StrategyChain(loadingScreen, strategies, this._uiConfiguration);
 
                 NotifyPropertyChanged("IsADestinationSelected");
                 loadingScreen.Alert("");
@@ -214,14 +215,17 @@ namespace SharedLibrary.Product.UI.ViewModels {
                 if(cloudDestinationVm != null)
                     if(this.Destinations.Contains(cloudDestinationVm))
                         this.Destinations[this.Destinations.IndexOf(cloudDestinationVm)].IsSelected = true;
-                    else
+                    else {
                         this.IsADestinationSelected = false;
+                        this.LoadedControl = this.Destinations[0].DestinationControlVm;
+                    }
             } catch(Exception exception) {
                 if(exception is IDisplayErrorMessage) {
                     UpdateAuthCredentialsException.HandleAuthCredentialException(exception as ObsaDex.CloudServices.Api.Apis.Errors.UpdateAuthCredentialsException, this.Destinations, this._productDestinationCallback, null);
                     return;
                 } else {
                     //show destinations that are still able to contact server
+                    this.Destinations.Clear();
                     foreach(Destination destination in this._servicesProvider.LoadExportDestinations(((IAccountClient)this._productDestinationCallback).ProductName))
                         this.Destinations.Add(new CloudDestinationVm(this._servicesProvider, destination, this._uiConfiguration, new RelayCommand(this.CloseWindow)));
                 }
@@ -236,10 +240,12 @@ namespace SharedLibrary.Product.UI.ViewModels {
                     NotifyPropertyChanged("IsADestinationSelected");
                 };
                 this.Destinations[0].Text = "Project Location";
+                this.LoadedControl = this.Destinations[0].DestinationControlVm;
             }
         }
 
         public void CloseWindow() {
+            this._productDestinationCallback.RefreshDestinationsEvent -= RefreshDestinations;
             if(this.OnCloseWindow != null)
                 this.OnCloseWindow(null, new EventArgs());
         }
