@@ -19,7 +19,7 @@ namespace SharedLibrary.Product.Services.Controllers
     {
         // Private fields
         private readonly IUiConfiguration _uiConfiguration;
-        private readonly Dispatcher _uiDispatcher;
+        protected readonly Dispatcher _uiDispatcher;
 
         private ProgressWindowVm _progressWindowVm;
         private PublishDetail _publishDetail;

@@ -109,7 +109,7 @@ namespace SharedLibrary.Product.Services.Controllers
         protected override void OnUploadStarted(string targetFileName)
         {
             _exportProductCallback.NotifyExportStarted(targetFileName);
-            Application.Current.Dispatcher.Invoke(new Action(delegate
+            _uiDispatcher.Invoke(new Action(delegate
             {
                 _exportWindowVm.ExportInProgress = true;
                 _exportWindowVm.ExportSucceeded = null;
@@ -125,7 +125,7 @@ namespace SharedLibrary.Product.Services.Controllers
         protected override void OnUploadCanceled(string targetFileName)
         {
             _exportProductCallback.NotifyExportCanceled(targetFileName);
-            Application.Current.Dispatcher.Invoke(new Action(delegate
+            _uiDispatcher.Invoke(new Action(delegate
             {
                 _exportWindowVm.ExportInProgress = false;
                 _exportWindowVm.ExportSucceeded = false;
@@ -141,7 +141,7 @@ namespace SharedLibrary.Product.Services.Controllers
         /// <param name="progressPercentage"></param>
         protected override void OnUploadProgressChanged(string targetFileName, int progressPercentage)
         {
-            Application.Current.Dispatcher.Invoke(new Action(delegate
+            _uiDispatcher.Invoke(new Action(delegate
             {
                 _exportWindowVm.ExportProgressPercentage = progressPercentage;
             }));
@@ -156,7 +156,7 @@ namespace SharedLibrary.Product.Services.Controllers
         protected override void OnUploadCompleted(string targetFileName, string shareUrl)
         {
             _exportProductCallback.NotifyExportCompleted(targetFileName);
-            Application.Current.Dispatcher.Invoke(new Action(delegate
+            _uiDispatcher.Invoke(new Action(delegate
             {
                 _exportWindowVm.ExportInProgress = false;
                 if (!String.IsNullOrEmpty(shareUrl))

@@ -21,7 +21,6 @@ namespace SharedLibrary.Product.Services.Controllers
     {
         // Private fields
         private readonly IUiConfiguration _uiConfiguration;
-        private readonly Dispatcher _uiDispatcher;
         private readonly LibraryClient _libraryClient;
 
         private IImportProductCallback _importProductCallback;
@@ -37,7 +36,6 @@ namespace SharedLibrary.Product.Services.Controllers
             : base(uiConfiguration)
         {
             _uiConfiguration = uiConfiguration;
-            _uiDispatcher = Dispatcher.CurrentDispatcher;
             _libraryClient = new LibraryClient(uiConfiguration);
         }
 

@@ -20,7 +20,6 @@ namespace SharedLibrary.Product.Services.Controllers
     {
         // Private fields
         private readonly IUiConfiguration _uiConfiguration;
-        private readonly Dispatcher _uiDispatcher;
         private readonly LibraryClient _libraryClient;
 
         private IShareProductCallback _shareProductCallback;
@@ -35,7 +34,6 @@ namespace SharedLibrary.Product.Services.Controllers
             : base(uiConfiguration)
         {
             _uiConfiguration = uiConfiguration;
-            _uiDispatcher = Dispatcher.CurrentDispatcher;
             _libraryClient = new LibraryClient(uiConfiguration);
         }
 

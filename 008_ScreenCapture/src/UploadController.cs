@@ -21,7 +21,7 @@ namespace SharedLibrary.Product.Services.Controllers
     {
         // Private fields
         private readonly IUiConfiguration _uiConfiguration;
-        private readonly Dispatcher _uiDispatcher;
+        protected readonly Dispatcher _uiDispatcher;
 
         private ILibraryClient _libraryClient;
 
@@ -166,7 +166,8 @@ namespace SharedLibrary.Product.Services.Controllers
                     _progressWindowVm.CanCancel = false;
                     _progressWindowVm.CloseWindow();
                 }));
-                HandleException(exception);
+                if (!_cancellationTokenSource.IsCancellationRequested)
+                    HandleException(exception);
             }
         }
 
