@@ -108,6 +108,16 @@ namespace ObsaDex.Tests.CloudServicesApi
         }
 
         [Fact]
+        public async Task ChunkRequestsFailingMoreOftenThanTheConcurrencyLimitEndTheUploadWithTheirError()
+        {
+            _client.UploadProgressChanged += (s, e) => _cloud.RevokeTokens("ann"); // first raised once the file exists
+            var upload = Upload(Bytes(15000)); // 5 batches against 4 concurrent requests, all refused
+
+            Assert.Same(upload, await Task.WhenAny(upload, Task.Delay(TimeSpan.FromSeconds(30))));
+            await Assert.ThrowsAsync<UnauthorizedException>(() => upload);
+        }
+
+        [Fact]
         public async Task CancelledUploadDeletesTheFileAndThrows()
         {
             await Assert.ThrowsAnyAsync<OperationCanceledException>(() =>

@@ -384,8 +384,14 @@ namespace ObsaDex.CloudServices.Api.Clients.Upload
 
                     var task = Task.Run(async () =>
                     {
-                        await localBatch.UploadToAsync(StorageApi).ConfigureAwait(false);
-                        semaphore.Release();
+                        try
+                        {
+                            await localBatch.UploadToAsync(StorageApi).ConfigureAwait(false);
+                        }
+                        finally
+                        {
+                            semaphore.Release();
+                        }
                     }, token);
                     tasks.Add(task);
 
