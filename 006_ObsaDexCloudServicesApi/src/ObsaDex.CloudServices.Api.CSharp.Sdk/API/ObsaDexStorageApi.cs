@@ -183,7 +183,12 @@ namespace ObsaDex.CloudServices.Api.Apis.Upload
             request.AddParameter("chunkIndex", chunkIndex.ToString(), ParameterType.GetOrPost);
 
             var bytes = new byte[sizeInBytes];
-            stream.Read(bytes, 0, sizeInBytes);
+            var offset = 0;
+            int read;
+            while (offset < sizeInBytes && (read = stream.Read(bytes, offset, sizeInBytes - offset)) > 0)
+            {
+                offset += read;
+            }
 
             request.AddFile("chunkData", bytes, "chunkData");
             request.ContentCollectionMode = ContentCollectionMode.MultiPart;
@@ -218,7 +223,12 @@ namespace ObsaDex.CloudServices.Api.Apis.Upload
                 var sizeInBytes = chunkMetadata.Key.SizeInBytes;
 
                 var bytes = new byte[sizeInBytes];
-                chunkMetadata.Value.Read(bytes, 0, sizeInBytes);
+                var offset = 0;
+                int read;
+                while (offset < sizeInBytes && (read = chunkMetadata.Value.Read(bytes, offset, sizeInBytes - offset)) > 0)
+                {
+                    offset += read;
+                }
 
                 request.AddFile(chunkName, bytes, chunkName);
             }
