@@ -121,7 +121,7 @@ namespace ObsaDex.CloudServices.Api.Clients.Presentation
 		{
 			if (string.IsNullOrEmpty(filePath))
 			{
-				throw new ArgumentException("File is required", filePath);
+				throw new ArgumentException("File is required", nameof(filePath));
 			}
 
 			ObsaDexFile obsaDexFile = await _storageClient.UploadAsync(filePath, file).ConfigureAwait(false);

@@ -72,7 +72,7 @@ namespace ObsaDex.CloudServices.Api.Apis.AssetService
             var resource = $"assets/{collectionName}";
             if (!string.IsNullOrWhiteSpace(filter))
             {
-                resource = $"{resource}?filter={filter}";
+                resource = $"{resource}?filter={Uri.EscapeDataString(filter)}";
             }
 
             var request = new RestRequest()
