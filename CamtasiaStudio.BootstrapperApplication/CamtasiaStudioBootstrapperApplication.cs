@@ -284,7 +284,7 @@ namespace CSBA
                 {
                     // Set a variable indicating if the install was successfull or not
                     int exitCode = this.HRESULT_CODE(args.Status);
-                    if (0 == exitCode || (int)ErrorCode.ERROR_SUCCESS_REBOOT_INITIATED == exitCode || (int)ErrorCode.ERROR_SUCCESS_REBOOT_REQUIRED == exitCode)
+                    if ((int)ErrorCode.ERROR_SUCCESS == exitCode || (int)ErrorCode.ERROR_SUCCESS_REBOOT_INITIATED == exitCode || (int)ErrorCode.ERROR_SUCCESS_REBOOT_REQUIRED == exitCode)
                     {
                         this.SetString("FORCE_DOTNET_ALREADY_INSTALLED", NeverTranslateNS.NeverTranslateClass.NeverTranslate("1"));
                     }
@@ -960,7 +960,7 @@ namespace CSBA
 #pragma warning disable LOCTEST
             this._window.ViewModel.CSIsRunningVM.BlockingApplications = CamtasiaRunningHelper.DetectCamtasia();
 
-            if (this._window.ViewModel.CSIsRunningVM.BlockingApplications != 0)
+            if (this._window.ViewModel.CSIsRunningVM.BlockingApplications != BlockingApplications.None)
             {
                 this._window.Dispatcher.BeginInvoke(
                     DispatcherPriority.Background,
@@ -971,7 +971,7 @@ namespace CSBA
             }
 #pragma warning restore LOCTEST
 
-            return (0 != (int)this._window.ViewModel.CSIsRunningVM.BlockingApplications);
+            return (BlockingApplications.None != this._window.ViewModel.CSIsRunningVM.BlockingApplications);
         }
 
         /// <summary>
@@ -1274,7 +1274,7 @@ namespace CSBA
                 (ThreadStart)(() =>
                     {
 #pragma warning disable LOCTEST
-                        bBlocking = 0 != (int)this._window.ViewModel.CSIsRunningVM.BlockingApplications;
+                        bBlocking = BlockingApplications.None != this._window.ViewModel.CSIsRunningVM.BlockingApplications;
 #pragma warning restore LOCTEST
                     }));
 
