@@ -28,7 +28,7 @@ namespace CSBA.Windows
         public ViewModel.FilesInUseViewModel ViewModel
         {
             get { return DataContext as ViewModel.FilesInUseViewModel; }
-            set {  DataContext = (object)value; }
+            set {  DataContext = value; }
         }
 
         public ViewModel.FilesInUseOption FilesInUseOptionSelected
