@@ -51,16 +51,16 @@ namespace CSBA.ViewModel
             get { return _currentProgress; }
             set
             {
-                double tmp = value;
+                double progress = value;
 
-                if(tmp < _currentProgress && (UseActualValue == false))
-                    tmp = (_currentProgress + .001);
+                if(progress < _currentProgress && (UseActualValue == false))
+                    progress = (_currentProgress + .001);
 
-                tmp = Clamp( 0, ref tmp, 100 );
+                progress = Clamp( 0, ref progress, 100 );
 
-                if( _currentProgress != tmp )
+                if( _currentProgress != progress )
                 {
-                    _currentProgress = tmp;
+                    _currentProgress = progress;
                     OnPropertyChanged( "CurrentProgress" );
                 }
             }
@@ -125,17 +125,17 @@ namespace CSBA.ViewModel
                 return;
             }
 
-            var temp = CurrentProgress + _fakeProgressStepAmount;
+            var progress = CurrentProgress + _fakeProgressStepAmount;
 
-            if( temp >= _maxFakeProgress )
+            if( progress >= _maxFakeProgress )
             {
-                temp = _maxFakeProgress;
+                progress = _maxFakeProgress;
                 _fakeProgressTimer.Stop();
                 _fakeProgressTimer.Elapsed -= FakeProgressTimer_Elapsed;
                 _fakeProgressTimer = null;
             }
 
-            CurrentProgress = temp;
+            CurrentProgress = progress;
         }
     }
 }
