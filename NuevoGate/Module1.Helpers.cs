@@ -46,7 +46,7 @@ internal static partial class Module1
     }
 
     // std::_Allocate of _Count elements of _Size bytes
-    internal static unsafe void* zd(ulong _Count, ulong _Size, bool _Try_aligned_allocation)
+    internal static unsafe void* Allocate(ulong _Count, ulong _Size, bool _Try_aligned_allocation)
     {
         if (_Count == 0uL)
         {
@@ -61,14 +61,14 @@ internal static partial class Module1
         return @new(_Count * _Size);
     }
 
-    // std::_Deallocate of what zd allocated
-    internal static unsafe void zz(void* _Ptr, ulong _Count, ulong _Size)
+    // std::_Deallocate of what Allocate allocated
+    internal static unsafe void Deallocate(void* _Ptr, ulong _Count, ulong _Size)
     {
         delete(_Ptr, _Count * _Size);
     }
 
     // delete[] of a marshal_context buffer
-    internal static unsafe void sl(void* _Ptr)
+    internal static unsafe void DeleteBuffer(void* _Ptr)
     {
         if (_Ptr != null)
         {

@@ -265,12 +265,12 @@ internal static partial class Module1
 
     internal static unsafe sbyte* AllocateChars(std.at* s, ulong _Count)
     {
-        return (sbyte*) zd(_Count, 1uL, true);
+        return (sbyte*) Allocate(_Count, 1uL, true);
     }
 
     internal static unsafe sbyte* AllocatePairChars(std.au* s, ulong _Count)
     {
-        return (sbyte*) zd(_Count, 1uL, true);
+        return (sbyte*) Allocate(_Count, 1uL, true);
     }
 
     internal static unsafe void* @new(ulong _Size, void* _Where)
@@ -347,12 +347,12 @@ internal static partial class Module1
 
     internal static unsafe void DeallocateChars(std.at* s, sbyte* _Ptr, ulong _Count)
     {
-        zz((void*) _Ptr, _Count, 1uL);
+        Deallocate(_Ptr, _Count, 1uL);
     }
 
     internal static unsafe void PairDeallocateChars(std.au* s, sbyte* _Ptr, ulong _Count)
     {
-        zz((void*) _Ptr, _Count, 1uL);
+        Deallocate(_Ptr, _Count, 1uL);
     }
 
     internal static unsafe std.au* PairAllocatorOf(std.ax* s)
@@ -855,7 +855,7 @@ internal static partial class Module1
 
     internal static unsafe void DeallocateWideChars(std.ei* s, char* _Ptr, ulong _Count)
     {
-        zz((void*) _Ptr, _Count, 2uL);
+        Deallocate(_Ptr, _Count, 2uL);
     }
 
     internal static unsafe std.eh._Bxty* WidePairBuffer(std.eb* s)
@@ -890,7 +890,7 @@ internal static partial class Module1
 
     internal static unsafe void WideTraitsDeallocate(std.er* s, char* _Ptr, ulong _Count)
     {
-        zz((void*) _Ptr, _Count, 2uL);
+        Deallocate(_Ptr, _Count, 2uL);
     }
 
     internal static unsafe std.er* CopyWideAllocator(std.er* s, std.er* param_1)
@@ -915,7 +915,7 @@ internal static partial class Module1
 
     internal static unsafe char* AllocateWideChars(std.ei* s, ulong _Count)
     {
-        return (char*) zd(_Count, 2uL, true);
+        return (char*) Allocate(_Count, 2uL, true);
     }
 
     internal static unsafe ulong WideTraitsMaxSize(std.er* _Al)
@@ -925,7 +925,7 @@ internal static partial class Module1
 
     internal static unsafe char* AllocateWideTraitsChars(std.er* s, ulong _Count)
     {
-        return (char*) zd(_Count, 2uL, true);
+        return (char*) Allocate(_Count, 2uL, true);
     }
 
     internal static unsafe ulong WideAllocatorMaxSize(std.er* s)

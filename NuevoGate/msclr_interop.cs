@@ -77,12 +77,12 @@ namespace msclr.interop
 
 		private unsafe void FreeOnDispose()
 		{
-			Module1.sl((void*)_ptr);
+			Module1.DeleteBuffer(_ptr);
 		}
 
 		private unsafe void FreeOnFinalize()
 		{
-			Module1.sl((void*)_ptr);
+			Module1.DeleteBuffer(_ptr);
 		}
 
 		[HandleProcessCorruptedStateExceptions]

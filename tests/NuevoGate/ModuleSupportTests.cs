@@ -56,13 +56,13 @@ namespace ObsaDex.Tests.Nuevo
         [Fact]
         public void AllocationHelpersAllocateAndFreeThroughTheCRuntime()
         {
-            Assert.True(Module1.zd(0uL, 2uL, true) == null);
-            var chars = (char*) Module1.zd(4uL, 2uL, true);
+            Assert.True(Module1.Allocate(0uL, 2uL, true) == null);
+            var chars = (char*) Module1.Allocate(4uL, 2uL, true);
             chars[3] = 'x';
-            Module1.zz(chars, 4uL, 2uL);
+            Module1.Deallocate(chars, 4uL, 2uL);
 
-            Module1.sl(Module1.NewArray(8uL));
-            Module1.sl(null);
+            Module1.DeleteBuffer(Module1.NewArray(8uL));
+            Module1.DeleteBuffer(null);
         }
 
         [Fact]
