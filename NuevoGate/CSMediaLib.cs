@@ -17,7 +17,7 @@ namespace CSMediaLib
         [SpecialName]
         public static unsafe void CopyFrom(RationalTime* value0, RationalTime* value1)
         {
-            Module1.sg(value0, value1);
+            Module1.AssignRationalTime(value0, value1);
         }
     }
 }

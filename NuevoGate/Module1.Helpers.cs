@@ -39,7 +39,7 @@ internal static partial class Module1
     internal static ulong wz;
 
     // CSMediaLib::RationalTime::operator=
-    internal static unsafe RationalTime* sg(RationalTime* s, RationalTime* t)
+    internal static unsafe RationalTime* AssignRationalTime(RationalTime* s, RationalTime* t)
     {
         *s = *t;
         return s;
@@ -95,7 +95,7 @@ internal static partial class Module1
     }
 
     // marshal_as<String^>(const std::string&), the bytes being UTF-8
-    internal static unsafe string acg(std.aq* s)
+    internal static unsafe string MarshalStdString(std.aq* s)
     {
         var bytes = new byte[StringLength(s)];
 
@@ -108,13 +108,13 @@ internal static partial class Module1
     }
 
     // marshal_as<String^>(const std::wstring&)
-    internal static unsafe string ml(std.i* s)
+    internal static unsafe string MarshalStdWString(std.i* s)
     {
         return MarshalWideString((char*) StringData(s, 8uL), StringLength(s));
     }
 
     // WebUtil::Native::Authorization::~Authorization (vtable, then its AuthorizationImpl*): deletes the impl
-    internal static unsafe void agm(WebUtil.Native.Authorization* s)
+    internal static unsafe void DestroyAuthorization(WebUtil.Native.Authorization* s)
     {
         var impl = *((WebUtil.Native.AuthorizationImpl**) ((byte*) s + 8));
 
@@ -125,7 +125,7 @@ internal static partial class Module1
     }
 
     // WebUtil::Native::AuthorizationImpl::~AuthorizationImpl: the auto_gcroot deletes its Authorization
-    internal static unsafe void aay(WebUtil.Native.AuthorizationImpl* s)
+    internal static unsafe void DestroyAuthorizationImpl(WebUtil.Native.AuthorizationImpl* s)
     {
         ResetAuthorization((bd*) s, null);
         FreeAuthorizationHandle((bg*) s);

@@ -402,7 +402,7 @@ internal static partial class Module1
 
     internal static unsafe void* DeleteAuthorization(WebUtil.Native.Authorization* s, uint param_1)
     {
-        agm(s);
+        DestroyAuthorization(s);
 
         if ((param_1 & 1u) != 0)
         {
@@ -690,7 +690,7 @@ internal static partial class Module1
 
     internal static unsafe string ToManagedString(std.aq* @string)
     {
-        return acg(@string);
+        return MarshalStdString(@string);
     }
 
     internal static unsafe std.au* ForwardPairAllocator(std.au* _Arg)
@@ -1021,7 +1021,7 @@ internal static partial class Module1
 
     internal static unsafe void* DeleteAuthorizationImpl(WebUtil.Native.AuthorizationImpl* s, uint param_1)
     {
-        aay(s);
+        DestroyAuthorizationImpl(s);
 
         if ((param_1 & 1u) != 0)
         {

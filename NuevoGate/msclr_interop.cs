@@ -18,7 +18,7 @@ namespace msclr.interop
 	{
 		public unsafe string ConvertToString(std.i* _from)
 		{
-			return Module1.ml(_from);
+			return Module1.MarshalStdWString(_from);
 		}
 
 		internal readonly LinkedList<object> _clean_up_list = new LinkedList<object>();

@@ -49,7 +49,7 @@ namespace ObsaDex.Tests.Nuevo
 
             long* authorization = stackalloc long[2];
             authorization[1] = (long) slot;
-            Module1.agm((WebUtil.Native.Authorization*) authorization);
+            Module1.DestroyAuthorization((WebUtil.Native.Authorization*) authorization);
             Assert.Throws<ObjectDisposedException>(() => second.CancelSignIn());
         }
 
