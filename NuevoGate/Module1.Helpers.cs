@@ -17,26 +17,26 @@ internal static partial class Module1
     internal static __scrt_native_startup_state __scrt_current_native_startup_state;
 
     // per-process initialization has run (this process)
-    internal static bool up;
+    internal static bool perProcessInitialized;
 
     // DefaultDomain::InitializedPerProcess
-    internal static bool ur;
+    internal static bool defaultDomainInitializedPerProcess;
 
     // AllDomains::Count
-    internal static int us;
+    internal static int allDomainsCount;
 
     // DefaultDomain::InitializedNative
-    internal static bool uu;
+    internal static bool defaultDomainInitializedNative;
 
     // DefaultDomain::InitializedNativeFromCCTOR
-    internal static bool ux;
+    internal static bool defaultDomainInitializedNativeFromCctor;
 
     // the process-wide at-exit list: begin, end (both encoded) and capacity
-    internal static unsafe delegate*<void>* wy;
+    internal static unsafe delegate*<void>* __onexitbegin_m;
 
-    internal static unsafe delegate*<void>* xc;
+    internal static unsafe delegate*<void>* __onexitend_m;
 
-    internal static ulong wz;
+    internal static ulong __exit_list_size;
 
     // CSMediaLib::RationalTime::operator=
     internal static unsafe RationalTime* AssignRationalTime(RationalTime* s, RationalTime* t)
@@ -133,35 +133,35 @@ internal static partial class Module1
 
     // DefaultDomain::HasPerProcess: the module's per-process initializer table (__xc_mp) is empty
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool agy()
+    internal static bool HasPerProcess()
     {
         return false;
     }
 
     // DefaultDomain::HasNative: the module's native initializer tables (__xi, __xc) are empty
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool agz()
+    internal static bool HasNative()
     {
         return false;
     }
 
     // DefaultDomain::Initialize: the callback run in the default domain (a managed-only module is loaded in it)
-    internal static unsafe void ahc()
+    internal static unsafe void InitializeDefaultDomain()
     {
         KeepAliveCookie(null);
     }
 
     // DefaultDomain::Uninitialize: undoes the per-process and native initialization that ran
-    internal static unsafe void aht()
+    internal static unsafe void UninitializeDefaultDomainIfNeeded()
     {
-        if (ur || uu || ux)
+        if (defaultDomainInitializedPerProcess || defaultDomainInitializedNative || defaultDomainInitializedNativeFromCctor)
         {
             UninitializeDefaultDomain(null);
         }
     }
 
     // LanguageSupport::_Initialize: vtables, default domain, native, per process, per appdomain, then the unload handler
-    internal static unsafe void ahq(b.LanguageSupport* s)
+    internal static unsafe void InitializeLanguageSupportCore(b.LanguageSupport* s)
     {
         isDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
 
@@ -185,19 +185,19 @@ internal static partial class Module1
         {
             __scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_initializing;
             __scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_initialized;
-            uu = true;
-            ux = true;
+            defaultDomainInitializedNative = true;
+            defaultDomainInitializedNativeFromCctor = true;
         }
 
         nativeProgress = b.Progress.Finished;
 
         SetErrorMessage((hi*) s, "The C++ module failed to load during process initialization.\n");
         perProcessProgress = b.Progress.Started;
-        if (!up)
+        if (!perProcessInitialized)
         {
             _initatexit_m();
-            up = true;
-            ur = true;
+            perProcessInitialized = true;
+            defaultDomainInitializedPerProcess = true;
         }
 
         perProcessProgress = b.Progress.Finished;
@@ -212,18 +212,18 @@ internal static partial class Module1
     }
 
     // the lock object behind lockHandle
-    internal static unsafe void aig(object value)
+    internal static unsafe void AllocLockHandle(object value)
     {
         lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
     }
 
-    internal static object aih()
+    internal static object GetLockObject()
     {
         var handle = GetLockHandle();
         return handle == null ? null : ((GCHandle) handle).Target;
     }
 
-    internal static unsafe void aii()
+    internal static unsafe void FreeLockHandle()
     {
         var handle = GetLockHandle();
 
@@ -268,7 +268,7 @@ internal static partial class Module1
 
     internal static unsafe void _exit_callback()
     {
-        RunExitList(ref wy, ref xc, ref wz);
+        RunExitList(ref __onexitbegin_m, ref __onexitend_m, ref __exit_list_size);
     }
 
     internal static unsafe void _app_exit_callback()

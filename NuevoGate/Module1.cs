@@ -1068,13 +1068,13 @@ internal static partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool NeedsNativeInitialization()
     {
-        return agy() && !ur || agz() && !ux && __scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_uninitialized;
+        return HasPerProcess() && !defaultDomainInitializedPerProcess || HasNative() && !defaultDomainInitializedNativeFromCctor && __scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_uninitialized;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsPerProcessInitialized()
     {
-        return up;
+        return perProcessInitialized;
     }
 
     internal static void ResetDomainInitialized()
@@ -1116,7 +1116,7 @@ internal static partial class Module1
     internal static unsafe void InitializeDefaultAppDomain(b.LanguageSupport* s)
     {
         SetErrorMessage((hi*) s, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        ahc();
+        InitializeDefaultDomain();
     }
 
     [SecurityCritical]
@@ -1138,16 +1138,16 @@ internal static partial class Module1
     {
         _exit_callback();
 
-        ur = false;
+        defaultDomainInitializedPerProcess = false;
 
-        if (uu)
+        if (defaultDomainInitializedNative)
         {
             _cexit();
             __scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_uninitialized;
-            uu = false;
+            defaultDomainInitializedNative = false;
         }
 
-        ux = false;
+        defaultDomainInitializedNativeFromCctor = false;
         return 0;
     }
 
@@ -1160,13 +1160,13 @@ internal static partial class Module1
         {
             if (Interlocked.Exchange(ref domainUnloaded, 1) == 0)
             {
-                var flag = Interlocked.Decrement(ref us) == 0;
+                var flag = Interlocked.Decrement(ref allDomainsCount) == 0;
 
                 RunAppExitCallbacks();
 
                 if (flag)
                 {
-                    aht();
+                    UninitializeDefaultDomainIfNeeded();
                 }
             }
         }
@@ -1179,13 +1179,13 @@ internal static partial class Module1
     {
         try
         {
-            var flag = Interlocked.Decrement(ref us) == 0;
+            var flag = Interlocked.Decrement(ref allDomainsCount) == 0;
 
             RunAppExitCallbacks();
 
             if (flag)
             {
-                aht();
+                UninitializeDefaultDomainIfNeeded();
             }
         }
         catch (Exception ex)
@@ -1225,11 +1225,11 @@ internal static partial class Module1
             }
             finally
             {
-                Interlocked.Increment(ref us);
+                Interlocked.Increment(ref allDomainsCount);
                 flag = true;
             }
 
-            ahq(s);
+            InitializeLanguageSupportCore(s);
         }
         catch (Exception ex)
         {
@@ -1306,7 +1306,7 @@ internal static partial class Module1
     internal static unsafe void SetLockObject(object value)
     {
         lockHandle = null;
-        aig(value);
+        AllocLockHandle(value);
     }
 
     [DebuggerStepThrough]
@@ -1316,7 +1316,7 @@ internal static partial class Module1
     {
         int obj;
 
-        if (aih() == null)
+        if (GetLockObject() == null)
         {
             obj = 0;
         }
@@ -1349,7 +1349,7 @@ internal static partial class Module1
 
         if (lockRefCount == 0)
         {
-            aii();
+            FreeLockHandle();
         }
     }
 
@@ -1357,14 +1357,14 @@ internal static partial class Module1
     [DebuggerStepThrough]
     internal static void EnterLock()
     {
-        Monitor.Enter(aih());
+        Monitor.Enter(GetLockObject());
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
     internal static void ExitLock()
     {
-        Monitor.Exit(aih());
+        Monitor.Exit(GetLockObject());
     }
 
     [DebuggerStepThrough]
@@ -1426,9 +1426,9 @@ internal static partial class Module1
         if (InitializeLock() == has_initialized)
         {
             var ptr = Marshal.AllocHGlobal(256);
-            wy = (delegate*<void>*) EncodePointer(ptr.ToPointer());
-            xc = wy;
-            wz = 32uL;
+            __onexitbegin_m = (delegate*<void>*) EncodePointer(ptr.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32uL;
             init_result = 1;
         }
 
