@@ -1160,11 +1160,11 @@ internal static partial class Module1
         {
             if (Interlocked.Exchange(ref domainUnloaded, 1) == 0)
             {
-                var flag = Interlocked.Decrement(ref allDomainsCount) == 0;
+                var lastDomain = Interlocked.Decrement(ref allDomainsCount) == 0;
 
                 RunAppExitCallbacks();
 
-                if (flag)
+                if (lastDomain)
                 {
                     UninitializeDefaultDomainIfNeeded();
                 }
@@ -1179,11 +1179,11 @@ internal static partial class Module1
     {
         try
         {
-            var flag = Interlocked.Decrement(ref allDomainsCount) == 0;
+            var lastDomain = Interlocked.Decrement(ref allDomainsCount) == 0;
 
             RunAppExitCallbacks();
 
-            if (flag)
+            if (lastDomain)
             {
                 UninitializeDefaultDomainIfNeeded();
             }
@@ -1212,7 +1212,7 @@ internal static partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void InitializeLanguageSupport(b.LanguageSupport* s)
     {
-        var flag = false;
+        var domainCounted = false;
 
         RuntimeHelpers.PrepareConstrainedRegions();
         try
@@ -1226,14 +1226,14 @@ internal static partial class Module1
             finally
             {
                 Interlocked.Increment(ref allDomainsCount);
-                flag = true;
+                domainCounted = true;
             }
 
             InitializeLanguageSupportCore(s);
         }
         catch (Exception ex)
         {
-            if (flag)
+            if (domainCounted)
             {
                 Cleanup(s, ex);
             }
