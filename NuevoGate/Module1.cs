@@ -377,7 +377,7 @@ internal static partial class Module1
 
     internal static unsafe void AssignChar(sbyte* _Left, sbyte* _Right)
     {
-        *((sbyte*) _Left) = *((sbyte*) _Right);
+        *_Left = *_Right;
     }
 
     internal static unsafe sbyte* UnfancyCharPointer(sbyte* _Ptr)
@@ -433,11 +433,11 @@ internal static partial class Module1
         {
             if (GetResponseCallbackTarget((be*) s) != null)
             {
-                var intPtr = (object) GetResponseCallbackTarget((be*) s) as IDisposable;
+                var disposable = GetResponseCallbackTarget((be*) s) as IDisposable;
 
-                if (intPtr != null)
+                if (disposable != null)
                 {
-                    intPtr.Dispose();
+                    disposable.Dispose();
                 }
             }
 
@@ -468,11 +468,11 @@ internal static partial class Module1
         {
             if (GetAuthorizationCallbackTarget((bf*) s) != null)
             {
-                var intPtr = (object) GetAuthorizationCallbackTarget((bf*) s) as IDisposable;
+                var disposable = GetAuthorizationCallbackTarget((bf*) s) as IDisposable;
 
-                if (intPtr != null)
+                if (disposable != null)
                 {
-                    intPtr.Dispose();
+                    disposable.Dispose();
                 }
             }
 
@@ -671,7 +671,7 @@ internal static partial class Module1
     {
         int obj;
 
-        if ((object) GetAuthorizationTarget((bg*) s) == null)
+        if (GetAuthorizationTarget((bg*) s) == null)
         {
             obj = 0;
         } 
@@ -772,7 +772,7 @@ internal static partial class Module1
 
     internal static unsafe void AssignWideChar(char* _Left, char* _Right)
     {
-        *((ushort*) _Left) = *((ushort*) _Right);
+        *_Left = *_Right;
     }
 
     internal static unsafe std._Container_base12* CopyContainerBase(std._Container_base12* s, std._Container_base12* param_1)
@@ -1338,14 +1338,14 @@ internal static partial class Module1
             lockRefCount = 0;
         }
 
-        lockRefCount = lockRefCount + 1;
+        lockRefCount++;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
     internal static void RemoveLockReference()
     {
-        lockRefCount = lockRefCount + -1;
+        lockRefCount--;
 
         if (lockRefCount == 0)
         {
@@ -1419,11 +1419,9 @@ internal static partial class Module1
     [SecurityCritical]
     internal static unsafe int _initatexit_m()
     {
-        var has_initialized = true;
-
         var init_result = 0;
 
-        if (InitializeLock() == has_initialized)
+        if (InitializeLock())
         {
             var ptr = Marshal.AllocHGlobal(256);
             __onexitbegin_m = (delegate*<void>*) EncodePointer(ptr.ToPointer());
@@ -1439,9 +1437,7 @@ internal static partial class Module1
     [SecurityCritical]
     internal static unsafe int _initatexit_app_domain()
     {
-        var _initialized = true;
-
-        if (InitializeLock() == _initialized)
+        if (InitializeLock())
         {
             var ptr = Marshal.AllocHGlobal(256);
             __onexitbegin_app_domain = (delegate*<void>*) EncodePointer(ptr.ToPointer());
