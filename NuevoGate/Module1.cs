@@ -235,17 +235,17 @@ internal static partial class Module1
 
     internal static unsafe ulong CharAllocatorMaxSize(std.at* s)
     {
-        return unchecked((ulong) (-1L));
+        return ulong.MaxValue;
     }
 
     internal static unsafe ulong CharTraitsMaxSize(std.at* _Al)
     {
-        return unchecked((ulong) (-1L));
+        return ulong.MaxValue;
     }
 
     internal static unsafe ulong PairAllocatorMaxSize(std.au* s, std._Nil param_1)
     {
-        return unchecked((ulong) (-1L));
+        return ulong.MaxValue;
     }
 
     internal static unsafe std.au* PairAllocator(std.ax* s)
@@ -796,7 +796,7 @@ internal static partial class Module1
 
     internal static unsafe string MarshalWideString(char* _src, ulong _count)
     {
-        if (_count > 2147483647uL)
+        if (_count > int.MaxValue)
         {
             throw new ArgumentOutOfRangeException("Size of string exceeds INT_MAX.");
         }
