@@ -15,9 +15,9 @@ namespace CSMediaLib
         private long _storage;
 
         [SpecialName]
-        public static unsafe void CopyFrom(RationalTime* value0, RationalTime* value1)
+        public static unsafe void CopyFrom(RationalTime* target, RationalTime* source)
         {
-            Module1.AssignRationalTime(value0, value1);
+            Module1.AssignRationalTime(target, source);
         }
     }
 }

@@ -299,12 +299,12 @@ public partial class NuevoGate : INuevo, IDisposable
 	}
 
 	[SpecialName]
-	protected virtual void raise_InitNuevoUI(object value0, InitNuevoUIEventArgs value1)
+	protected virtual void raise_InitNuevoUI(object sender, InitNuevoUIEventArgs e)
 	{
 		EventHandler<InitNuevoUIEventArgs> eventHandler = this._initNuevoUIHandlers;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -323,12 +323,12 @@ public partial class NuevoGate : INuevo, IDisposable
 	}
 
 	[SpecialName]
-	protected virtual void raise_RequestNuevoUIUpdate(object value0, RequestNuevoUIUpdateEventArgs value1)
+	protected virtual void raise_RequestNuevoUIUpdate(object sender, RequestNuevoUIUpdateEventArgs e)
 	{
 		EventHandler<RequestNuevoUIUpdateEventArgs> eventHandler = this._requestNuevoUIUpdateHandlers;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -347,12 +347,12 @@ public partial class NuevoGate : INuevo, IDisposable
 	}
 
 	[SpecialName]
-	protected virtual void raise_UpdateValidDimensions(object value0, UpdateValidDimensionsEventArgs value1)
+	protected virtual void raise_UpdateValidDimensions(object sender, UpdateValidDimensionsEventArgs e)
 	{
 		EventHandler<UpdateValidDimensionsEventArgs> eventHandler = this._updateValidDimensionsHandlers;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -371,12 +371,12 @@ public partial class NuevoGate : INuevo, IDisposable
 	}
 
 	[SpecialName]
-	protected virtual void raise_UpdateValidBitrate(object value0, UpdateValidBitrateEventArgs value1)
+	protected virtual void raise_UpdateValidBitrate(object sender, UpdateValidBitrateEventArgs e)
 	{
 		EventHandler<UpdateValidBitrateEventArgs> eventHandler = this._updateValidBitrateHandlers;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -395,12 +395,12 @@ public partial class NuevoGate : INuevo, IDisposable
 	}
 
 	[SpecialName]
-	protected virtual void raise_UpdateValidEmbedDimensions(object value0, UpdateValidDimensionsEventArgs value1)
+	protected virtual void raise_UpdateValidEmbedDimensions(object sender, UpdateValidDimensionsEventArgs e)
 	{
 		EventHandler<UpdateValidDimensionsEventArgs> eventHandler = this._updateValidEmbedDimensionsHandlers;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -419,12 +419,12 @@ public partial class NuevoGate : INuevo, IDisposable
 	}
 
 	[SpecialName]
-	protected virtual void raise_UpdateCaptionBarAreaProportion(object value0, UpdateCaptionBarAreaProportionEventArgs value1)
+	protected virtual void raise_UpdateCaptionBarAreaProportion(object sender, UpdateCaptionBarAreaProportionEventArgs e)
 	{
 		EventHandler<UpdateCaptionBarAreaProportionEventArgs> eventHandler = this._updateCaptionBarAreaProportionHandlers;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
@@ -443,12 +443,12 @@ public partial class NuevoGate : INuevo, IDisposable
 	}
 
 	[SpecialName]
-	protected virtual void raise_UpdateControllerHeight(object value0, UpdateControllerHeightEventArgs value1)
+	protected virtual void raise_UpdateControllerHeight(object sender, UpdateControllerHeightEventArgs e)
 	{
 		EventHandler<UpdateControllerHeightEventArgs> eventHandler = this._updateControllerHeightHandlers;
 		if (eventHandler != null)
 		{
-			eventHandler(value0, value1);
+			eventHandler(sender, e);
 		}
 	}
 
