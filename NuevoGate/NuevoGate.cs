@@ -246,7 +246,7 @@ public partial class NuevoGate : INuevo, IDisposable
 	private void ReleaseNuevoUI()
 	{
 		IDisposable disposable;
-		if ((disposable = ((this._NuevoUI is IDisposable) ? ((IDisposable)this._NuevoUI) : null)) != null)
+		if ((disposable = this._NuevoUI) != null)
 		{
 			disposable.Dispose();
 		}
