@@ -56,7 +56,7 @@ namespace SharedLibrary.Product.Services.Controllers
             var exportWindow = new ExportWindow(new ExportWindowVm(_libraryClient, _uiConfiguration, fileToExport, productDestinationCallback));
             exportWindow.Owner = parentWindow;
 
-            _exportWindowVm = (ExportWindowVm) exportWindow.ViewModel;
+            _exportWindowVm = exportWindow.ViewModel;
 
             _exportWindowVm.UpdateDestinationsCount();
             exportWindow.ShowDialog();
@@ -82,7 +82,7 @@ namespace SharedLibrary.Product.Services.Controllers
 
             var exportWindow = new ExportWindow(new ExportWindowVm(_libraryClient, _uiConfiguration, fileToExport, productDestinationCallback));
 
-            _exportWindowVm = (ExportWindowVm) exportWindow.ViewModel;
+            _exportWindowVm = exportWindow.ViewModel;
 
             _exportWindowVm.UpdateDestinationsCount();
             exportWindow.ShowDialogOnParentHandle(parentHandle);

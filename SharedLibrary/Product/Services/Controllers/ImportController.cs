@@ -56,7 +56,7 @@ namespace SharedLibrary.Product.Services.Controllers
             var importWindow = new ImportWindow(new ImportWindowVm(_libraryClient, _uiConfiguration, productDestinationCallback));
             importWindow.Owner = parentWindow;
 
-            _importWindowVm = (ImportWindowVm) importWindow.ViewModel;
+            _importWindowVm = importWindow.ViewModel;
             _importWindowVm.OnCloseWindow += OnImportWindowClosing;
 
             importWindow.ScreenAssetId = _importProductCallback.ReferencingContext;
@@ -82,7 +82,7 @@ namespace SharedLibrary.Product.Services.Controllers
 
             var importWindow = new ImportWindow(new ImportWindowVm(_libraryClient, _uiConfiguration, productDestinationCallback));
 
-            _importWindowVm = (ImportWindowVm) importWindow.ViewModel;
+            _importWindowVm = importWindow.ViewModel;
             _importWindowVm.OnCloseWindow += OnImportWindowClosing;
 
             importWindow.ScreenAssetId = _importProductCallback.ReferencingContext;

@@ -86,7 +86,7 @@ namespace SharedLibrary.Product.Services.Controllers
             var shareLocationWindow = new ShareLocationWindow(new ShareLocationWindowVm(_libraryClient, _uiConfiguration));
             shareLocationWindow.Owner = parentWindow;
 
-            _shareLocationWindowVm = (ShareLocationWindowVm) shareLocationWindow.ViewModel;
+            _shareLocationWindowVm = shareLocationWindow.ViewModel;
             _shareLocationWindowVm.ManageDestinationsEvent += delegate
             {
                 var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
@@ -127,7 +127,7 @@ namespace SharedLibrary.Product.Services.Controllers
             // Create window and view model
             var shareLocationWindow = new ShareLocationWindow(new ShareLocationWindowVm(_libraryClient, _uiConfiguration));
 
-            _shareLocationWindowVm = (ShareLocationWindowVm) shareLocationWindow.ViewModel;
+            _shareLocationWindowVm = shareLocationWindow.ViewModel;
             _shareLocationWindowVm.ManageDestinationsEvent += delegate
             {
                 var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
@@ -171,7 +171,7 @@ namespace SharedLibrary.Product.Services.Controllers
             var shareLocationWindow = new ShareLocationWindow(new ShareLocationWindowVm(_libraryClient, _uiConfiguration, destinationId, fileToShare));
             shareLocationWindow.Owner = parentWindow;
 
-            _shareLocationWindowVm = (ShareLocationWindowVm)shareLocationWindow.ViewModel;
+            _shareLocationWindowVm = shareLocationWindow.ViewModel;
             _shareLocationWindowVm.ManageDestinationsEvent += delegate
             {
                 var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
@@ -214,7 +214,7 @@ namespace SharedLibrary.Product.Services.Controllers
             // Create window and view model
             var shareLocationWindow = new ShareLocationWindow(new ShareLocationWindowVm(_libraryClient, _uiConfiguration, destinationId, fileToShare));
 
-            _shareLocationWindowVm = (ShareLocationWindowVm)shareLocationWindow.ViewModel;
+            _shareLocationWindowVm = shareLocationWindow.ViewModel;
             _shareLocationWindowVm.ManageDestinationsEvent += delegate
             {
                 var manageDestinationsWindow = new ManageDestinationsWindow(new ManageDestinationsWindowVm(_libraryClient, _uiConfiguration));
