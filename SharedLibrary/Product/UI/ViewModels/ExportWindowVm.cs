@@ -25,8 +25,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
             this._productDestinationCallback = productDestinationCallback;
             productDestinationCallback.RefreshDestinationsEvent += RefreshDestinations;
 
-            ExportWindowVm Window = this;
-            this._exportCommand = new RelayCommand(Export, () => { return Window.LoadedControl != null; });
+            this._exportCommand = new RelayCommand(Export, () => { return this.LoadedControl != null; });
             this._cancelCommand = new RelayCommand(Cancel);
             this._addADestinationCommand = new RelayCommand(AddADestination);
             this._removeADestinationCommand = new RelayCommand(RemoveADestination);
@@ -159,7 +158,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
                     (this._productDestinationCallback as IAccountClient).RemoveDestinationFromUserAccount(cloudDestinationVm.Destination);
                     this.RefreshDestinations(null, new DestinationsChangedEventArgs());
 
-                    MessageBoxResult messageBoxResult_2 = MessageBox.Show(this._uiConfiguration.DestinationsRemoveConfirmationSuccessMessage, "", System.Windows.MessageBoxButton.OK);
+                    MessageBox.Show(this._uiConfiguration.DestinationsRemoveConfirmationSuccessMessage, "", System.Windows.MessageBoxButton.OK);
                 }
             }
         }

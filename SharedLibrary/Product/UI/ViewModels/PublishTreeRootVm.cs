@@ -50,8 +50,7 @@ namespace SharedLibrary.Product.UI.ViewModels
 
             children.ForEach(x =>
             {
-                var childVm = new PublishTreeChildVm(Destination, x, _servicesProvider, _uiConfiguration);
-                Children.Add(childVm);
+                Children.Add(new PublishTreeChildVm(Destination, x, _servicesProvider, _uiConfiguration));
             });
         }
     }

@@ -226,8 +226,7 @@ namespace SharedLibrary.Product.UI.ViewModels
                 return vm;
             });
 
-            var observableCollection = new ObservableCollection<CloudDestinationVm>(destinationVms);
-            Destinations = observableCollection;
+            Destinations = new ObservableCollection<CloudDestinationVm>(destinationVms);
             OnPropertyChanged("Destinations");
         }
 
@@ -243,8 +242,7 @@ namespace SharedLibrary.Product.UI.ViewModels
 
         private CloudDestinationVm GetSelectedDestination()
         {
-            var destination = Destinations.FirstOrDefault(x => x.IsSelected);
-            return destination;
+            return Destinations.FirstOrDefault(x => x.IsSelected);
         }
 
         private void Select()

@@ -19,7 +19,6 @@ namespace SharedLibrary.Product.UI.ViewModels
             set
             {
                 _isSelected = value;
-                return;
             }
         }
 
