@@ -107,12 +107,12 @@ namespace SharedLibrary.Product.UI.ViewModels {
                         return;
                 }
 
-                String bitmapImage = destination.ShortName + ".ico";
+                String iconFileName = destination.ShortName + ".ico";
 
                 LoadingScreen loadingScreen = new LoadingScreen();
                 GenericErrorContainer genericErrorContainer = new GenericErrorContainer(loadingScreen);
 
-                LoadingScreenStrategy loadingScreenStrategy = new LoadingScreenStrategy(loadingScreen, this.GetSelectedDestination().Text + " Upload", @"Images\" + bitmapImage);
+                LoadingScreenStrategy loadingScreenStrategy = new LoadingScreenStrategy(loadingScreen, this.GetSelectedDestination().Text + " Upload", @"Images\" + iconFileName);
                 NavigationCancelStrategy navigationCancelStrategy = new NavigationCancelStrategy(loadingScreen);
                 Strategy[] strategies = new Strategy[] { loadingScreenStrategy, navigationCancelStrategy };
 
@@ -231,10 +231,10 @@ namespace SharedLibrary.Product.UI.ViewModels {
             }
 
             if(this.Destinations.Count > 0 && cloudDestinationVm == null) {
-                Destination d = new Destination(0, "", 0, "",
+                Destination projectLocation = new Destination(0, "", 0, "",
                     Encoding.UTF8.GetBytes("My Computer")
                     );
-                this.Destinations[0] = new CloudDestinationVm(this._servicesProvider, d, this._uiConfiguration, new RelayCommand(this.CloseWindow));
+                this.Destinations[0] = new CloudDestinationVm(this._servicesProvider, projectLocation, this._uiConfiguration, new RelayCommand(this.CloseWindow));
                 this.Destinations[0].PropertyChanged += (_, a) => {
                     NotifyPropertyChanged("IsADestinationSelected");
                 };
