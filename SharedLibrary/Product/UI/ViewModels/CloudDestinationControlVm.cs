@@ -119,29 +119,28 @@ namespace SharedLibrary.Product.UI.ViewModels {
         public void LoadRootPublishSummaries(ILibraryClient servicesProvider, Destination destination) {
             this.OpenPublishTreeItems = new ObservableCollection<PublishTreeItemVm>(new List<PublishTreeItemVm>());
             string exceptionMessage = (this._isImporting == true) ? "Unable to load remote files" : "Unable to load remote folders";
-            Task task = null;
 
 
             if(this._isImporting)
-                task = servicesProvider.LoadFilesAsync(destination.ShortName).ContinueWith(
-                  task_ => {
-                      if(task_.IsFaulted == false) {
-                          IList<PublishSummary> publishSummaries = task_.Result;
+                servicesProvider.LoadFilesAsync(destination.ShortName).ContinueWith(
+                  task => {
+                      if(task.IsFaulted == false) {
+                          IList<PublishSummary> publishSummaries = task.Result;
                           foreach(PublishSummary publishSummary in publishSummaries) {
                               this.OpenPublishTreeItems.Add(new FilePublishVm(servicesProvider, publishSummary));
                           }
                       } else {
                           this.OpenPublishTreeItems.Add(new FilePublishVm(servicesProvider, new PublishSummary(-1, exceptionMessage, exceptionMessage, publish_time: DateTime.Now, modified_date: DateTime.Now)));
-                          if(task_.Exception.InnerException is UpdateAuthCredentialsException)
-                              this._iExceptionHandler.HandleAuthCredentialException((UpdateAuthCredentialsException)task_.Exception.InnerException);
+                          if(task.Exception.InnerException is UpdateAuthCredentialsException)
+                              this._iExceptionHandler.HandleAuthCredentialException((UpdateAuthCredentialsException)task.Exception.InnerException);
                       }
                   }, TaskScheduler.FromCurrentSynchronizationContext()
               );
             else
-                task = servicesProvider.LoadFoldersAsync(destination.ShortName).ContinueWith(
-                   task_ => {
-                       if(task_.IsFaulted == false) {
-                           IList<PublishSummary> publishSummaries = task_.Result;
+                servicesProvider.LoadFoldersAsync(destination.ShortName).ContinueWith(
+                   task => {
+                       if(task.IsFaulted == false) {
+                           IList<PublishSummary> publishSummaries = task.Result;
                            foreach(PublishSummary publishSummary in publishSummaries.Where(publishSummary => {
                                if(publishSummary.Id == 0) // Hide Root folder, which has id = 0
                                    return false;
@@ -153,8 +152,8 @@ namespace SharedLibrary.Product.UI.ViewModels {
                        } else {
                            this.OpenPublishTreeItems.Add(new FolderPublishVm(servicesProvider, new PublishSummary(-1, exceptionMessage, exceptionMessage, publish_time: DateTime.Now, modified_date: DateTime.Now)));
                            this.OpenPublishTreeItems.Add(new FolderPublishVm(servicesProvider, new PublishSummary(-2, exceptionMessage, exceptionMessage, publish_time: DateTime.Now, modified_date: DateTime.Now)));
-                           if(task_.Exception.InnerException is UpdateAuthCredentialsException)
-                               this._iExceptionHandler.HandleAuthCredentialException((UpdateAuthCredentialsException)task_.Exception.InnerException);
+                           if(task.Exception.InnerException is UpdateAuthCredentialsException)
+                               this._iExceptionHandler.HandleAuthCredentialException((UpdateAuthCredentialsException)task.Exception.InnerException);
                        }
                    }, TaskScheduler.FromCurrentSynchronizationContext()
                 );
