@@ -30,14 +30,14 @@ namespace SharedLibrary.Product.UI.ViewModels {
             else
                 this.FileNameControlText = this._uiConfiguration.ExportFilenameControlText;
 
-            base.PropertyChanged += (_, a) => {
-                if(a.PropertyName == "CurrentFileSelection")
+            base.PropertyChanged += (_, eventArgs) => {
+                if(eventArgs.PropertyName == "CurrentFileSelection")
                     NotifyPropertyChanged("IsFileSelected");
 
-                if(a.PropertyName == "CurrentFolderSelection")
+                if(eventArgs.PropertyName == "CurrentFolderSelection")
                     NotifyPropertyChanged("IsFolderSelected");
 
-                if(a.PropertyName == "CurrentFileSelection" || a.PropertyName == "CurrentFolderSelection")
+                if(eventArgs.PropertyName == "CurrentFileSelection" || eventArgs.PropertyName == "CurrentFolderSelection")
                     NotifyPropertyChanged("PublishTreeRowSpan");
             };
         }
@@ -167,8 +167,8 @@ namespace SharedLibrary.Product.UI.ViewModels {
             }
 
             for(int i = 0; i < depth; ++i)
-                foreach(PublishTreeItemVm ptivm in this.OpenPublishTreeItems.Where(x => x.IsExpanded == false))
-                    ptivm.CollapseChildren_LimitByDepth();
+                foreach(PublishTreeItemVm publishTreeItemVm in this.OpenPublishTreeItems.Where(x => x.IsExpanded == false))
+                    publishTreeItemVm.CollapseChildren_LimitByDepth();
         }
 
         public void CollapseAndDeselectAllItems() {

@@ -27,8 +27,8 @@ namespace SharedLibrary.Product.UI.ViewModels {
       if(isImporting)
         this._cloudDestinationControlVm.LoadRootPublishSummaries(servicesProvider, this._destination);
 
-      this._cloudDestinationControlVm.PropertyChanged += (_, a) => {
-        if(a.PropertyName == "CurrentFileSelection") {
+      this._cloudDestinationControlVm.PropertyChanged += (_, eventArgs) => {
+        if(eventArgs.PropertyName == "CurrentFileSelection") {
           NotifyPropertyChanged("IsFileSelected");
           NotifyPropertyChanged("CurrentFileSelection");
         } else {
@@ -142,16 +142,16 @@ namespace SharedLibrary.Product.UI.ViewModels {
 
       this._updateAuthCredentialsDestinationControlVm = new UpdateAuthCredentialsDestinationControlVm(this);
       this.NotifyPropertyChanged("UpdateAuthCredentialsDestinationControlVm");
-      this._updateAuthCredentialsDestinationControlVm.PropertyChanged += (_, a) => {
-        if(a.PropertyName == "IsWebBrowserProgressShowing")
+      this._updateAuthCredentialsDestinationControlVm.PropertyChanged += (_, eventArgs) => {
+        if(eventArgs.PropertyName == "IsWebBrowserProgressShowing")
           this._cloudDestinationControlVm.NotifyPropertyChanged("IsEnabled");
       };
 
       System.Collections.ObjectModel.ObservableCollection<Destination> destinations = new System.Collections.ObjectModel.ObservableCollection<Destination>();
       destinations.Add(this.Destination);
       PublishDestinationPickerVm publishDestinationPickerVm = new PublishDestinationPickerVm(destinations, new DestinationFolderVm(), false);
-      publishDestinationPickerVm.PropertyChanged += (_, a) => {
-        if(a.PropertyName == "SelectedDestination") {
+      publishDestinationPickerVm.PropertyChanged += (_, eventArgs) => {
+        if(eventArgs.PropertyName == "SelectedDestination") {
           this.NotifyPropertyChanged("ValidationControlVm");
           this.NotifyPropertyChanged("IsSelected");
         }
