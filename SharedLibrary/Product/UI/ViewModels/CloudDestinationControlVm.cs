@@ -19,7 +19,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
         public CloudDestinationControlVm(bool isImporting, IUiConfiguration uiConfiguration, IAuthCredentialExceptionHandler exHandler) {
             this._isImporting = isImporting;
             this._uiConfiguration = uiConfiguration;
-            this._iExceptionHandler = exHandler;
+            this._exceptionHandler = exHandler;
 
             this._filePublishTreeItemSelectedCommand = new RelayCommand<FilePublishVm>(FilePublishTreeItemSelected);
             this._folderPublishTreeItemSelectedCommand = new RelayCommand<FolderPublishVm>(FolderPublishTreeItemSelected);
@@ -114,7 +114,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
         private readonly bool _isImporting;
         readonly IUiConfiguration _uiConfiguration;
 
-        readonly IAuthCredentialExceptionHandler _iExceptionHandler;
+        readonly IAuthCredentialExceptionHandler _exceptionHandler;
 
         public void LoadRootPublishSummaries(ILibraryClient servicesProvider, Destination destination) {
             this.OpenPublishTreeItems = new ObservableCollection<PublishTreeItemVm>(new List<PublishTreeItemVm>());
@@ -132,7 +132,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
                       } else {
                           this.OpenPublishTreeItems.Add(new FilePublishVm(servicesProvider, new PublishSummary(-1, exceptionMessage, exceptionMessage, publish_time: DateTime.Now, modified_date: DateTime.Now)));
                           if(task.Exception.InnerException is UpdateAuthCredentialsException)
-                              this._iExceptionHandler.HandleAuthCredentialException((UpdateAuthCredentialsException)task.Exception.InnerException);
+                              this._exceptionHandler.HandleAuthCredentialException((UpdateAuthCredentialsException)task.Exception.InnerException);
                       }
                   }, TaskScheduler.FromCurrentSynchronizationContext()
               );
@@ -153,7 +153,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
                            this.OpenPublishTreeItems.Add(new FolderPublishVm(servicesProvider, new PublishSummary(-1, exceptionMessage, exceptionMessage, publish_time: DateTime.Now, modified_date: DateTime.Now)));
                            this.OpenPublishTreeItems.Add(new FolderPublishVm(servicesProvider, new PublishSummary(-2, exceptionMessage, exceptionMessage, publish_time: DateTime.Now, modified_date: DateTime.Now)));
                            if(task.Exception.InnerException is UpdateAuthCredentialsException)
-                               this._iExceptionHandler.HandleAuthCredentialException((UpdateAuthCredentialsException)task.Exception.InnerException);
+                               this._exceptionHandler.HandleAuthCredentialException((UpdateAuthCredentialsException)task.Exception.InnerException);
                        }
                    }, TaskScheduler.FromCurrentSynchronizationContext()
                 );

@@ -168,9 +168,9 @@ namespace SharedLibrary.Product.UI.ViewModels {
     }
 
     void HandleUpdateAuthCredentials(Uri redirectUri) {
-      AccessCredentialsFull_v1_5 accessCredentialsFull_v1_5;
-      this._destination.AccessToken = this._servicesProvider.GetUserAccessToken(redirectUri.AbsoluteUri, out accessCredentialsFull_v1_5);
-      this._destination.RefreshToken = accessCredentialsFull_v1_5.RefreshToken;
+      AccessCredentialsFull_v1_5 accessCredentials;
+      this._destination.AccessToken = this._servicesProvider.GetUserAccessToken(redirectUri.AbsoluteUri, out accessCredentials);
+      this._destination.RefreshToken = accessCredentials.RefreshToken;
       if(this._authCredentialsUpdated != null)
         this._authCredentialsUpdated(this); // Let LibraryClient take care of updating system level destinations. Same mechanism as Main Screen.
 
