@@ -24,13 +24,13 @@ namespace SharedLibrary.Product.UI.ViewModels
 
         public override void ClearChildrenAndReset()
         {
-            var filteredChild = this._publishSummary.Summary.Where(x => x.PublishFolderId == this.GroupName)
+            var childFolderIds = this._publishSummary.Summary.Where(x => x.PublishFolderId == this.GroupName)
                 .Select(child => child.PublishFolderId).Distinct();
 
             this.Children.Clear();
             this.Children.Add(DummyChild);
 
-            if (filteredChild.Any())
+            if (childFolderIds.Any())
             {
                 if (this.Destination is FolderDestination)
                 {
@@ -44,11 +44,11 @@ namespace SharedLibrary.Product.UI.ViewModels
         protected override void LoadChildren()
         {
             this.Children.Clear();
-            var filteredChild = this._publishSummary.Summary.Where(
+            var childFolderIds = this._publishSummary.Summary.Where(
                     x => x.PublishFolderId == this.GroupName)
                 .Select(child => child.PublishFolderId).Distinct();
 
-            foreach (var child in filteredChild)
+            foreach (var child in childFolderIds)
             {
                 this.Children.Add(
                     new FolderPublishVm(this._servicesProvider, this.Destination, this._publishSummary, this, this._uiConfiguration));

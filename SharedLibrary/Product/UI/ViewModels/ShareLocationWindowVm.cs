@@ -260,9 +260,9 @@ namespace SharedLibrary.Product.UI.ViewModels
             var destinationVm = GetSelectedDestination();
             var publish = destinationVm.ToPublish(_fileToShare);
 
-            var validatePublish = _uiConfiguration.PublishValidator(publish);
+            var isPublishValid = _uiConfiguration.PublishValidator(publish);
 
-            if (!validatePublish)
+            if (!isPublishValid)
             {
                 return;
             }
