@@ -57,10 +57,10 @@ namespace ObsaDex.CloudServices.Api.Clients.Upload
 
         protected virtual void OnUploadProgressChanged(UploadProgressEventArgs e)
         {
-            var chgd = UploadProgressChanged;
-            if (chgd != null)
+            var uploadProgressChanged = UploadProgressChanged;
+            if (uploadProgressChanged != null)
             {
-                chgd(this, e);
+                uploadProgressChanged(this, e);
             }
         }
 
