@@ -25,7 +25,7 @@ namespace ObsaDex.CloudServices.Api.Apis.Upload
     {
         const string _storageApiRelativePath = "/v6";
         const string _multiplexingHeaderName = "tscmultiplexinghint";
-        const HttpStatusCode UnprocessableEntity = (HttpStatusCode)422;
+        internal const HttpStatusCode UnprocessableEntity = (HttpStatusCode)422;
         private readonly IOauth2AccessTokenProvider _accessTokenProvider;
         private readonly IRestClient _restClient;
 

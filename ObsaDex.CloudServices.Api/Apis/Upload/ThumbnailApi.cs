@@ -97,7 +97,7 @@ namespace ObsaDex.CloudServices.Api.Apis.Upload
                     case HttpStatusCode.Unauthorized:
                     throw new Errors.UnauthorizedException(response.ToErrorString());
 
-                    case (HttpStatusCode)422:
+                    case ObsaDexStorageApi.UnprocessableEntity:
                     throw new RequestFormatException(response.ToErrorString());
 
                 case HttpStatusCode.NotFound:
