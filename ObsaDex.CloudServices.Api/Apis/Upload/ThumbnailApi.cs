@@ -45,8 +45,8 @@ namespace ObsaDex.CloudServices.Api.Apis.Upload
             var thumbnails = new List<IThumbnail>();
             foreach (var thumbnail in thumbnailRequest.Thumbnails)
             {
-                var blobContainerUrl = await GetThumbnailUrlAsync(thumbnailRequest.FileId, thumbnail.Folder, thumbnail.FileName).ConfigureAwait(false);
-                thumbnails.Add(new Thumbnail(blobContainerUrl.AbsoluteUri)
+                var thumbnailUrl = await GetThumbnailUrlAsync(thumbnailRequest.FileId, thumbnail.Folder, thumbnail.FileName).ConfigureAwait(false);
+                thumbnails.Add(new Thumbnail(thumbnailUrl.AbsoluteUri)
                 {
                     FileId = thumbnailRequest.FileId,
                     Folder = thumbnail.Folder,
