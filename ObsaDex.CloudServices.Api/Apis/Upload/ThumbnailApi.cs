@@ -32,9 +32,7 @@ namespace ObsaDex.CloudServices.Api.Apis.Upload
         public Task<IEnumerable<IThumbnail>> CreateThumbnailsAsync(string fileId,
             IEnumerable<ThumbnailRequestInfo> thumbnailRequests)
         {
-            IList<ThumbnailRequestInfo> thumbnailRequestList = (thumbnailRequests as IList<ThumbnailRequestInfo>) ??
-                                                     thumbnailRequests.ToList();
-            return CreateThumbnailsAsync(new ThumbnailRequest(fileId, thumbnailRequestList.ToList()));
+            return CreateThumbnailsAsync(new ThumbnailRequest(fileId, thumbnailRequests.ToList()));
         }
 
         public async Task<IEnumerable<IThumbnail>> CreateThumbnailsAsync(ThumbnailRequest thumbnailRequest)
