@@ -128,10 +128,9 @@ namespace ObsaDex.CloudServices.Api.OAuth
 			if (_accessTokenProvider != null &&
 					!request.Parameters.Any(p => !string.IsNullOrWhiteSpace(p.Name) && p.Name.Equals("Authorization", StringComparison.OrdinalIgnoreCase)))
 			{
-				ObsaDexAccessToken accesssToken = await _accessTokenProvider.GetAccessTokenAsync().ConfigureAwait(false);
+				ObsaDexAccessToken accessToken = await _accessTokenProvider.GetAccessTokenAsync().ConfigureAwait(false);
 
-				string auth = accesssToken.AccessToken;
-				request.AddHeader("Authorization", "Bearer " + auth);
+				request.AddHeader("Authorization", "Bearer " + accessToken.AccessToken);
 			}
 		}
 	}
