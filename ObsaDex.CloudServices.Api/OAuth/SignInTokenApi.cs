@@ -30,11 +30,11 @@ namespace ObsaDex.CloudServices.Api.OAuth
 		/// <summary>
 		/// Initializes a new instance of the <see cref="SignInTokenApi" /> class.
 		/// </summary>
-		/// <param name="accesstokenProvider">The accesstoken provider.</param>
-		public SignInTokenApi(IOauth2AccessTokenProvider accesstokenProvider, string stsBaseUrl)
+		/// <param name="accessTokenProvider">The access token provider.</param>
+		public SignInTokenApi(IOauth2AccessTokenProvider accessTokenProvider, string stsBaseUrl)
 		{
-			_accessTokenProvider = accesstokenProvider;
-			_restClient = RestClientFactory.Create(stsBaseUrl + OAuthConstants.OAuthVersionPath, accesstokenProvider);
+			_accessTokenProvider = accessTokenProvider;
+			_restClient = RestClientFactory.Create(stsBaseUrl + OAuthConstants.OAuthVersionPath, accessTokenProvider);
 		}
 
 		/// <summary>
