@@ -31,9 +31,7 @@ namespace ObsaDex.CloudServices.Api.OAuth
 				HandleErrorsFromResponse(response, null);
 
 				string responseContent = response.Content();
-				ObsaDexAccessToken accessToken = ObsaDexAccessTokenHelper.ConvertFromStsTokenResponseBody(responseContent);
-
-				return accessToken;
+				return ObsaDexAccessTokenHelper.ConvertFromStsTokenResponseBody(responseContent);
 			});
 		}
 
