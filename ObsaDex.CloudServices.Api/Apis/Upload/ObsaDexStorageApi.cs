@@ -216,16 +216,16 @@ namespace ObsaDex.CloudServices.Api.Apis.Upload
 
             request.AddUrlSegment("FileId", id);
 
-            foreach (var chunkMetadata in chunks)
+            foreach (var chunk in chunks)
             {
 
-                var chunkName = string.Format("chunkData.{0}", chunkMetadata.Key.Index);
-                var sizeInBytes = chunkMetadata.Key.SizeInBytes;
+                var chunkName = string.Format("chunkData.{0}", chunk.Key.Index);
+                var sizeInBytes = chunk.Key.SizeInBytes;
 
                 var bytes = new byte[sizeInBytes];
                 var offset = 0;
                 int read;
-                while (offset < sizeInBytes && (read = chunkMetadata.Value.Read(bytes, offset, sizeInBytes - offset)) > 0)
+                while (offset < sizeInBytes && (read = chunk.Value.Read(bytes, offset, sizeInBytes - offset)) > 0)
                 {
                     offset += read;
                 }
