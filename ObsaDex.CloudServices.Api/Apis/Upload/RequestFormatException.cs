@@ -1,5 +1,4 @@
 using System;
-using ObsaDex.CloudServices.Api.Apis.Upload;
 
 namespace ObsaDex.CloudServices.Api.Apis.Upload
 {
