@@ -11,17 +11,17 @@ namespace ObsaDex.CloudServices.Api
             _apiForTesting = api;
         }
 
-        public static IObsaDexStorageApi GetObsaDexStorageApiWithThreading(IOauth2AccessTokenProvider oAuth2ClientInformation, string baseUrl)
+        public static IObsaDexStorageApi GetObsaDexStorageApiWithThreading(IOauth2AccessTokenProvider accessTokenProvider, string baseUrl)
         {
-            return GetObsaDexStorageApi(oAuth2ClientInformation, baseUrl);
+            return GetObsaDexStorageApi(accessTokenProvider, baseUrl);
         }
 
-        public static IObsaDexStorageApi GetObsaDexStorageApiWithoutThreading(IOauth2AccessTokenProvider oAuth2ClientInformation, string baseUrl)
+        public static IObsaDexStorageApi GetObsaDexStorageApiWithoutThreading(IOauth2AccessTokenProvider accessTokenProvider, string baseUrl)
         {
-            return GetObsaDexStorageApi(oAuth2ClientInformation, baseUrl);
+            return GetObsaDexStorageApi(accessTokenProvider, baseUrl);
         }
 
-        static IObsaDexStorageApi GetObsaDexStorageApi(IOauth2AccessTokenProvider oauthClient, string baseUrl)
+        static IObsaDexStorageApi GetObsaDexStorageApi(IOauth2AccessTokenProvider accessTokenProvider, string baseUrl)
         {
             if (_apiForTesting != null)
             {
@@ -29,7 +29,7 @@ namespace ObsaDex.CloudServices.Api
             }
             else
             {
-                return new ObsaDexStorageApi(oauthClient, baseUrl);
+                return new ObsaDexStorageApi(accessTokenProvider, baseUrl);
             }
         }
     }
