@@ -8,7 +8,7 @@ namespace ObsaDex.CloudServices.Api.Apis.Library.Model
     /// </summary>
     public class PublishSummary
     {
-        public PublishSummary(long id, string title, string description, DateTime publish_time, DateTime modified_date)
+        public PublishSummary(long id, string title, string description, DateTime publishTime, DateTime modifiedDate)
         {
             Id = id;
             Title = title;

@@ -130,7 +130,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
                               this.OpenPublishTreeItems.Add(new FilePublishVm(servicesProvider, publishSummary));
                           }
                       } else {
-                          this.OpenPublishTreeItems.Add(new FilePublishVm(servicesProvider, new PublishSummary(-1, exceptionMessage, exceptionMessage, publish_time: DateTime.Now, modified_date: DateTime.Now)));
+                          this.OpenPublishTreeItems.Add(new FilePublishVm(servicesProvider, new PublishSummary(-1, exceptionMessage, exceptionMessage, publishTime: DateTime.Now, modifiedDate: DateTime.Now)));
                           if(task.Exception.InnerException is UpdateAuthCredentialsException)
                               this._exceptionHandler.HandleAuthCredentialException((UpdateAuthCredentialsException)task.Exception.InnerException);
                       }
@@ -150,8 +150,8 @@ namespace SharedLibrary.Product.UI.ViewModels {
                            }
 
                        } else {
-                           this.OpenPublishTreeItems.Add(new FolderPublishVm(servicesProvider, new PublishSummary(-1, exceptionMessage, exceptionMessage, publish_time: DateTime.Now, modified_date: DateTime.Now)));
-                           this.OpenPublishTreeItems.Add(new FolderPublishVm(servicesProvider, new PublishSummary(-2, exceptionMessage, exceptionMessage, publish_time: DateTime.Now, modified_date: DateTime.Now)));
+                           this.OpenPublishTreeItems.Add(new FolderPublishVm(servicesProvider, new PublishSummary(-1, exceptionMessage, exceptionMessage, publishTime: DateTime.Now, modifiedDate: DateTime.Now)));
+                           this.OpenPublishTreeItems.Add(new FolderPublishVm(servicesProvider, new PublishSummary(-2, exceptionMessage, exceptionMessage, publishTime: DateTime.Now, modifiedDate: DateTime.Now)));
                            if(task.Exception.InnerException is UpdateAuthCredentialsException)
                                this._exceptionHandler.HandleAuthCredentialException((UpdateAuthCredentialsException)task.Exception.InnerException);
                        }
