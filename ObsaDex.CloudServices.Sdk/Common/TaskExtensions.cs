@@ -69,7 +69,7 @@ namespace ObsaDex.CloudServices.Sdk.Common
             this Task<T1> task,
             Func<T1, T2> continuationFunc)
         {
-            return task.ContinueAndPropagateExceptions(continuationFunc, (Action<Task<T1>, TaskCompletionSource<T2>>)null);
+            return task.ContinueAndPropagateExceptions(continuationFunc, null);
         }
 
         public static Task<T2> ContinueAndPropagateExceptions<T1, T2>(
