@@ -237,7 +237,7 @@ namespace DrariZo
       {
         _Token = _AuthCodeFlow.ExchangeCodeForTokenAsync("",
                                                           strAccessCode,
-                                                          "http://" + "localhost",
+                                                          GoogleDriveDefines.REDIRECT_URI,
                                                           CancellationToken.None).Result;
       });
 
