@@ -175,7 +175,7 @@ namespace DrariZo
 
       bool bOk = false;
 
-      bool bGotAccessToken = VerifyAction(() =>
+      VerifyAction(() =>
       {
         bOk = _UserCredential.RefreshTokenAsync(CancellationToken.None).Result;
       });
@@ -552,7 +552,7 @@ namespace DrariZo
         listRequest.PageToken = list.NextPageToken;
       } while (!string.IsNullOrEmpty(listRequest.PageToken));
 
-      return (m_Error == (Exception)null) ? true : false;
+      return m_Error == null;
     }
 
     public IList<DriveItem> GetDriveList()
