@@ -26,8 +26,8 @@ namespace DrariZo
     public bool Load()
     {
       _AccessToken = BraneRenHelper.ReadRegistryStringValue(_RegPath, "AccessToken");
-      string strDTICache = BraneRenHelper.ReadRegistryStringValue(_RegPath, "AccessTokenIssue");
-      _AccessTokenIssueDateUtc = string.IsNullOrEmpty(strDTICache) ? null : (DateTime?)DateTime.Parse(strDTICache);
+      string strAccessTokenIssue = BraneRenHelper.ReadRegistryStringValue(_RegPath, "AccessTokenIssue");
+      _AccessTokenIssueDateUtc = string.IsNullOrEmpty(strAccessTokenIssue) ? null : (DateTime?)DateTime.Parse(strAccessTokenIssue);
       _RefreshToken = BraneRenHelper.ReadRegistryStringValue(_RegPath, "RefreshToken");
 
       return string.IsNullOrEmpty(_AccessToken) ? false : true;
