@@ -34,7 +34,7 @@ namespace DrariZo
     private CancellationTokenSource m_cancel = null;
     private FileStream m_FileStream = null;
     private GoogleDrivePrivacySetting m_eFilePermission;
-    private long m_dFileBytesTotal;
+    private long m_lFileBytesTotal;
 
     private Exception m_Error = null;
     private IList<DriveItem> m_ListOfItems = null;
@@ -290,7 +290,7 @@ namespace DrariZo
 
       if (aboutInfo == null) { return false; }
 
-      long lFileSize = m_dFileBytesTotal;
+      long lFileSize = m_lFileBytesTotal;
 
       Int64? lAvailableOnDrive = aboutInfo.QuotaBytesTotal - aboutInfo.QuotaBytesUsed;
 
@@ -338,7 +338,7 @@ namespace DrariZo
 
       FileInfo fi = new FileInfo(strPath);
 
-      m_dFileBytesTotal = fi.Length;
+      m_lFileBytesTotal = fi.Length;
 
       if (!SpaceAvailableForUpload())
       {
@@ -568,7 +568,7 @@ namespace DrariZo
       if (string.IsNullOrEmpty(strURL)) { return false; }
 
       m_pProgress = pProgress;
-      m_dFileBytesTotal = lFileSize;
+      m_lFileBytesTotal = lFileSize;
 
       FileStream fs = new FileStream(strFileLocation, FileMode.Create, FileAccess.Write);
 
@@ -620,7 +620,7 @@ namespace DrariZo
     {
       if (m_pProgress != null)
       {
-        m_pProgress.SetProgress(m_dFileBytesTotal == 0 ? 100 : (obj.BytesDownloaded * 100) / m_dFileBytesTotal);
+        m_pProgress.SetProgress(m_lFileBytesTotal == 0 ? 100 : (obj.BytesDownloaded * 100) / m_lFileBytesTotal);
       }
 
       CheckCancel();
@@ -643,7 +643,7 @@ namespace DrariZo
     {
       if (m_pProgress != null)
       {
-        m_pProgress.SetProgress(m_dFileBytesTotal == 0 ? 100 : (obj.BytesSent * 100) / m_dFileBytesTotal);
+        m_pProgress.SetProgress(m_lFileBytesTotal == 0 ? 100 : (obj.BytesSent * 100) / m_lFileBytesTotal);
       }
 
       CheckCancel();
