@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using Google.Apis.Drive.v2;
-using GoogleDriveFilesResource = Google.Apis.Drive.v2.Data.File;
 
 namespace DrariZo
 {
