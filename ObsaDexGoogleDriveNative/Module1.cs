@@ -19,11 +19,11 @@ internal unsafe partial class Module1
 
     internal static int GoogleDriveCreate(void** ppHandle, char* pstrRegistry, char* pstrClientId, char* pstrClientSecret)
     {
-        string tempString = new string(pstrRegistry);
-        string tempString1 = new string(pstrClientId);
-        string tempString2 = new string(pstrClientSecret);
+        string strRegistry = new string(pstrRegistry);
+        string strClientId = new string(pstrClientId);
+        string strClientSecret = new string(pstrClientSecret);
 
-        GoogleDriveLib tempGDObj = new GoogleDriveLib(tempString, tempString1, tempString2);
+        GoogleDriveLib tempGDObj = new GoogleDriveLib(strRegistry, strClientId, strClientSecret);
 
         int* tempPtr = (int *)@new(4);
         Random tempRand = new Random();
