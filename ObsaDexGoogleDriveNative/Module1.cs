@@ -435,13 +435,13 @@ internal unsafe partial class Module1
         string tempFolder = String.Empty;
         if(pstrFolderID != null)
             tempFolder = new string(pstrFolderID);
-        bool bCancelled = false;
+        bool bNoSpaceAvailable = false;
 
         IProgress tempProgress = new IGoogleDriveProgressAdapter(pProgress);
 
-        tempGDObj.UploadFile(tempPath, tempTitle, tempFolder, tempProgress, (GoogleDrivePrivacySetting)nPrivacy, ref bCancelled);
+        tempGDObj.UploadFile(tempPath, tempTitle, tempFolder, tempProgress, (GoogleDrivePrivacySetting)nPrivacy, ref bNoSpaceAvailable);
 
-        nResult = bCancelled ? -1 : 0;
+        nResult = bNoSpaceAvailable ? -1 : 0;
 
         if (tempGDObj.GetError() != null)
         {
@@ -483,11 +483,11 @@ internal unsafe partial class Module1
         string tempUrl = new string(pstrURL);
         string tempPath = new string(pstrPath);
         bool bCancelled = false;
-        bool bException = false;
+        bool bOutOfDiskSpace = false;
 
         IProgress tempProgress = new IGoogleDriveProgressAdapter(pProgress);
 
-        if (tempGDObj.DownloadFile(tempUrl, tempPath, lFileSize, tempProgress, ref bCancelled, ref bException))
+        if (tempGDObj.DownloadFile(tempUrl, tempPath, lFileSize, tempProgress, ref bCancelled, ref bOutOfDiskSpace))
         {
             return 0;
         }
@@ -495,7 +495,7 @@ internal unsafe partial class Module1
         {
             return -1;
         }
-        else if (bException)
+        else if (bOutOfDiskSpace)
         {
             return -4;
         }
