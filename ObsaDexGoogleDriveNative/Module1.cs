@@ -60,8 +60,7 @@ internal unsafe partial class Module1
     internal static int GoogleDriveRequestUserAuthorization(void * pHandle)
     {
         GoogleDriveLib tempGDObj;
-        string tempURL = null;
-        tempURL = String.Empty;
+        string tempURL = String.Empty;
 
         if(GlobalObjs._GCLibMap.ContainsKey(*(int *)pHandle))
         {
@@ -121,8 +120,7 @@ internal unsafe partial class Module1
 
     internal static int GoogleDriveGetErrorMessage(void * pHandle, char * pstrMessage, int* nSizeOfMessage)
     {
-        string tempError = null;
-        tempError = String.Empty;
+        string tempError = String.Empty;
 
         GoogleDriveLib tempGDObj;
 
@@ -152,8 +150,7 @@ internal unsafe partial class Module1
     {
         bool bResult = false;
 
-        string tempUrl = null;
-        tempUrl = String.Empty;
+        string tempUrl = String.Empty;
 
         GoogleDriveLib tempGDObj;
 
@@ -206,8 +203,7 @@ internal unsafe partial class Module1
 
         bool bResult = false;
 
-        string tempName = null;
-        tempName = String.Empty;
+        string tempName = String.Empty;
 
         bResult = tempGDObj.GetUserName(ref tempName);
 
@@ -244,8 +240,7 @@ internal unsafe partial class Module1
 
         bool bResult = false;
 
-        string tempEMail = null;
-        tempEMail = String.Empty;
+        string tempEMail = String.Empty;
 
         bResult = tempGDObj.GetUserEMail(ref tempEMail);
 
@@ -283,8 +278,7 @@ internal unsafe partial class Module1
 
         bool bResult = false;
 
-        string tempUrl = null;
-        tempUrl = String.Empty;
+        string tempUrl = String.Empty;
 
         bResult = tempGDObj.GetUploadURL(ref tempUrl);
 
@@ -581,11 +575,9 @@ internal unsafe partial class Module1
             return -1;
         }
 
-        string tempFolderName = null;
-        tempFolderName = String.Empty;
+        string tempFolderName = String.Empty;
 
-        string tempFolderID = null;
-        tempFolderID = String.Empty;
+        string tempFolderID = String.Empty;
 
         tempGDObj.GetCurrentFolder(ref tempFolderName, ref tempFolderID);
 
