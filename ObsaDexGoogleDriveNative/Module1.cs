@@ -918,12 +918,9 @@ internal unsafe partial class Module1
             return -1;
         }
 
-        int nTempFolder = (!tempDriveItem.GetCurrent().GetIsFolder() ? 0 : 1);
-        int nTempSharedWithMe = (!tempDriveItem.GetCurrent().GetIsSharedWithMe() ? 0 : 1);
+        *nFolder = tempDriveItem.GetCurrent().GetIsFolder() ? 1 : 0;
 
-        *nFolder = nTempFolder;
-
-        *nSharedWithMe = nTempSharedWithMe;
+        *nSharedWithMe = tempDriveItem.GetCurrent().GetIsSharedWithMe() ? 1 : 0;
 
         return 0;
     }
