@@ -1,4 +1,3 @@
-using System.CodeDom.Compiler;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Media;

@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Interop;

@@ -1,4 +1,3 @@
-using System.CodeDom.Compiler;
 using System.Windows.Media;
 
 namespace ObsaDex.Win32
