@@ -49,8 +49,8 @@ namespace ObsaDex.Win32
 			int height = captureRect.Height;
 
 			// get handles:
-			IntPtr phWnd = User32.GetDC(IntPtr.Zero); // pointer to whole screen
-			IntPtr hMemDc = GDI32.CreateCompatibleDC(phWnd); // pointer to memory device context
+			IntPtr hScreenDc = User32.GetDC(IntPtr.Zero); // pointer to whole screen
+			IntPtr hMemDc = GDI32.CreateCompatibleDC(hScreenDc); // pointer to memory device context
 
 			// call GDI32.CreateDIBSection first to get the bits pointer
 			var bitmapInfo = new GDI32.BITMAPINFO();
@@ -62,13 +62,13 @@ namespace ObsaDex.Win32
 			bitmapInfo.biCompression = (int) GDI32.BI.BI_RGB; // no compression
 
 			IntPtr pBits = IntPtr.Zero;
-			IntPtr hTempBmp = GDI32.CreateDIBSection(phWnd, ref bitmapInfo, GDI32.BMIColorFormat.DIB_RGB_COLORS, ref pBits,
+			IntPtr hTempBmp = GDI32.CreateDIBSection(hScreenDc, ref bitmapInfo, GDI32.BMIColorFormat.DIB_RGB_COLORS, ref pBits,
 			                                         IntPtr.Zero, 0);
 
 			IntPtr pOldHandler = GDI32.SelectObject(hMemDc, hTempBmp);
-			GDI32.BitBlt(hMemDc, 0, 0, width, height, phWnd, captureRect.Left, captureRect.Top,
+			GDI32.BitBlt(hMemDc, 0, 0, width, height, hScreenDc, captureRect.Left, captureRect.Top,
 			             GDI32.RasterOp.SRCCOPY | GDI32.RasterOp.CAPTUREBLT);
-			User32.ReleaseDC(IntPtr.Zero, phWnd);
+			User32.ReleaseDC(IntPtr.Zero, hScreenDc);
 			GDI32.SelectObject(hMemDc, pOldHandler);
 			GDI32.DeleteDC(hMemDc);
 			return hTempBmp;
