@@ -59,7 +59,7 @@ namespace ObsaDex.Win32
 			bitmapInfo.biHeight = -height; // nagative means a top-down bitmap
 			bitmapInfo.biPlanes = 1;
 			bitmapInfo.biBitCount = 32; // four 8-bit components
-			bitmapInfo.biCompression = (int) GDI32.BI.BI_RGB; // no compression
+			bitmapInfo.biCompression = (uint) GDI32.BI.BI_RGB; // no compression
 
 			IntPtr pBits = IntPtr.Zero;
 			IntPtr hTempBmp = GDI32.CreateDIBSection(hScreenDc, ref bitmapInfo, GDI32.BMIColorFormat.DIB_RGB_COLORS, ref pBits,
