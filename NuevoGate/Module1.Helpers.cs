@@ -95,7 +95,7 @@ internal static partial class Module1
     }
 
     // marshal_as<String^>(const std::string&), the bytes being UTF-8
-    internal static unsafe string MarshalStdString(std.aq* s)
+    internal static unsafe string MarshalStdString(std.@string* s)
     {
         var bytes = new byte[StringLength(s)];
 
@@ -108,7 +108,7 @@ internal static partial class Module1
     }
 
     // marshal_as<String^>(const std::wstring&)
-    internal static unsafe string MarshalStdWString(std.i* s)
+    internal static unsafe string MarshalStdWString(std.wstring* s)
     {
         return MarshalWideString((char*) StringData(s, 8uL), StringLength(s));
     }

@@ -202,17 +202,17 @@ internal static partial class Module1
         return Encoding.UTF8.GetBytes(@string);
     }
 
-    internal static unsafe std.at* SelectCharAllocator(std.at* s)
+    internal static unsafe std.allocator_char* SelectCharAllocator(std.allocator_char* s)
     {
         return s;
     }
 
-    internal static unsafe std.au* SelectPairAllocator(std.au* s)
+    internal static unsafe std.allocator_char_of_pair* SelectPairAllocator(std.allocator_char_of_pair* s)
     {
         return s;
     }
 
-    internal static unsafe std.aw._Bxty* SelectCharBuffer(std.aw._Bxty* s)
+    internal static unsafe std._String_val_char._Bxty* SelectCharBuffer(std._String_val_char._Bxty* s)
     {
         return s;
     }
@@ -233,42 +233,42 @@ internal static partial class Module1
         return s;
     }
 
-    internal static unsafe ulong CharAllocatorMaxSize(std.at* s)
+    internal static unsafe ulong CharAllocatorMaxSize(std.allocator_char* s)
     {
         return ulong.MaxValue;
     }
 
-    internal static unsafe ulong CharTraitsMaxSize(std.at* _Al)
+    internal static unsafe ulong CharTraitsMaxSize(std.allocator_char* _Al)
     {
         return ulong.MaxValue;
     }
 
-    internal static unsafe ulong PairAllocatorMaxSize(std.au* s, std._Nil param_1)
+    internal static unsafe ulong PairAllocatorMaxSize(std.allocator_char_of_pair* s, std._Nil param_1)
     {
         return ulong.MaxValue;
     }
 
-    internal static unsafe std.au* PairAllocator(std.ax* s)
+    internal static unsafe std.allocator_char_of_pair* PairAllocator(std._Compressed_pair_char* s)
     {
-        return (std.au*) s;
+        return (std.allocator_char_of_pair*) s;
     }
 
-    internal static unsafe std.au* ConstPairAllocator(std.ay* s)
+    internal static unsafe std.allocator_char_of_pair* ConstPairAllocator(std._Compressed_pair_char_const* s)
     {
-        return (std.au*) s;
+        return (std.allocator_char_of_pair*) s;
     }
 
-    internal static unsafe ulong StringMaxSize(std.aq* s)
+    internal static unsafe ulong StringMaxSize(std.@string* s)
     {
         return 18446744073709551614uL;
     }
 
-    internal static unsafe sbyte* AllocateChars(std.at* s, ulong _Count)
+    internal static unsafe sbyte* AllocateChars(std.allocator_char* s, ulong _Count)
     {
         return (sbyte*) Allocate(_Count, 1uL, true);
     }
 
-    internal static unsafe sbyte* AllocatePairChars(std.au* s, ulong _Count)
+    internal static unsafe sbyte* AllocatePairChars(std.allocator_char_of_pair* s, ulong _Count)
     {
         return (sbyte*) Allocate(_Count, 1uL, true);
     }
@@ -278,7 +278,7 @@ internal static partial class Module1
         return _Where;
     }
 
-    internal static unsafe void ConstructCharPointer(std.at* s, sbyte** _Ptr, sbyte** t)
+    internal static unsafe void ConstructCharPointer(std.allocator_char* s, sbyte** _Ptr, sbyte** t)
     {
         if (_Ptr != null)
         {
@@ -286,7 +286,7 @@ internal static partial class Module1
         }
     }
 
-    internal static unsafe void TraitsConstructCharPointer(std.at* _Al, sbyte** _Ptr, sbyte** s)
+    internal static unsafe void TraitsConstructCharPointer(std.allocator_char* _Al, sbyte** _Ptr, sbyte** s)
     {
         if (_Ptr != null)
         {
@@ -299,7 +299,7 @@ internal static partial class Module1
         return _Arg;
     }
 
-    internal static unsafe void PairConstructCharPointer(std.au* s, sbyte** _Ptr, sbyte** t)
+    internal static unsafe void PairConstructCharPointer(std.allocator_char_of_pair* s, sbyte** _Ptr, sbyte** t)
     {
         if (_Ptr != null)
         {
@@ -307,31 +307,31 @@ internal static partial class Module1
         }
     }
 
-    internal static unsafe void DestroyCharBuffer(std.aw._Bxty* s)
+    internal static unsafe void DestroyCharBuffer(std._String_val_char._Bxty* s)
     {
     }
 
-    internal static unsafe void DestroyStringValue(std.aw* s)
+    internal static unsafe void DestroyStringValue(std._String_val_char* s)
     {
     }
 
-    internal static unsafe void DestroyPair(std.ax* s)
+    internal static unsafe void DestroyPair(std._Compressed_pair_char* s)
     {
     }
 
-    internal static unsafe void DestroyConstPair(std.ay* s)
+    internal static unsafe void DestroyConstPair(std._Compressed_pair_char_const* s)
     {
     }
 
-    internal static unsafe void DestroyCharPointer(std.at* s, sbyte** _Ptr)
+    internal static unsafe void DestroyCharPointer(std.allocator_char* s, sbyte** _Ptr)
     {
     }
 
-    internal static unsafe void TraitsDestroyCharPointer(std.at* _Al, sbyte** _Ptr)
+    internal static unsafe void TraitsDestroyCharPointer(std.allocator_char* _Al, sbyte** _Ptr)
     {
     }
 
-    internal static unsafe void PairDestroyCharPointer(std.au* s, sbyte** _Ptr)
+    internal static unsafe void PairDestroyCharPointer(std.allocator_char_of_pair* s, sbyte** _Ptr)
     {
     }
 
@@ -340,39 +340,39 @@ internal static partial class Module1
         return _Val;
     }
 
-    internal static unsafe std.aw._Bxty* ConstPairCharBuffer(std.ay* s)
+    internal static unsafe std._String_val_char._Bxty* ConstPairCharBuffer(std._Compressed_pair_char_const* s)
     {
-        return (std.aw._Bxty*) s;
+        return (std._String_val_char._Bxty*) s;
     }
 
-    internal static unsafe void DeallocateChars(std.at* s, sbyte* _Ptr, ulong _Count)
+    internal static unsafe void DeallocateChars(std.allocator_char* s, sbyte* _Ptr, ulong _Count)
     {
         Deallocate(_Ptr, _Count, 1uL);
     }
 
-    internal static unsafe void PairDeallocateChars(std.au* s, sbyte* _Ptr, ulong _Count)
+    internal static unsafe void PairDeallocateChars(std.allocator_char_of_pair* s, sbyte* _Ptr, ulong _Count)
     {
         Deallocate(_Ptr, _Count, 1uL);
     }
 
-    internal static unsafe std.au* PairAllocatorOf(std.ax* s)
+    internal static unsafe std.allocator_char_of_pair* PairAllocatorOf(std._Compressed_pair_char* s)
     {
-        return (std.au*) s;
+        return (std.allocator_char_of_pair*) s;
     }
 
-    internal static unsafe std.au* ConstPairAllocatorOf(std.ay* s)
+    internal static unsafe std.allocator_char_of_pair* ConstPairAllocatorOf(std._Compressed_pair_char_const* s)
     {
-        return (std.au*) s;
+        return (std.allocator_char_of_pair*) s;
     }
 
-    internal static unsafe std.aw* PairStringValue(std.ax* s)
+    internal static unsafe std._String_val_char* PairStringValue(std._Compressed_pair_char* s)
     {
-        return (std.aw*) s;
+        return (std._String_val_char*) s;
     }
 
-    internal static unsafe std.aw* ConstPairStringValue(std.ay* s)
+    internal static unsafe std._String_val_char* ConstPairStringValue(std._Compressed_pair_char_const* s)
     {
-        return (std.aw*) s;
+        return (std._String_val_char*) s;
     }
 
     internal static unsafe void AssignChar(sbyte* _Left, sbyte* _Right)
@@ -385,14 +385,14 @@ internal static partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe std.aw* PairStringValueOf(std.ax* s)
+    internal static unsafe std._String_val_char* PairStringValueOf(std._Compressed_pair_char* s)
     {
-        return (std.aw*) s;
+        return (std._String_val_char*) s;
     }
 
-    internal static unsafe std.aw* ConstPairStringValueOf(std.ay* s)
+    internal static unsafe std._String_val_char* ConstPairStringValueOf(std._Compressed_pair_char_const* s)
     {
-        return (std.aw*) s;
+        return (std._String_val_char*) s;
     }
 
     internal static unsafe IAuthorization* CopyAuthorizationInterface(IAuthorization* s, IAuthorization* param_1)
@@ -688,47 +688,47 @@ internal static partial class Module1
         return Encoding.UTF8.GetString(bytes);
     }
 
-    internal static unsafe string ToManagedString(std.aq* @string)
+    internal static unsafe string ToManagedString(std.@string* @string)
     {
         return MarshalStdString(@string);
     }
 
-    internal static unsafe std.au* ForwardPairAllocator(std.au* _Arg)
+    internal static unsafe std.allocator_char_of_pair* ForwardPairAllocator(std.allocator_char_of_pair* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe std.au* CopyPairAllocator(std.au* s, std.au* _Right)
+    internal static unsafe std.allocator_char_of_pair* CopyPairAllocator(std.allocator_char_of_pair* s, std.allocator_char_of_pair* _Right)
     {
         return s;
     }
 
-    internal static unsafe std.au* MovePairAllocator(std.au* _Arg)
+    internal static unsafe std.allocator_char_of_pair* MovePairAllocator(std.allocator_char_of_pair* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe std.at* ForwardCharAllocator(std.at* _Arg)
+    internal static unsafe std.allocator_char* ForwardCharAllocator(std.allocator_char* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe std.au* ConvertPairAllocator(std.au* s, std.at* _Right)
+    internal static unsafe std.allocator_char_of_pair* ConvertPairAllocator(std.allocator_char_of_pair* s, std.allocator_char* _Right)
     {
         return s;
     }
 
-    internal static unsafe std.at* CopyCharAllocator(std.at* s, std.at* param_1)
+    internal static unsafe std.allocator_char* CopyCharAllocator(std.allocator_char* s, std.allocator_char* param_1)
     {
         return s;
     }
 
-    internal static unsafe std.at* ConvertCharAllocator(std.at* s, std.at* _Al)
+    internal static unsafe std.allocator_char* ConvertCharAllocator(std.allocator_char* s, std.allocator_char* _Al)
     {
         return s;
     }
 
-    internal static unsafe std.au* SelectPairAllocatorOnCopy(std.au* s, std.au* t, std._Nil param_2)
+    internal static unsafe std.allocator_char_of_pair* SelectPairAllocatorOnCopy(std.allocator_char_of_pair* s, std.allocator_char_of_pair* t, std._Nil param_2)
     {
         return t;
     }
@@ -804,141 +804,141 @@ internal static partial class Module1
         return new string(_src, 0, (int) _count);
     }
 
-    internal static unsafe sbyte* ReleaseBuffer(msclr.interop.details.cx* s)
+    internal static unsafe sbyte* ReleaseBuffer(msclr.interop.details.char_buffer_char* s)
     {
         var ptr = *((sbyte**) s);
         *((long*) s) = 0;
         return ptr;
     }
 
-    internal static unsafe sbyte* GetBuffer(msclr.interop.details.cx* s)
+    internal static unsafe sbyte* GetBuffer(msclr.interop.details.char_buffer_char* s)
     {
         return *((sbyte**) s);
     }
 
-    internal static unsafe void FreeBuffer(msclr.interop.details.cx* s)
+    internal static unsafe void FreeBuffer(msclr.interop.details.char_buffer_char* s)
     {
         DeleteArray(*((void**) s));
     }
 
-    internal static unsafe msclr.interop.details.cx* AllocateBuffer(msclr.interop.details.cx* s, ulong _size)
+    internal static unsafe msclr.interop.details.char_buffer_char* AllocateBuffer(msclr.interop.details.char_buffer_char* s, ulong _size)
     {
         *((void**) s) = NewArray(_size);
         return s;
     }
 
-    internal static unsafe void DestroyWidePair(std.eb* s)
+    internal static unsafe void DestroyWidePair(std._Compressed_pair_wchar_t* s)
     {
     }
 
-    internal static unsafe void DestroyConstWidePair(std.ee* s)
+    internal static unsafe void DestroyConstWidePair(std._Compressed_pair_wchar_t_const* s)
     {
     }
 
-    internal static unsafe void DestroyWideStringValue(std.eh* s)
+    internal static unsafe void DestroyWideStringValue(std._String_val_wchar_t* s)
     {
     }
 
-    internal static unsafe void DestroyWideBuffer(std.eh._Bxty* s)
+    internal static unsafe void DestroyWideBuffer(std._String_val_wchar_t._Bxty* s)
     {
     }
 
-    internal static unsafe std.ei* WidePairAllocator(std.eb* s)
+    internal static unsafe std.allocator_wchar_t_of_pair* WidePairAllocator(std._Compressed_pair_wchar_t* s)
     {
-        return (std.ei*) s;
+        return (std.allocator_wchar_t_of_pair*) s;
     }
 
-    internal static unsafe std.ei* ConstWidePairAllocator(std.ee* s)
+    internal static unsafe std.allocator_wchar_t_of_pair* ConstWidePairAllocator(std._Compressed_pair_wchar_t_const* s)
     {
-        return (std.ei*) s;
+        return (std.allocator_wchar_t_of_pair*) s;
     }
 
-    internal static unsafe void DeallocateWideChars(std.ei* s, char* _Ptr, ulong _Count)
+    internal static unsafe void DeallocateWideChars(std.allocator_wchar_t_of_pair* s, char* _Ptr, ulong _Count)
     {
         Deallocate(_Ptr, _Count, 2uL);
     }
 
-    internal static unsafe std.eh._Bxty* WidePairBuffer(std.eb* s)
+    internal static unsafe std._String_val_wchar_t._Bxty* WidePairBuffer(std._Compressed_pair_wchar_t* s)
     {
-        return (std.eh._Bxty*) s;
+        return (std._String_val_wchar_t._Bxty*) s;
     }
 
-    internal static unsafe std.eh* WidePairStringValue(std.eb* s)
+    internal static unsafe std._String_val_wchar_t* WidePairStringValue(std._Compressed_pair_wchar_t* s)
     {
-        return (std.eh*) s;
+        return (std._String_val_wchar_t*) s;
     }
 
-    internal static unsafe std.eh* ConstWidePairStringValue(std.ee* s)
+    internal static unsafe std._String_val_wchar_t* ConstWidePairStringValue(std._Compressed_pair_wchar_t_const* s)
     {
-        return (std.eh*) s;
+        return (std._String_val_wchar_t*) s;
     }
 
-    internal static unsafe std.eh* WidePairStringValueOf(std.eb* s)
+    internal static unsafe std._String_val_wchar_t* WidePairStringValueOf(std._Compressed_pair_wchar_t* s)
     {
-        return (std.eh*) s;
+        return (std._String_val_wchar_t*) s;
     }
 
-    internal static unsafe std.ei* WidePairAllocatorOf(std.eb* s)
+    internal static unsafe std.allocator_wchar_t_of_pair* WidePairAllocatorOf(std._Compressed_pair_wchar_t* s)
     {
-        return (std.ei*) s;
+        return (std.allocator_wchar_t_of_pair*) s;
     }
 
-    internal static unsafe ulong WideStringMaxSize(std.i* s)
+    internal static unsafe ulong WideStringMaxSize(std.wstring* s)
     {
         return 9223372036854775806uL;
     }
 
-    internal static unsafe void WideTraitsDeallocate(std.er* s, char* _Ptr, ulong _Count)
+    internal static unsafe void WideTraitsDeallocate(std.allocator_wchar_t* s, char* _Ptr, ulong _Count)
     {
         Deallocate(_Ptr, _Count, 2uL);
     }
 
-    internal static unsafe std.er* CopyWideAllocator(std.er* s, std.er* param_1)
+    internal static unsafe std.allocator_wchar_t* CopyWideAllocator(std.allocator_wchar_t* s, std.allocator_wchar_t* param_1)
     {
         return s;
     }
 
-    internal static unsafe std.eh* ConstWidePairStringValueOf(std.ee* s)
+    internal static unsafe std._String_val_wchar_t* ConstWidePairStringValueOf(std._Compressed_pair_wchar_t_const* s)
     {
-        return (std.eh*) s;
+        return (std._String_val_wchar_t*) s;
     }
 
-    internal static unsafe std.ei* ConstWidePairAllocatorOf(std.ee* s)
+    internal static unsafe std.allocator_wchar_t_of_pair* ConstWidePairAllocatorOf(std._Compressed_pair_wchar_t_const* s)
     {
-        return (std.ei*) s;
+        return (std.allocator_wchar_t_of_pair*) s;
     }
 
-    internal static unsafe ulong WidePairAllocatorMaxSize(std.ei* s, std._Nil param_1)
+    internal static unsafe ulong WidePairAllocatorMaxSize(std.allocator_wchar_t_of_pair* s, std._Nil param_1)
     {
         return 9223372036854775807uL;
     }
 
-    internal static unsafe char* AllocateWideChars(std.ei* s, ulong _Count)
+    internal static unsafe char* AllocateWideChars(std.allocator_wchar_t_of_pair* s, ulong _Count)
     {
         return (char*) Allocate(_Count, 2uL, true);
     }
 
-    internal static unsafe ulong WideTraitsMaxSize(std.er* _Al)
+    internal static unsafe ulong WideTraitsMaxSize(std.allocator_wchar_t* _Al)
     {
         return 9223372036854775807uL;
     }
 
-    internal static unsafe char* AllocateWideTraitsChars(std.er* s, ulong _Count)
+    internal static unsafe char* AllocateWideTraitsChars(std.allocator_wchar_t* s, ulong _Count)
     {
         return (char*) Allocate(_Count, 2uL, true);
     }
 
-    internal static unsafe ulong WideAllocatorMaxSize(std.er* s)
+    internal static unsafe ulong WideAllocatorMaxSize(std.allocator_wchar_t* s)
     {
         return 9223372036854775807uL;
     }
 
-    internal static unsafe std.ei* ForwardWidePairAllocator(std.ei* _Arg)
+    internal static unsafe std.allocator_wchar_t_of_pair* ForwardWidePairAllocator(std.allocator_wchar_t_of_pair* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe std.i* ForwardWideString(std.i* _Arg)
+    internal static unsafe std.wstring* ForwardWideString(std.wstring* _Arg)
     {
         return _Arg;
     }
@@ -948,7 +948,7 @@ internal static partial class Module1
         return _Val;
     }
 
-    internal static unsafe void DestroyWideCharPointer(std.ei* s, char** _Ptr)
+    internal static unsafe void DestroyWideCharPointer(std.allocator_wchar_t_of_pair* s, char** _Ptr)
     {
     }
 
@@ -957,7 +957,7 @@ internal static partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe void ConstructWideCharPointer(std.ei* s, char** _Ptr, char** t)
+    internal static unsafe void ConstructWideCharPointer(std.allocator_wchar_t_of_pair* s, char** _Ptr, char** t)
     {
         if (_Ptr != null)
         {
@@ -965,27 +965,27 @@ internal static partial class Module1
         }
     }
 
-    internal static unsafe std.ei* SelectWidePairAllocator(std.ei* s)
+    internal static unsafe std.allocator_wchar_t_of_pair* SelectWidePairAllocator(std.allocator_wchar_t_of_pair* s)
     {
         return s;
     }
 
-    internal static unsafe std.er* SelectWideAllocator(std.er* s)
+    internal static unsafe std.allocator_wchar_t* SelectWideAllocator(std.allocator_wchar_t* s)
     {
         return s;
     }
 
-    internal static unsafe std.eh._Bxty* SelectWideBuffer(std.eh._Bxty* s)
+    internal static unsafe std._String_val_wchar_t._Bxty* SelectWideBuffer(std._String_val_wchar_t._Bxty* s)
     {
         return s;
     }
 
-    internal static unsafe std.ei* MoveWidePairAllocator(std.ei* _Arg)
+    internal static unsafe std.allocator_wchar_t_of_pair* MoveWidePairAllocator(std.allocator_wchar_t_of_pair* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe void WideTraitsDestroyCharPointer(std.er* _Al, char** _Ptr)
+    internal static unsafe void WideTraitsDestroyCharPointer(std.allocator_wchar_t* _Al, char** _Ptr)
     {
     }
 
@@ -994,7 +994,7 @@ internal static partial class Module1
         return _Arg;
     }
 
-    internal static unsafe void WideTraitsConstructCharPointer(std.er* _Al, char** _Ptr, char** s)
+    internal static unsafe void WideTraitsConstructCharPointer(std.allocator_wchar_t* _Al, char** _Ptr, char** s)
     {
         if (_Ptr != null)
         {
@@ -1002,16 +1002,16 @@ internal static partial class Module1
         }
     }
 
-    internal static unsafe std.ei* CopyWidePairAllocator(std.ei* s, std.ei* param_1)
+    internal static unsafe std.allocator_wchar_t_of_pair* CopyWidePairAllocator(std.allocator_wchar_t_of_pair* s, std.allocator_wchar_t_of_pair* param_1)
     {
         return s;
     }
 
-    internal static unsafe void WideAllocatorDestroyCharPointer(std.er* s, char** _Ptr)
+    internal static unsafe void WideAllocatorDestroyCharPointer(std.allocator_wchar_t* s, char** _Ptr)
     {
     }
 
-    internal static unsafe void WideAllocatorConstructCharPointer(std.er* s, char** _Ptr, char** t)
+    internal static unsafe void WideAllocatorConstructCharPointer(std.allocator_wchar_t* s, char** _Ptr, char** t)
     {
         if (_Ptr != null)
         {

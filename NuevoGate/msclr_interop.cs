@@ -16,7 +16,7 @@ namespace msclr.interop
 
 	internal class marshal_context : IDisposable
 	{
-		public unsafe string ConvertToString(std.i* _from)
+		public unsafe string ConvertToString(std.wstring* _from)
 		{
 			return Module1.MarshalStdWString(_from);
 		}

@@ -6,7 +6,7 @@ namespace msclr.interop.details
 	// msclr::interop::details::char_buffer<char>
 	[StructLayout(LayoutKind.Sequential, Size = 8)]
 	[NativeCppClass]
-	internal struct cx
+	internal struct char_buffer_char
 	{
 		private long _storage;
 	}

@@ -6,7 +6,7 @@ namespace std
     // std::wstring
     [StructLayout(LayoutKind.Sequential, Size = 32)]
     [NativeCppClass]
-    internal struct i
+    internal struct wstring
     {
         private long _storage;
     }
@@ -14,7 +14,7 @@ namespace std
     // std::string
     [StructLayout(LayoutKind.Sequential, Size = 32)]
     [NativeCppClass]
-    internal struct aq
+    internal struct @string
     {
         private long _storage;
     }
@@ -22,7 +22,7 @@ namespace std
     // std::allocator<char>
     [StructLayout(LayoutKind.Sequential, Size = 1)]
     [NativeCppClass]
-    internal struct at
+    internal struct allocator_char
     {
         private byte _storage;
     }
@@ -30,7 +30,7 @@ namespace std
     // std::allocator<char> of the string's compressed pair
     [StructLayout(LayoutKind.Sequential, Size = 1)]
     [NativeCppClass]
-    internal struct au
+    internal struct allocator_char_of_pair
     {
         private byte _storage;
     }
@@ -38,7 +38,7 @@ namespace std
     // std::_String_val<std::_Simple_types<char>>
     [StructLayout(LayoutKind.Sequential, Size = 32)]
     [NativeCppClass]
-    internal struct aw
+    internal struct _String_val_char
     {
         private long _storage;
 
@@ -53,7 +53,7 @@ namespace std
     // std::_Compressed_pair<std::allocator<char>, std::_String_val<...>>
     [StructLayout(LayoutKind.Sequential, Size = 32)]
     [NativeCppClass]
-    internal struct ax
+    internal struct _Compressed_pair_char
     {
         private long _storage;
     }
@@ -61,7 +61,7 @@ namespace std
     // const std::_Compressed_pair<std::allocator<char>, std::_String_val<...>>
     [StructLayout(LayoutKind.Sequential, Size = 32)]
     [NativeCppClass]
-    internal struct ay
+    internal struct _Compressed_pair_char_const
     {
         private long _storage;
     }
@@ -76,7 +76,7 @@ namespace std
     // std::_Compressed_pair<std::allocator<wchar_t>, std::_String_val<...>>
     [StructLayout(LayoutKind.Sequential, Size = 32)]
     [NativeCppClass]
-    internal struct eb
+    internal struct _Compressed_pair_wchar_t
     {
         private long _storage;
     }
@@ -84,7 +84,7 @@ namespace std
     // const std::_Compressed_pair<std::allocator<wchar_t>, std::_String_val<...>>
     [StructLayout(LayoutKind.Sequential, Size = 32)]
     [NativeCppClass]
-    internal struct ee
+    internal struct _Compressed_pair_wchar_t_const
     {
         private long _storage;
     }
@@ -92,7 +92,7 @@ namespace std
     // std::_String_val<std::_Simple_types<wchar_t>>
     [StructLayout(LayoutKind.Sequential, Size = 32)]
     [NativeCppClass]
-    internal struct eh
+    internal struct _String_val_wchar_t
     {
         private long _storage;
 
@@ -107,7 +107,7 @@ namespace std
     // std::allocator<wchar_t> of the wide string's compressed pair
     [StructLayout(LayoutKind.Sequential, Size = 1)]
     [NativeCppClass]
-    internal struct ei
+    internal struct allocator_wchar_t_of_pair
     {
         private byte _storage;
     }
@@ -115,7 +115,7 @@ namespace std
     // std::allocator<wchar_t>
     [StructLayout(LayoutKind.Sequential, Size = 1)]
     [NativeCppClass]
-    internal struct er
+    internal struct allocator_wchar_t
     {
         private byte _storage;
     }

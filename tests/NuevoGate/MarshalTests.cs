@@ -45,10 +45,10 @@ namespace ObsaDex.Tests.Nuevo
 
                 using (var context = new marshal_context())
                 {
-                    Assert.Equal(value, context.ConvertToString((std.i*) w));
+                    Assert.Equal(value, context.ConvertToString((std.wstring*) w));
                 }
 
-                Assert.Equal(value, Module1.ToManagedString((std.aq*) n));
+                Assert.Equal(value, Module1.ToManagedString((std.@string*) n));
             }
         }
 
@@ -63,7 +63,7 @@ namespace ObsaDex.Tests.Nuevo
                 var at = (IntPtr) w;
                 using (var context = new marshal_context())
                 {
-                    Assert.Throws<ArgumentOutOfRangeException>(() => context.ConvertToString((std.i*) at));
+                    Assert.Throws<ArgumentOutOfRangeException>(() => context.ConvertToString((std.wstring*) at));
                 }
             }
         }
