@@ -127,8 +127,8 @@ internal static partial class Module1
     // WebUtil::Native::AuthorizationImpl::~AuthorizationImpl: the auto_gcroot deletes its Authorization
     internal static unsafe void DestroyAuthorizationImpl(WebUtil.Native.AuthorizationImpl* s)
     {
-        ResetAuthorization((bd*) s, null);
-        FreeAuthorizationHandle((bg*) s);
+        ResetAuthorization((auto_gcroot_Authorization*) s, null);
+        FreeAuthorizationHandle((gcroot_Authorization*) s);
     }
 
     // DefaultDomain::HasPerProcess: the module's per-process initializer table (__xc_mp) is empty
@@ -165,7 +165,7 @@ internal static partial class Module1
     {
         isDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
 
-        SetErrorMessage((hi*) s, "The C++ module failed to load during vtable initialization.\n");
+        SetErrorMessage((gcroot_String*) s, "The C++ module failed to load during vtable initialization.\n");
         vtablesProgress = b.Progress.Started;
         vtablesProgress = b.Progress.Finished;
 
@@ -174,7 +174,7 @@ internal static partial class Module1
             InitializeDefaultAppDomain(s);
         }
 
-        SetErrorMessage((hi*) s, "The C++ module failed to load during native initialization.\n");
+        SetErrorMessage((gcroot_String*) s, "The C++ module failed to load during native initialization.\n");
         if (__scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_initializing)
         {
             throw new InvalidOperationException("The C++ module failed to load during native initialization.\n");
@@ -191,7 +191,7 @@ internal static partial class Module1
 
         nativeProgress = b.Progress.Finished;
 
-        SetErrorMessage((hi*) s, "The C++ module failed to load during process initialization.\n");
+        SetErrorMessage((gcroot_String*) s, "The C++ module failed to load during process initialization.\n");
         perProcessProgress = b.Progress.Started;
         if (!perProcessInitialized)
         {
@@ -202,7 +202,7 @@ internal static partial class Module1
 
         perProcessProgress = b.Progress.Finished;
 
-        SetErrorMessage((hi*) s, "The C++ module failed to load during appdomain initialization.\n");
+        SetErrorMessage((gcroot_String*) s, "The C++ module failed to load during appdomain initialization.\n");
         perAppDomainProgress = b.Progress.Started;
         _initatexit_app_domain();
         perAppDomainProgress = b.Progress.Finished;

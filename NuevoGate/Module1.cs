@@ -424,16 +424,16 @@ internal static partial class Module1
 
     internal static unsafe void CancelSignIn(WebUtil.Native.AuthorizationImpl* s)
     {
-        GetAuthorizationTarget((bg*) s).CancelSignIn();
+        GetAuthorizationTarget((gcroot_Authorization*) s).CancelSignIn();
     }
 
-    internal static unsafe void ResetResponseCallback(bb* s, ResponseCallbackAdapter _new_ptr)
+    internal static unsafe void ResetResponseCallback(auto_gcroot_ResponseCallbackAdapter* s, ResponseCallbackAdapter _new_ptr)
     {
-        if (GetResponseCallbackTarget((be*) s) != _new_ptr)
+        if (GetResponseCallbackTarget((gcroot_ResponseCallbackAdapter*) s) != _new_ptr)
         {
-            if (GetResponseCallbackTarget((be*) s) != null)
+            if (GetResponseCallbackTarget((gcroot_ResponseCallbackAdapter*) s) != null)
             {
-                var disposable = GetResponseCallbackTarget((be*) s) as IDisposable;
+                var disposable = GetResponseCallbackTarget((gcroot_ResponseCallbackAdapter*) s) as IDisposable;
 
                 if (disposable != null)
                 {
@@ -441,34 +441,34 @@ internal static partial class Module1
                 }
             }
 
-            SetResponseCallbackTarget((be*) s, _new_ptr);
+            SetResponseCallbackTarget((gcroot_ResponseCallbackAdapter*) s, _new_ptr);
         }
     }
 
-    internal static unsafe ResponseCallbackAdapter GetResponseCallback(bb* s)
+    internal static unsafe ResponseCallbackAdapter GetResponseCallback(auto_gcroot_ResponseCallbackAdapter* s)
     {
-        return GetResponseCallbackTarget((be*) s);
+        return GetResponseCallbackTarget((gcroot_ResponseCallbackAdapter*) s);
     }
 
-    internal static unsafe ResponseCallbackAdapter ResponseCallbackMember(bb* s)
+    internal static unsafe ResponseCallbackAdapter ResponseCallbackMember(auto_gcroot_ResponseCallbackAdapter* s)
     {
-        return GetResponseCallbackTarget((be*) s);
+        return GetResponseCallbackTarget((gcroot_ResponseCallbackAdapter*) s);
     }
 
-    internal static unsafe bb* InitResponseCallback(bb* s, ResponseCallbackAdapter _ptr)
+    internal static unsafe auto_gcroot_ResponseCallbackAdapter* InitResponseCallback(auto_gcroot_ResponseCallbackAdapter* s, ResponseCallbackAdapter _ptr)
     {
         var ptr = (IntPtr) GCHandle.Alloc(_ptr);
         *((void**) s) = ptr.ToPointer();
         return s;
     }
 
-    internal static unsafe void ResetAuthorizationCallback(bc* s, AuthorizationCallbackAdapter _new_ptr)
+    internal static unsafe void ResetAuthorizationCallback(auto_gcroot_AuthorizationCallbackAdapter* s, AuthorizationCallbackAdapter _new_ptr)
     {
-        if (GetAuthorizationCallbackTarget((bf*) s) != _new_ptr)
+        if (GetAuthorizationCallbackTarget((gcroot_AuthorizationCallbackAdapter*) s) != _new_ptr)
         {
-            if (GetAuthorizationCallbackTarget((bf*) s) != null)
+            if (GetAuthorizationCallbackTarget((gcroot_AuthorizationCallbackAdapter*) s) != null)
             {
-                var disposable = GetAuthorizationCallbackTarget((bf*) s) as IDisposable;
+                var disposable = GetAuthorizationCallbackTarget((gcroot_AuthorizationCallbackAdapter*) s) as IDisposable;
 
                 if (disposable != null)
                 {
@@ -476,34 +476,34 @@ internal static partial class Module1
                 }
             }
 
-            SetAuthorizationCallbackTarget((bf*) s, _new_ptr);
+            SetAuthorizationCallbackTarget((gcroot_AuthorizationCallbackAdapter*) s, _new_ptr);
         }
     }
 
-    internal static unsafe AuthorizationCallbackAdapter GetAuthorizationCallback(bc* s)
+    internal static unsafe AuthorizationCallbackAdapter GetAuthorizationCallback(auto_gcroot_AuthorizationCallbackAdapter* s)
     {
-        return GetAuthorizationCallbackTarget((bf*) s);
+        return GetAuthorizationCallbackTarget((gcroot_AuthorizationCallbackAdapter*) s);
     }
 
-    internal static unsafe AuthorizationCallbackAdapter AuthorizationCallbackMember(bc* s)
+    internal static unsafe AuthorizationCallbackAdapter AuthorizationCallbackMember(auto_gcroot_AuthorizationCallbackAdapter* s)
     {
-        return GetAuthorizationCallbackTarget((bf*) s);
+        return GetAuthorizationCallbackTarget((gcroot_AuthorizationCallbackAdapter*) s);
     }
 
-    internal static unsafe bc* InitAuthorizationCallback(bc* s, AuthorizationCallbackAdapter _ptr)
+    internal static unsafe auto_gcroot_AuthorizationCallbackAdapter* InitAuthorizationCallback(auto_gcroot_AuthorizationCallbackAdapter* s, AuthorizationCallbackAdapter _ptr)
     {
         var ptr = (IntPtr) GCHandle.Alloc(_ptr);
         *((void**) s) = ptr.ToPointer();
         return s;
     }
 
-    internal static unsafe void ResetAuthorization(bd* s, Authorization _new_ptr)
+    internal static unsafe void ResetAuthorization(auto_gcroot_Authorization* s, Authorization _new_ptr)
     {
-        if (GetAuthorizationTarget((bg*) s) != _new_ptr)
+        if (GetAuthorizationTarget((gcroot_Authorization*) s) != _new_ptr)
         {
-            if (GetAuthorizationTarget((bg*) s) != null)
+            if (GetAuthorizationTarget((gcroot_Authorization*) s) != null)
             {
-                IDisposable disposable = GetAuthorizationTarget((bg*) s);
+                IDisposable disposable = GetAuthorizationTarget((gcroot_Authorization*) s);
 
                 if (disposable != null)
                 {
@@ -511,16 +511,16 @@ internal static partial class Module1
                 }
             }
 
-            SetAuthorizationTarget((bg*) s, _new_ptr);
+            SetAuthorizationTarget((gcroot_Authorization*) s, _new_ptr);
         }
     }
 
-    internal static unsafe Authorization GetAuthorization(bd* s)
+    internal static unsafe Authorization GetAuthorization(auto_gcroot_Authorization* s)
     {
-        return GetAuthorizationTarget((bg*) s);
+        return GetAuthorizationTarget((gcroot_Authorization*) s);
     }
 
-    internal static unsafe bd* InitAuthorization(bd* s, Authorization _ptr)
+    internal static unsafe auto_gcroot_Authorization* InitAuthorization(auto_gcroot_Authorization* s, Authorization _ptr)
     {
         var ptr = (IntPtr) GCHandle.Alloc(_ptr);
         *((void**) s) = ptr.ToPointer();
@@ -528,7 +528,7 @@ internal static partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe ResponseCallbackAdapter GetResponseCallbackTarget(be* s)
+    internal static unsafe ResponseCallbackAdapter GetResponseCallbackTarget(gcroot_ResponseCallbackAdapter* s)
     {
         var intPtr = new IntPtr(*((void**) s));
         var handle = (GCHandle) intPtr;
@@ -537,7 +537,7 @@ internal static partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe be* SetResponseCallbackTarget(be* s, ResponseCallbackAdapter t)
+    internal static unsafe gcroot_ResponseCallbackAdapter* SetResponseCallbackTarget(gcroot_ResponseCallbackAdapter* s, ResponseCallbackAdapter t)
     {
         var intPtr = new IntPtr(*((void**) s));
         var handle = (GCHandle) intPtr;
@@ -547,7 +547,7 @@ internal static partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeResponseCallbackHandle(be* s)
+    internal static unsafe void FreeResponseCallbackHandle(gcroot_ResponseCallbackAdapter* s)
     {
         var intPtr = new IntPtr(*((void**) s));
         var handle = (GCHandle) intPtr;
@@ -555,7 +555,7 @@ internal static partial class Module1
         *((void**) s) = null;
     }
 
-    internal static unsafe be* AllocResponseCallbackHandle(be* s, ResponseCallbackAdapter t)
+    internal static unsafe gcroot_ResponseCallbackAdapter* AllocResponseCallbackHandle(gcroot_ResponseCallbackAdapter* s, ResponseCallbackAdapter t)
     {
         var intPtr = (IntPtr) GCHandle.Alloc(t);
         *((void**) s) = intPtr.ToPointer();
@@ -563,11 +563,11 @@ internal static partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool HasResponseCallback(bb* s)
+    internal static unsafe bool HasResponseCallback(auto_gcroot_ResponseCallbackAdapter* s)
     {
         int obj;
 
-        if (GetResponseCallbackTarget((be*) s) == null)
+        if (GetResponseCallbackTarget((gcroot_ResponseCallbackAdapter*) s) == null)
         {
             obj = 0;
         }
@@ -580,7 +580,7 @@ internal static partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe AuthorizationCallbackAdapter GetAuthorizationCallbackTarget(bf* s)
+    internal static unsafe AuthorizationCallbackAdapter GetAuthorizationCallbackTarget(gcroot_AuthorizationCallbackAdapter* s)
     {
         var intPtr = new IntPtr(*((void**) s));
         var handle = (GCHandle) intPtr;
@@ -589,7 +589,7 @@ internal static partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe bf* SetAuthorizationCallbackTarget(bf* s, AuthorizationCallbackAdapter t)
+    internal static unsafe gcroot_AuthorizationCallbackAdapter* SetAuthorizationCallbackTarget(gcroot_AuthorizationCallbackAdapter* s, AuthorizationCallbackAdapter t)
     {
         var intPtr = new IntPtr(*((void**) s));
         var handle = (GCHandle) intPtr;
@@ -599,7 +599,7 @@ internal static partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void FreeAuthorizationCallbackHandle(bf* s)
+    internal static unsafe void FreeAuthorizationCallbackHandle(gcroot_AuthorizationCallbackAdapter* s)
     {
         var intPtr = new IntPtr(*((void**) s));
         var handle = (GCHandle) intPtr;
@@ -607,7 +607,7 @@ internal static partial class Module1
         *((void**) s) = null;
     }
 
-    internal static unsafe bf* AllocAuthorizationCallbackHandle(bf* s, AuthorizationCallbackAdapter t)
+    internal static unsafe gcroot_AuthorizationCallbackAdapter* AllocAuthorizationCallbackHandle(gcroot_AuthorizationCallbackAdapter* s, AuthorizationCallbackAdapter t)
     {
         var intPtr = (IntPtr) GCHandle.Alloc(t);
         *((void**) s) = intPtr.ToPointer();
@@ -615,11 +615,11 @@ internal static partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool HasAuthorizationCallback(bc* s)
+    internal static unsafe bool HasAuthorizationCallback(auto_gcroot_AuthorizationCallbackAdapter* s)
     {
         int obj;
 
-        if (GetAuthorizationCallbackTarget((bf*) s) == null)
+        if (GetAuthorizationCallbackTarget((gcroot_AuthorizationCallbackAdapter*) s) == null)
         {
             obj = 0;
         } 
@@ -632,7 +632,7 @@ internal static partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe Authorization GetAuthorizationTarget(bg* s)
+    internal static unsafe Authorization GetAuthorizationTarget(gcroot_Authorization* s)
     {
         var intPtr = new IntPtr(*((void**) s));
         var handle = (GCHandle) intPtr;
@@ -641,7 +641,7 @@ internal static partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe bg* SetAuthorizationTarget(bg* s, Authorization t)
+    internal static unsafe gcroot_Authorization* SetAuthorizationTarget(gcroot_Authorization* s, Authorization t)
     {
         var intPtr = new IntPtr(*((void**) s));
         var handle = (GCHandle) intPtr;
@@ -651,7 +651,7 @@ internal static partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void FreeAuthorizationHandle(bg* s)
+    internal static unsafe void FreeAuthorizationHandle(gcroot_Authorization* s)
     {
         var intPtr = new IntPtr(*((void**) s));
         var handle = (GCHandle) intPtr;
@@ -659,7 +659,7 @@ internal static partial class Module1
         *((void**) s) = null;
     }
 
-    internal static unsafe bg* AllocAuthorizationHandle(bg* s, Authorization t)
+    internal static unsafe gcroot_Authorization* AllocAuthorizationHandle(gcroot_Authorization* s, Authorization t)
     {
         var intPtr = (IntPtr) GCHandle.Alloc(t);
         *((void**) s) = intPtr.ToPointer();
@@ -667,11 +667,11 @@ internal static partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool HasAuthorization(bd* s)
+    internal static unsafe bool HasAuthorization(auto_gcroot_Authorization* s)
     {
         int obj;
 
-        if (GetAuthorizationTarget((bg*) s) == null)
+        if (GetAuthorizationTarget((gcroot_Authorization*) s) == null)
         {
             obj = 0;
         } 
@@ -1115,7 +1115,7 @@ internal static partial class Module1
     [SecuritySafeCritical]
     internal static unsafe void InitializeDefaultAppDomain(b.LanguageSupport* s)
     {
-        SetErrorMessage((hi*) s, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        SetErrorMessage((gcroot_String*) s, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         InitializeDefaultDomain();
     }
 
@@ -1123,7 +1123,7 @@ internal static partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void InitializeUninitializer(b.LanguageSupport* s)
     {
-        SetErrorMessage((hi*) s, "The C++ module failed to load during registration for the unload events.\n");
+        SetErrorMessage((gcroot_String*) s, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(new EventHandler(DomainUnload));
     }
 
@@ -1197,14 +1197,14 @@ internal static partial class Module1
     [SecurityCritical]
     internal static unsafe b.LanguageSupport* ConstructLanguageSupport(b.LanguageSupport* s)
     {
-        AllocErrorMessageHandle((hi*) s);
+        AllocErrorMessageHandle((gcroot_String*) s);
         return s;
     }
 
     [SecurityCritical]
     internal static unsafe void DestructLanguageSupport(b.LanguageSupport* s)
     {
-        FreeErrorMessageHandle((hi*) s);
+        FreeErrorMessageHandle((gcroot_String*) s);
     }
 
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
@@ -1217,7 +1217,7 @@ internal static partial class Module1
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            SetErrorMessage((hi*) s, "The C++ module failed to load.\n");
+            SetErrorMessage((gcroot_String*) s, "The C++ module failed to load.\n");
 
             RuntimeHelpers.PrepareConstrainedRegions();
             try
@@ -1238,12 +1238,12 @@ internal static partial class Module1
                 Cleanup(s, ex);
             }
 
-            ThrowModuleLoadException(GetErrorMessage((hi*) s), ex);
+            ThrowModuleLoadException(GetErrorMessage((gcroot_String*) s), ex);
         }
     }
 
     [SecuritySafeCritical]
-    internal static unsafe string GetErrorMessage(hi* s)
+    internal static unsafe string GetErrorMessage(gcroot_String* s)
     {
         var intPtr = new IntPtr(*((void**) s));
         var handle = (GCHandle) intPtr;
@@ -1252,7 +1252,7 @@ internal static partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe hi* SetErrorMessage(hi* s, string t)
+    internal static unsafe gcroot_String* SetErrorMessage(gcroot_String* s, string t)
     {
         var intPtr = new IntPtr(*((void**) s));
         var handle = (GCHandle) intPtr;
@@ -1262,7 +1262,7 @@ internal static partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeErrorMessageHandle(hi* s)
+    internal static unsafe void FreeErrorMessageHandle(gcroot_String* s)
     {
         var intPtr = new IntPtr(*((void**) s));
         var handle = (GCHandle) intPtr;
@@ -1272,7 +1272,7 @@ internal static partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static unsafe hi* AllocErrorMessageHandle(hi* s)
+    internal static unsafe gcroot_String* AllocErrorMessageHandle(gcroot_String* s)
     {
         var intPtr = (IntPtr) GCHandle.Alloc(null);
         *((void**) s) = intPtr.ToPointer();

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 // gcroot<String^>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
-internal struct hi
+internal struct gcroot_String
 {
     private long _storage;
 }
@@ -12,7 +12,7 @@ internal struct hi
 // msclr::auto_gcroot<ResponseCallbackAdapter^>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
-internal struct bb
+internal struct auto_gcroot_ResponseCallbackAdapter
 {
     private long _storage;
 }
@@ -20,7 +20,7 @@ internal struct bb
 // msclr::auto_gcroot<AuthorizationCallbackAdapter^>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
-internal struct bc
+internal struct auto_gcroot_AuthorizationCallbackAdapter
 {
     private long _storage;
 }
@@ -28,7 +28,7 @@ internal struct bc
 // msclr::auto_gcroot<WebUtil::Authorization^>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
-internal struct bd
+internal struct auto_gcroot_Authorization
 {
     private long _storage;
 }
@@ -36,7 +36,7 @@ internal struct bd
 // gcroot<ResponseCallbackAdapter^>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
-internal struct be
+internal struct gcroot_ResponseCallbackAdapter
 {
     private long _storage;
 }
@@ -44,7 +44,7 @@ internal struct be
 // gcroot<AuthorizationCallbackAdapter^>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
-internal struct bf
+internal struct gcroot_AuthorizationCallbackAdapter
 {
     private long _storage;
 }
@@ -52,7 +52,7 @@ internal struct bf
 // gcroot<WebUtil::Authorization^>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 [NativeCppClass]
-internal struct bg
+internal struct gcroot_Authorization
 {
     private long _storage;
 }

@@ -11,7 +11,7 @@ namespace ObsaDex.Tests.Nuevo
     using Module1 = nuevo::Module1;
     using b = nuevo::b;
     using WebUtil = nuevo::WebUtil;
-    using bd = nuevo::bd;
+    using auto_gcroot_Authorization = nuevo::auto_gcroot_Authorization;
 
     public unsafe class ModuleSupportTests
     {
@@ -33,7 +33,7 @@ namespace ObsaDex.Tests.Nuevo
         public void AuthorizationRootDisposesWhatItReplacesAndCancelsSignIn()
         {
             var slot = (long*) Module1.@new(24uL);
-            var root = (bd*) slot;
+            var root = (auto_gcroot_Authorization*) slot;
             var first = new WebUtil.Authorization();
             var second = new WebUtil.Authorization();
 
