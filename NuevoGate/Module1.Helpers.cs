@@ -161,13 +161,13 @@ internal static partial class Module1
     }
 
     // LanguageSupport::_Initialize: vtables, default domain, native, per process, per appdomain, then the unload handler
-    internal static unsafe void InitializeLanguageSupportCore(b.LanguageSupport* s)
+    internal static unsafe void InitializeLanguageSupportCore(CrtImplementationDetails.LanguageSupport* s)
     {
         isDefaultDomain = AppDomain.CurrentDomain.IsDefaultAppDomain();
 
         SetErrorMessage((gcroot_String*) s, "The C++ module failed to load during vtable initialization.\n");
-        vtablesProgress = b.Progress.Started;
-        vtablesProgress = b.Progress.Finished;
+        vtablesProgress = CrtImplementationDetails.Progress.Started;
+        vtablesProgress = CrtImplementationDetails.Progress.Finished;
 
         if (NeedsNativeInitialization())
         {
@@ -180,7 +180,7 @@ internal static partial class Module1
             throw new InvalidOperationException("The C++ module failed to load during native initialization.\n");
         }
 
-        nativeProgress = b.Progress.Started;
+        nativeProgress = CrtImplementationDetails.Progress.Started;
         if (__scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_uninitialized)
         {
             __scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_initializing;
@@ -189,10 +189,10 @@ internal static partial class Module1
             defaultDomainInitializedNativeFromCctor = true;
         }
 
-        nativeProgress = b.Progress.Finished;
+        nativeProgress = CrtImplementationDetails.Progress.Finished;
 
         SetErrorMessage((gcroot_String*) s, "The C++ module failed to load during process initialization.\n");
-        perProcessProgress = b.Progress.Started;
+        perProcessProgress = CrtImplementationDetails.Progress.Started;
         if (!perProcessInitialized)
         {
             _initatexit_m();
@@ -200,12 +200,12 @@ internal static partial class Module1
             defaultDomainInitializedPerProcess = true;
         }
 
-        perProcessProgress = b.Progress.Finished;
+        perProcessProgress = CrtImplementationDetails.Progress.Finished;
 
         SetErrorMessage((gcroot_String*) s, "The C++ module failed to load during appdomain initialization.\n");
-        perAppDomainProgress = b.Progress.Started;
+        perAppDomainProgress = CrtImplementationDetails.Progress.Started;
         _initatexit_app_domain();
-        perAppDomainProgress = b.Progress.Finished;
+        perAppDomainProgress = CrtImplementationDetails.Progress.Finished;
 
         domainInitialized = 1;
         InitializeUninitializer(s);

@@ -18,10 +18,10 @@ internal static partial class Module1
     internal static int domainUnloaded;
 
     [FixedAddressValueType]
-    internal static b.Progress vtablesProgress;
+    internal static CrtImplementationDetails.Progress vtablesProgress;
 
     [FixedAddressValueType]
-    internal static b.Progress nativeProgress;
+    internal static CrtImplementationDetails.Progress nativeProgress;
 
     [FixedAddressValueType]
     internal static int domainInitialized;
@@ -30,10 +30,10 @@ internal static partial class Module1
     internal static bool isDefaultDomain;
 
     [FixedAddressValueType]
-    internal static b.Progress perProcessProgress;
+    internal static CrtImplementationDetails.Progress perProcessProgress;
 
     [FixedAddressValueType]
-    internal static b.Progress perAppDomainProgress;
+    internal static CrtImplementationDetails.Progress perAppDomainProgress;
 
     [FixedAddressValueType]
     internal static unsafe delegate*<void>* __onexitend_app_domain;
@@ -1033,22 +1033,22 @@ internal static partial class Module1
 
     internal static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
     {
-        throw new b.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     internal static void ThrowModuleLoadException(string errorMessage)
     {
-        throw new b.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static void ThrowModuleLoadException(string errorMessage, Exception innerException)
     {
-        throw new b.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     internal static void RegisterModuleUninitializer(EventHandler handler)
     {
-        b.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1094,26 +1094,26 @@ internal static partial class Module1
 
     internal static void ResetPerProcessProgress()
     {
-        perProcessProgress = default(b.Progress);
+        perProcessProgress = default(CrtImplementationDetails.Progress);
     }
 
     internal static void ResetVtablesProgress()
     {
-        vtablesProgress = default(b.Progress);
+        vtablesProgress = default(CrtImplementationDetails.Progress);
     }
 
     internal static void ResetPerAppDomainProgress()
     {
-        perAppDomainProgress = default(b.Progress);
+        perAppDomainProgress = default(CrtImplementationDetails.Progress);
     }
 
     internal static void ResetNativeProgress()
     {
-        nativeProgress = default(b.Progress);
+        nativeProgress = default(CrtImplementationDetails.Progress);
     }
 
     [SecuritySafeCritical]
-    internal static unsafe void InitializeDefaultAppDomain(b.LanguageSupport* s)
+    internal static unsafe void InitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* s)
     {
         SetErrorMessage((gcroot_String*) s, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         InitializeDefaultDomain();
@@ -1121,7 +1121,7 @@ internal static partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void InitializeUninitializer(b.LanguageSupport* s)
+    internal static unsafe void InitializeUninitializer(CrtImplementationDetails.LanguageSupport* s)
     {
         SetErrorMessage((gcroot_String*) s, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(new EventHandler(DomainUnload));
@@ -1175,7 +1175,7 @@ internal static partial class Module1
     [SecurityCritical]
     [DebuggerStepThrough]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static unsafe void Cleanup(b.LanguageSupport* s, Exception innerException)
+    internal static unsafe void Cleanup(CrtImplementationDetails.LanguageSupport* s, Exception innerException)
     {
         try
         {
@@ -1195,14 +1195,14 @@ internal static partial class Module1
     }
 
     [SecurityCritical]
-    internal static unsafe b.LanguageSupport* ConstructLanguageSupport(b.LanguageSupport* s)
+    internal static unsafe CrtImplementationDetails.LanguageSupport* ConstructLanguageSupport(CrtImplementationDetails.LanguageSupport* s)
     {
         AllocErrorMessageHandle((gcroot_String*) s);
         return s;
     }
 
     [SecurityCritical]
-    internal static unsafe void DestructLanguageSupport(b.LanguageSupport* s)
+    internal static unsafe void DestructLanguageSupport(CrtImplementationDetails.LanguageSupport* s)
     {
         FreeErrorMessageHandle((gcroot_String*) s);
     }
@@ -1210,7 +1210,7 @@ internal static partial class Module1
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void InitializeLanguageSupport(b.LanguageSupport* s)
+    internal static unsafe void InitializeLanguageSupport(CrtImplementationDetails.LanguageSupport* s)
     {
         var domainCounted = false;
 
@@ -1451,7 +1451,7 @@ internal static partial class Module1
     [DebuggerStepThrough]
     internal static ModuleHandle GetThisModuleHandle()
     {
-        return typeof(b.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [DebuggerStepThrough]

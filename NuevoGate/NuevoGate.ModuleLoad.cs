@@ -4,7 +4,7 @@ public partial class NuevoGate
 	// (LanguageSupport) before the production wizard's first NuevoGate.
 	unsafe static NuevoGate()
 	{
-		b.LanguageSupport languageSupport;
+		CrtImplementationDetails.LanguageSupport languageSupport;
 		Module1.ConstructLanguageSupport(&languageSupport);
 		try
 		{

@@ -9,7 +9,7 @@ using Xunit;
 namespace ObsaDex.Tests.Nuevo
 {
     using Module1 = nuevo::Module1;
-    using b = nuevo::b;
+    using CrtImplementationDetails = nuevo::CrtImplementationDetails;
     using WebUtil = nuevo::WebUtil;
     using auto_gcroot_Authorization = nuevo::auto_gcroot_Authorization;
 
@@ -23,8 +23,8 @@ namespace ObsaDex.Tests.Nuevo
             Module1.RegisterModuleUninitializer((s, e) => { if (e == args) calls.Add("first"); });
             Module1.RegisterModuleUninitializer((s, e) => { if (e == args) calls.Add("second"); });
 
-            typeof(b.ModuleUninitializer).GetMethod("SingletonDomainUnload", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(b.ModuleUninitializer._ModuleUninitializer, new object[] { this, args });
+            typeof(CrtImplementationDetails.ModuleUninitializer).GetMethod("SingletonDomainUnload", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer, new object[] { this, args });
 
             Assert.Equal(new[] { "second", "first" }, calls);
         }
