@@ -160,7 +160,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
       this._updateAuthCredentialsDestinationControlVm.ValidationControlVm.PublishDestinations = new System.Collections.ObjectModel.ObservableCollection<PublishDestinationPickerVm>();
       this._updateAuthCredentialsDestinationControlVm.ValidationControlVm.PublishDestinations.Add(publishDestinationPickerVm);
       this._updateAuthCredentialsDestinationControlVm.ValidationControlVm.PublishDestinationPickerVm.SelectedDestination = destinations[0];
-      this._updateAuthCredentialsDestinationControlVm.ValidationControlVm.UpdateVmStatesBasedOnListOfFileExtensionsForGrammarCheck(); // We need to set our state here to start the strategy chain, or things like "IsEnabled" calls might trigger not primed yet.
+      this._updateAuthCredentialsDestinationControlVm.ValidationControlVm.Validate(); // We need to set our state here to start the strategy chain, or things like "IsEnabled" calls might trigger not primed yet.
     }
 
     public void ResetAuthCredentialsDestinationControlVm() {

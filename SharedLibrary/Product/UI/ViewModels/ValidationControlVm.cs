@@ -8,7 +8,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
     /// </summary>
     public class ValidationControlVm : ViewModelBase {
         public ValidationControlVm() {
-            this._retryValidationCommand = new RelayCommand(UpdateVmStatesBasedOnListOfFileExtensionsForGrammarCheck);
+            this._retryValidationCommand = new RelayCommand(Validate);
         }
 
         public ObservableCollection<PublishDestinationPickerVm> PublishDestinations { get; set; }
@@ -36,7 +36,7 @@ namespace SharedLibrary.Product.UI.ViewModels {
             }
         }
 
-        public void UpdateVmStatesBasedOnListOfFileExtensionsForGrammarCheck() {
+        public void Validate() {
             PublishDestinationPickerVm picker = this.PublishDestinationPickerVm;
             this.IsValid = picker != null && picker.SelectedDestination != null
                 && picker.SelectedDestination.AccessToken != null && picker.SelectedDestination.AccessToken.Length > 0;
