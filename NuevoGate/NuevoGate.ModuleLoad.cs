@@ -1,6 +1,6 @@
 public partial class NuevoGate
 {
-	// The module constructor the C++/CLI compiler emits (missing from the decompiled code): the module loads
+	// The module constructor the C++/CLI compiler emits: the module loads
 	// (LanguageSupport) before the production wizard's first NuevoGate.
 	unsafe static NuevoGate()
 	{
